@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace DraveTo.Core.Models.JSON
+{
+    [DataContract]
+    public class JClientProfilePicParam : JBaseParams
+    {
+        [DataMember]
+        public int ClientNo { set; get; }
+
+        [DataMember]
+        public int CompanyId { set; get; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+
+namespace DraveTo.Core.Models.JSON
+{
+    [DataContract]
+    public class JVitalResponse:JBaseResponse
+    {
+      
+    }
+}

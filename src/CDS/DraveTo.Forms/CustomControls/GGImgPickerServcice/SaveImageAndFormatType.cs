@@ -1,0 +1,8 @@
+namespace DraveTo.Forms.CustomControls
+{
+    public enum ImageFormatType
+    {
+        Png,
+        Jpg
+    }
+}

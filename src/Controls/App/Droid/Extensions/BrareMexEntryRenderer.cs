@@ -1,0 +1,45 @@
+namespace DraveTo.Droid.NativeRenderers
+{
+    using System.ComponentModel;
+    using Android.Content;
+    using Android.Widget;
+    using Xamarin.Forms.Platform.Android;
+
+    /// <summary>
+    ///     The t t entry render.
+    /// </summary>
+    public class BrareMexEntryRender : EditorRenderer
+    {
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="BrareMexEntryRender" /> class.
+        /// </summary>
+        /// <param name="context">
+        ///     The context.
+        /// </param>
+        public BrareMexEntryRender(Context context)
+            : base(context)
+        {
+        }
+
+        /// <inheritdoc />
+        /// <summary>
+        ///     On Element Prooperty Changed
+        /// </summary>
+        /// <param name="sender">
+        ///     The sender.
+        /// </param>
+        /// <param name="e">
+        ///     The e.
+        /// </param>
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+
+            if (this.Control != null)
+            {
+                this.Control.RequestFocus();
+                this.Control.SetSelection(this.Control.Text.Length);
+            }
+        }
+    }
+}

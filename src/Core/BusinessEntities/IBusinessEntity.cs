@@ -1,0 +1,8 @@
+namespace DraveTo.Core.BL.BusinessEntities
+{
+    public interface IBusinessEntity
+    {
+        int ID { get; set; }
+
+    }
+}

@@ -1,0 +1,19 @@
+#region Namespaces
+using System;
+using SQLite;
+
+#endregion Namespaces
+
+namespace DraveTo.Core.BL.BusinessEntities
+{
+    public class VitalTemp : IBusinessEntity
+    {
+        [PrimaryKey]
+        public int ID { get; set; }
+
+        public string TEMP_VALUE { get; set; }
+        public DateTime? ADDED_ON { get; set; }
+
+        public int CLIENT_NO { get; set; }
+    }
+}

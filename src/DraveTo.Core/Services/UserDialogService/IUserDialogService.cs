@@ -1,0 +1,7 @@
+namespace DraveTo.NativeServices.UserDialogService
+{
+    public interface IUserDialogService
+    {
+        void Prompt(PromptConfig config);
+    }
+}

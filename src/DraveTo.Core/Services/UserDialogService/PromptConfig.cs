@@ -1,0 +1,10 @@
+namespace DraveTo.NativeServices.UserDialogService
+{
+    public enum PromptType
+    {
+        SingleLine,
+        Number,
+        MultiLine,
+        Secure
+    }
+}

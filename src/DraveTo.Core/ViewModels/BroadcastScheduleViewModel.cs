@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using DraveTo.Core.Services;
+using DraveTo.Core.Models.JSON;
+using DraveTo.Core.Models.DataModels;
+
+namespace DraveTo.Core.ViewModels
+{
+    public class  BroadcastScheduleViewModel : BaseViewModel
+    {
+        private readonly IBroadcastScheduleService _BroadcastScheduleervice;
+        public BroadcastScheduleViewModel(IBroadcastScheduleService BroadcastScheduleervice, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
+        {
+			_BroadcastScheduleervice = BroadcastScheduleervice;
+        }
+        public List<BroadcastSchedule> BroadcastSchedulelist { get; set; }
+
+        bool _IsTaskEmpty;
+        public bool IsTaskEmpty
+        {
+            get
+            {
+                return _IsTaskEmpty;
+            }
+            set
+            {
+                _IsTaskEmpty = value;
+                OnPropertyChanged("IsTaskEmpty");
+            }
+        }
+        public async Task<bool> GetBroadcastschedule()
+        {
+            IsProcessing = true;
+            var param = await GetUserParameters();
+
+            var ss = new JUserParams();
+            ss.CompanyId = param.CompanyId;
+            ss.UserNo = param.UserNo;
+
+            BroadcastSchedulelist = await _BroadcastScheduleervice.GetBroadcastScheduleList(ss);
+
+            IsTaskEmpty = BroadcastSchedulelist.Count > 0 ? false : true;
+            OnPropertyChanged("BroadcastSchedulelist");
+            IsProcessing = false;
+            return true;
+        }
+        Command loadTweetsCommand;
+        public Command LoadTweetsCommand
+        {
+            get
+            {
+                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => await GetBroadcastschedule(), () =>
+                {
+                    return !IsProcessing;
+                }));
+            }
+        }
+
+        public async Task<bool> AcknowledgeBroadcastSchedule(BroadcastSchedule itemselcted)
+        {
+            var userdata = await GetUserParameters();
+            JAcknowledgeBroadcastscheduleParam param = new JAcknowledgeBroadcastscheduleParam();
+            param.ScheduleID = itemselcted.ScheduleID;
+            param.IsInterested = itemselcted.IsInterested;         
+            param.UserParams.CompanyId = userdata.CompanyId;
+            param.UserParams.UserNo = userdata.UserNo;
+            await _BroadcastScheduleervice.AcknowledgeBroadcastSchedule(param);
+            return true;
+        }
+    }
+}

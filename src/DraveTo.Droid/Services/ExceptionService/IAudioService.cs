@@ -1,0 +1,12 @@
+using DraveTo.Core.ViewModels;
+
+namespace DraveTo.NativeServices
+{
+    interface IAudioService
+    {
+        AudioValue startRecording();
+        void stopRecording();
+        AudioValue SaveAndPlayAudio(byte[] audio);
+        void StopPlayingAudio();
+    }
+}

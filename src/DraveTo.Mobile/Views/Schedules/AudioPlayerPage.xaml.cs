@@ -1,0 +1,138 @@
+using DraveTo.Core.Models.JSON;
+using DraveTo.Core.ViewModels;
+using DraveTo.NativeServices;
+using DraveTo.Forms.CustomControls;
+using DraveTo.Forms.Views;
+using System;
+using Xamarin.Forms;
+using DraveTo.Core.Infras;
+
+namespace DraveTo.Views.Schedules
+{
+    public class AudioPlayerPage : BasePage<VoiceRecordingViewModel>
+    {
+        JVoiceRecordingResponse voicerecording;
+        public AudioPlayerPage(int scheduleId)
+        {
+            try
+            {
+                Title = "Audio Player ";
+                ToolbarItems.Clear();
+                ViewModel.SCHEDULE_NO = scheduleId;
+            }
+            catch (Exception ex)
+            {
+                ProcessExceptionMessage("AudioPlayerPage", "Constructor", ex);
+            }
+        }
+        protected override async void OnAppearing()
+        {
+            try
+            {
+                if (!(await CheckInternet()))
+                    return;
+                if (await SignOutIfSessionExpired())
+                    return;
+
+                voicerecording = await ViewModel.GetRecordedAudioAsync();
+                Initialize();
+            }
+            catch (Exception ex)
+            {
+                ProcessExceptionMessage("AudioPlayerPage", "OnAppearing", ex);
+            }
+
+        }
+        public void Initialize()
+        {
+            try
+            {
+                var commandImage = new CalrarelImage("ic_music")
+                {
+                    Aspect = Aspect.AspectFit
+                };
+
+                var imagetap = new TapGestureRecognizer();
+                commandImage.GestureRecognizers.Add(imagetap);
+                imagetap.Tapped += PlayAudio_Tapped;
+
+                var audioCommandLabel = new CalrarelLabel(
+                    NamedSize.Small,
+                    "",
+                    isTitle: false,
+                    isBold: false,
+                    isFixedSize: true,
+                    align: Align.Left)
+                {
+                    LineBreakMode = LineBreakMode.WordWrap,
+                    TextColor = Color.White
+                };
+
+                audioCommandLabel.SetBinding<VoiceRecordingViewModel>(Label.TextProperty, vm => vm.AudioFileName, BindingMode.OneWay);
+                audioCommandLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                audioCommandLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
+
+                var wave = new Frame
+                {
+                    HeightRequest = 90,
+                    WidthRequest = 90,
+                    Margin = 0,
+                    Padding = 0,
+                    CornerRadius = 35,
+                    HorizontalOptions = LayoutOptions.Center,
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    Content = commandImage
+                };
+
+                Content = new CalrarelVerticalStackContent(wave)
+                {
+                    BackgroundColor = Color.White,
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+            }
+            catch (Exception ex)
+            {
+
+                ProcessExceptionMessage("AudioPlayerPage", "Initialize", ex);
+            }
+        }
+
+        private void PlayAudio_Tapped(object sender, EventArgs e)
+        {
+            PlayAudio();
+        }
+
+        public async void PlayAudio()
+        {
+            if (voicerecording.AudioFile != null)
+            {
+                var permissionStatus = await Plugin.Permissions.CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
+
+                if (permissionStatus != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
+                {
+                    var results = await Plugin.Permissions.CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Storage);
+                    var status = results[Plugin.Permissions.Abstractions.Permission.Storage];
+                    if (status == Plugin.Permissions.Abstractions.PermissionStatus.Granted)
+                    {
+                        StartPlaying();
+                    }
+                }
+                else
+                {
+                    StartPlaying();
+                }
+            }
+        }
+
+        public async void StartPlaying()
+        {
+            var details = Xamarin.Forms.DependencyService.Get<IAudioService>().SaveAndPlayAudio(voicerecording.AudioFile);
+
+            ViewModel.AudioByteArrayString = details.AudioData;
+            ViewModel.LocalAudioPath = details.FilePath;
+            ViewModel.AudioFileName = details.FileName;
+            await ViewModel.SaveRecordedAudio();
+        }
+    }
+}

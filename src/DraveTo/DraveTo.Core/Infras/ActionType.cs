@@ -1,0 +1,9 @@
+namespace DraveTo.Core.Infras
+{
+    public enum ActionType
+    {
+        NO_ACTION,
+        EMAIL,
+        PHONE
+    }
+}

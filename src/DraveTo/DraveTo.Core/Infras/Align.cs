@@ -1,0 +1,8 @@
+namespace DraveTo.Core.Infras
+{
+    public enum Align
+    {
+        Left,
+        Right
+    }
+}

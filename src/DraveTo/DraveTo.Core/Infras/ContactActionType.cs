@@ -1,0 +1,9 @@
+namespace DraveTo.Core.Infras
+{
+   public enum ContactActionType
+    {
+        PHONE,
+        EMAIL,
+        MAP
+    }
+}

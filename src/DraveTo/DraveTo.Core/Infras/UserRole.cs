@@ -1,0 +1,7 @@
+namespace DraveTo.Core.Infras
+{
+    public enum UserRole
+    {
+        Caregiver,
+    }
+}

@@ -1,0 +1,14 @@
+using DraveTo.Core.Models.BusinessObjects;
+
+namespace DraveTo.Core.Models.JSON
+{
+    public class JNotificationParams : JBaseParams
+    {
+        public string ReferenceType { get; set; }
+
+        public int ReferenceId { get; set; }
+    }
+
+    public class JProcessNotificationResponse : JBaseResponse
+    { }
+}

@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+using DraveTo.Core.Models.BusinessObjects;
+
+namespace DraveTo.Core.Models.JSON
+{
+    [DataContract]
+    public class JSaveMileageDestinationParam : JBaseParams
+    {
+        [DataMember]
+        public int ScheduleNo { get; set; }
+
+        [DataMember]
+        public float Mileage { get; set; }
+
+        [DataMember]
+        public string DestinationDesc { get; set; }
+
+        [DataMember]
+        public bool IsMileageReimbursed { get; set; }
+    }
+}

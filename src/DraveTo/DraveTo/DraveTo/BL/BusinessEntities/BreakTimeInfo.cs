@@ -1,0 +1,14 @@
+using SQLite;
+namespace DraveTo.Core.BL.BusinessEntities
+{
+    public class BreakTimeInfo : IBusinessEntity 
+    {
+        [PrimaryKey]
+        public int ID { get; set; }
+        [MaxLength(50)]
+        public string BREAK_START_TIME { get; set; }
+        [MaxLength(50)]
+        public string BREAK_END_TIME { get; set; }
+        
+    }
+}

@@ -1,0 +1,8 @@
+namespace DraveTo.Forms.NativeServices
+{
+    public enum GeolocationError
+    {
+        PositionUnavailable,
+        Unauthorized
+    }
+}
