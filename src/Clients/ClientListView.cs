@@ -112,7 +112,7 @@ namespace DraveTo.Forms.Views.Clients
 
         protected Task<bool> IsNetworkAvailable()
         {
-			return Task.Run(() => DependencyService.Get<INativeService.INative>().IsNetworkAvailable());
+			return Task.Run(() => DependencyService.Get<Core.Services.INativeService>().IsNetworkAvailable());
         }
 
         protected async Task<bool> CheckInternet()

@@ -109,10 +109,10 @@ namespace DraveTo.Core.ViewModels
         public async Task<Boolean> SetUser()
         {
             try{
-                    var user =  await ady.GetUserConfig();
-                    var company = await ady.GetCompanyConfig();
+                    var user =  await configurationService.GetUserConfig();
+                    var company = await configurationService.GetCompanyConfig();
                     CompanyName = company.COMPANY_NAME;
-                    if (user.IS_WELVIRIO_USER)
+                    if (user.IS_HOMEWATCH_USER)
                         CompanyLogoImage = "_ic_welviRio_logo.png";
                     else
                         CompanyLogoImage = "_ic_braremex_logo_small.png";

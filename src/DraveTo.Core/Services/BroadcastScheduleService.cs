@@ -14,7 +14,6 @@ using DraveTo.Core.SL;
 
 using DraveTo.Core.Utility;
 
-using DraveTo.Core.API;
 
 
 

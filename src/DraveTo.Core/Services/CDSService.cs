@@ -14,7 +14,6 @@ using DraveTo.Core.SL;
 
 using DraveTo.Core.Utility;
 
-using DraveTo.Core.API;
 
 
 
@@ -41,7 +40,7 @@ namespace DraveTo.Core.Services
 
                 var response = _draveToService.GetCDSClientList(Params);
 
-                return null;
+                return Task.FromResult(cdsclientlist);
             }
             catch (Exception ex)
             {
@@ -56,7 +55,7 @@ namespace DraveTo.Core.Services
         {
 
 
-            return null;
+            return Task.FromResult<List<CDSJobTypeItem>>(null);
         }
     }
 

@@ -167,7 +167,7 @@ namespace DraveTo.Core.Services
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
 
                 if (response.Error.ResponseCode != 1)
-                    return res;
+                    return new TResult { Code = response.Error.ResponseCode, Message = response.Error.Message };
 
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
@@ -858,10 +858,11 @@ namespace DraveTo.Core.Services
                     ret.Message = response.Error.Message;
                 }
 
+                await _db.ExecuteAsync("Delete from BreakTimeInfo where ID=?", Param.ScheduleNo);
                 foreach (var item in response.ListBreakTime)
                 {
                     BL.BusinessEntities.BreakTimeInfo DBbreaktime = await _db.Table<BL.BusinessEntities.BreakTimeInfo>().
-                       Where(x => x.ID == item.ScheduleNo).FirstOrDefaultAsync();
+                       Where(x => x.ID == item.ScheduleNo && x.BREAK_START_TIME == item.BreakStartTime).FirstOrDefaultAsync();
                     if (DBbreaktime == null)
                     {
                         DBbreaktime = new BL.BusinessEntities.BreakTimeInfo();
@@ -1037,7 +1038,7 @@ namespace DraveTo.Core.Services
                    {
                        ClientImageGalary = t.Result.Select(s => new GalleryImage()
                        {
-                           OrgImage = s.ClientImagesByte
+                           OrgImage = s.ClientImagesByte, ClientPhotoDate = s.PhotoTakenDate
                        }).OrderByDescending(i => i.ClientPhotoDate.ConvertDate()).ToList();
                    }
                    return ClientImageGalary;
@@ -1483,7 +1484,7 @@ namespace DraveTo.Core.Services
             {
                 if (list != null)
                 {
-                    var PIlist = await _db.Table<BL.BusinessEntities.AudioRecording>().Where(x =>
+                    var PIlist = await _db.Table<BL.BusinessEntities.PatientIdentifier1>().Where(x =>
                     x.SCHEDULE_ID == scheduleNo).ToListAsync();
                     if (PIlist != null)
                     {
@@ -1553,14 +1554,14 @@ namespace DraveTo.Core.Services
             if (details == null)
             {
                 details = new BL.BusinessEntities.AudioRecording();
-                details.SCHEDULE_ID = audioDetails.SCHEDULE_ID;
+                details.SCHEDULE_ID = scheduleNO;
                 details.AuidoPath = audioDetails.AuidoPath;
                 details.IsSavedToAmazon = audioDetails.IsSavedToAmazon;
                 await _db.InsertAsync(details);
             }
             else
             {
-                details.SCHEDULE_ID = audioDetails.SCHEDULE_ID;
+                details.SCHEDULE_ID = scheduleNO;
                 details.AuidoPath = audioDetails.AuidoPath;
                 details.IsSavedToAmazon = audioDetails.IsSavedToAmazon;
                 await _db.UpdateAsync(details);

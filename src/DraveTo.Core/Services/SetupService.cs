@@ -40,7 +40,7 @@ namespace DraveTo.Core.Services
             DeviceStatus deviceStatus = DeviceStatus.NOT_REGISTERED;
 
             var oldUsers = await Database.GetConnection(cancellationToken).Table<USER>().ToListAsync();
-            if (oldUsers != null & oldUsers.Count > 0)
+            if (oldUsers != null && oldUsers.Count > 0)
             {
                 var olduser = oldUsers[0];
                 //migrate to new user
@@ -115,7 +115,7 @@ namespace DraveTo.Core.Services
                 if (usermaster == null)
                 {
                     isNew = true;
-                    usermaster = new UserAccount();
+                    usermaster = new UserAccount { CaregiveId = careGiverid, ReferenceId = referenceId, ReferenceDb = $"Braremex_{referenceId}_{careGiverid}.sqlite", RegisteredOn = DateTime.UtcNow };
                 }
 
                 usermaster.UserName = response.FullName;
@@ -460,7 +460,7 @@ namespace DraveTo.Core.Services
                 if (usermaster == null)
                 {
                     isNew = true;
-                    usermaster = new UserAccount();
+                    usermaster = new UserAccount { CaregiveId = careGiverid, ReferenceId = referenceId, ReferenceDb = $"Braremex_{referenceId}_{careGiverid}.sqlite", RegisteredOn = DateTime.UtcNow };
                 }
 
                 usermaster.UserName = response.FullName;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using DraveTo.Core.BL.BusinessEntities;
-using DraveTo.Core.Models.BO;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.SL;
@@ -64,6 +63,8 @@ namespace DraveTo.Core.Services
                 user.CaregiveId = userDetails.CaregiverId;
                 user.ReferenceId = userDetails.ReferenceId;
                 user.ReferenceDb = !string.IsNullOrEmpty(userDetails.ReferenceDb) ? userDetails.ReferenceDb : "";
+                user.UserName = userDetails.UserName ?? user.UserName;
+                user.CompanyName = userDetails.Companyname ?? user.CompanyName;
                 if (user.ID == 0)
                 {
                     await _Masterdb.InsertAsync(user);

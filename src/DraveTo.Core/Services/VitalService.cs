@@ -1,9 +1,7 @@
 using DraveTo.Core.BL.BusinessEntities;
 using DraveTo.Core.Infras;
-using DraveTo.Core.Models.BO;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Models.JSON;
-using DraveTo.Core.Resources;
 using DraveTo.Core.SL;
 using DraveTo.Core.Utility;
 using System;
@@ -31,6 +29,7 @@ namespace DraveTo.Core.Services
                 response = await _draveToService.GetVitalSign(param);
                 if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     throw new BrareMexException((int)BrareMexResonseCode.NULLRESPONSE);
+                response.ScheduleNo = param.ScheduleNo;
                 if (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS)
                 {
                     ret.Code = response.Error.ResponseCode;

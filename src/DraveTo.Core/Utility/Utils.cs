@@ -12,17 +12,16 @@ using DraveTo.Core.BL.BusinessEntities;
 using DraveTo.Core.DL;
 using DraveTo.Forms;
 using Environment = System.Environment;
-using DraveTo.Core.BL.BusinessEntities.Schedule;
 
 namespace DraveTo.Core.Utility
 {
-    public class Utils
+    public static class Utils
     {
         public static string ErrorTitle;
         public static string ErrorMessage;
 
         #region Utility Functions
-        public static DateTime ConvertDate(string date)
+        public static DateTime ConvertDate(this string date)
         {
             DateTime ret;
             try
@@ -45,9 +44,9 @@ namespace DraveTo.Core.Utility
             ErrorTitle = "Error";
             bool Display = false;
             bool Write = false;
-            if (exception is AggregateException)
+            if (exception is AggregateException || exception is System.Net.Http.HttpRequestException)
             {
-                if (exception.InnerException is System.Net.WebException || exception.InnerException is System.Net.Sockets.SocketException)
+                if (exception.InnerException is System.Net.WebException || exception.InnerException is System.Net.Sockets.SocketException || exception is System.Net.Http.HttpRequestException)
                 {
                     ErrorTitle = "Network Error";
                     ErrorMessage = "Oops! BrareMex failed to connect to the server. Please check your internet connection and try again";
@@ -76,7 +75,7 @@ namespace DraveTo.Core.Utility
             return Display;
         }
 
-        public static bool WriteException(Exception exception)
+        public static bool WriteException(this Exception exception)
         {
             try
             {

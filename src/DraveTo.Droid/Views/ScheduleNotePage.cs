@@ -1,9 +1,3 @@
-using Android.App;
-using Android.Content.PM;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using DraveTo.Core.Infras;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;

@@ -7,11 +7,9 @@ using Android.Content.PM;
 using DraveTo.Core.Services;
 using DraveTo.Core.Utility;
 using System.IO;
-using DraveTo.Forms.Resources;
 using DraveTo.Core.Models.DataModels;
 using Android.Content;
 using DraveTo.Core.Models.JSON;
-using Android.Hardware.Input;
 using Plugin.CurrentActivity;
 using Android.Graphics;
 

@@ -3,7 +3,6 @@ using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.Views;
-using DraveTo.Core.Clients;
 using DraveTo.Core.Infras;
 using DraveTo.Core.Models.DataModels;
 

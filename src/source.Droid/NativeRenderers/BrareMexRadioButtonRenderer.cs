@@ -8,10 +8,10 @@ using Android.Widget;
 using System.Drawing;
 using Xamarin.Forms.Internals;
 using Plugin.Media;
-using static Android.Print.PrintAttributes;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
+[assembly: ExportRenderer(typeof(BrareMexRadioButton), typeof(BrareMexRadioButtonRenderer))]
 
 namespace DraveTo.Droid.NativeRenderers
 {

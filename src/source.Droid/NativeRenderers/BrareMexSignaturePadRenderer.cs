@@ -18,6 +18,7 @@ using ColorExtensions = Xamarin.Forms.Platform.Android.ColorExtensions;
 using SignatureView = SignaturePad.SignaturePadView;
 using Color = Xamarin.Forms.Color;
 using PointF = System.Drawing.PointF;
+[assembly: ExportRenderer(typeof(BrareMexSignaturePad), typeof(BrareMexSignaturePadRenderer))]
 
 namespace DraveTo.Droid.NativeRenderers
 {

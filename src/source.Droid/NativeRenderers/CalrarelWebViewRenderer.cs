@@ -1,12 +1,11 @@
 using System;
 
 using Android.Webkit;
-using Android.Webkit;
 using DraveTo.Droid.NativeRenderers;
 using DraveTo.Forms.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using static Android.Provider.ContactsContract;
+[assembly: ExportRenderer(typeof(CalrarelWebView), typeof(CalrarelWebViewRenderer))]
 
 namespace DraveTo.Droid.NativeRenderers
 {

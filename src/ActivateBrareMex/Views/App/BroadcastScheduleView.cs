@@ -69,7 +69,7 @@ namespace DraveTo.Views.App
                         swtchinterestTapped.Tapped += Swtchinterest_Clicked;
 
 
-                        var lblClientname = new CalrarelLabel(NamedSize.Micro, "", isMediumWeight: false, isRegularWeight: false, isLightWeight: true, lblAlign: Align.Left)
+                        var lblClientname = new CalrarelLabel(NamedSize.Micro, "", align: Align.Left)
                         {
                             FontSize = 15
                         };
@@ -78,7 +78,7 @@ namespace DraveTo.Views.App
                         lblClientname.LineBreakMode = LineBreakMode.TailTruncation;
 
 
-                        var lblcityname = new CalrarelLabel(NamedSize.Micro, "", isMediumWeight: false, isRegularWeight: false, isLightWeight: true, lblAlign: Align.Left)
+                        var lblcityname = new CalrarelLabel(NamedSize.Micro, "", align: Align.Left)
                         {
                             TextColor = Color.Gray,
                             FontSize = 11
@@ -86,7 +86,7 @@ namespace DraveTo.Views.App
                         lblcityname.SetBinding(Label.TextProperty, (BroadcastSchedule vm) => vm.ClientCityFormat);
                         lblcityname.HorizontalOptions = LayoutOptions.Start;
 
-                        var lblActivityType = new CalrarelLabel(NamedSize.Micro, "", isMediumWeight: false, isRegularWeight: false, isLightWeight: true,lblAlign: Align.Left) {
+                        var lblActivityType = new CalrarelLabel(NamedSize.Micro, "", align: Align.Left) {
                             TextColor = Color.Gray,
                             FontSize = 11
                         };
@@ -94,7 +94,7 @@ namespace DraveTo.Views.App
                         lblActivityType.HorizontalOptions = LayoutOptions.Start;
 
 
-                        var lblscheduleDate = new CalrarelLabel(NamedSize.Micro, "", isMediumWeight: false, isRegularWeight: false, isLightWeight: true, lblAlign: Align.Left) {
+                        var lblscheduleDate = new CalrarelLabel(NamedSize.Micro, "", align: Align.Left) {
                             TextColor = Color.Gray,
                             FontSize = 11
                         };
@@ -102,7 +102,7 @@ namespace DraveTo.Views.App
                         lblscheduleDate.HorizontalOptions = LayoutOptions.End;
 
 
-                        var lblstart = new CalrarelLabel(NamedSize.Micro, "", isMediumWeight: false, isRegularWeight: false, isLightWeight: true, lblAlign: Align.Left)
+                        var lblstart = new CalrarelLabel(NamedSize.Micro, "", align: Align.Left)
                         {
                             TextColor = Color.Gray,
                             FontSize = 11
@@ -111,7 +111,7 @@ namespace DraveTo.Views.App
                         lblstart.VerticalOptions = LayoutOptions.Start;
                         lblstart.HorizontalOptions = LayoutOptions.Start;
 
-                        var lblend = new CalrarelLabel(NamedSize.Micro, "", isMediumWeight: false, isRegularWeight: false, isLightWeight: true, lblAlign: Align.Left)
+                        var lblend = new CalrarelLabel(NamedSize.Micro, "", align: Align.Left)
                         {
                             TextColor = Color.Gray,
                             FontSize = 11

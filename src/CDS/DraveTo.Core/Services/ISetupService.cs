@@ -1,5 +1,3 @@
-using DraveTo.Core.BL.Service;
-using DraveTo.Core.BL.ServicesImpl;
 using DraveTo.Core.Infras;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Models.JSON;

@@ -5,7 +5,6 @@ using DraveTo.Core.Utility;
 using System;
 using System.Threading.Tasks;
 using Autofac;
-using DraveTo.Core.Infrastructure;
 using System.Threading;
 
 using DraveTo.Forms;
@@ -93,7 +92,7 @@ namespace DraveTo.Core.Services
             }
 
             Settings.Current.SESSION_TIMEOUT_LIMIT = c.SESSION_TIMEOUT_LIMIT;
-            Settings.Current.LAST_INTERACTION_TIME = DateTime.Now;
+            Settings.Current.LAST_INTERACTION_TIME = DateTime.UtcNow;
 
             if (!Settings.Current.IS_CLIENT_CENTRIC())
             {

@@ -1,6 +1,5 @@
 using DraveTo.Core.BL.BusinessEntities;
 using DraveTo.Core.DL;
-using DraveTo.Core.Infrastructure;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Utility;
 using SQLite;

@@ -2,7 +2,7 @@ using DraveTo.Core.ViewModels;
 
 namespace DraveTo.NativeServices
 {
-    interface IAudioService
+    public interface IAudioService
     {
         AudioValue startRecording();
         void stopRecording();

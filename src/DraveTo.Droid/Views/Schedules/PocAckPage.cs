@@ -90,7 +90,7 @@ namespace DraveTo.Views.Schedules
                 // wire up the IsChecked and Text properties
                 _chkAgree.SetBinding(BrareMexCheckBox.IsCheckedProperty, "IsPocAckChecked", BindingMode.TwoWay);
                 _chkAgree.SetBinding(IsVisibleProperty, new Binding("Isvisiblechk", BindingMode.TwoWay));
-                _chkAgree.SetBinding(Button.TextProperty, new Binding("Ack_Msg", BindingMode.TwoWay));
+                _chkAgree.SetBinding(BrareMexCheckBox.TextProperty, new Binding("Ack_Msg", BindingMode.TwoWay));
 
 
                 CalrarelLabel pocAck = new CalrarelLabel(NamedSize.Small, "POC Acknowledged");

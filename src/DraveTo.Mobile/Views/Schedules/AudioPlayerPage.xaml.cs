@@ -59,9 +59,7 @@ namespace DraveTo.Views.Schedules
                 var audioCommandLabel = new CalrarelLabel(
                     NamedSize.Small,
                     "",
-                    isTitle: false,
                     isBold: false,
-                    isFixedSize: true,
                     align: Align.Left)
                 {
                     LineBreakMode = LineBreakMode.WordWrap,

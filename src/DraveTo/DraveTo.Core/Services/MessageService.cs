@@ -107,7 +107,7 @@ namespace DraveTo.Core.Services
                                 MSG_ADDED_ON = item.MessageAddedOn,
                                 MSG_ADDED_BY = item.MessageAddedBy,
                                 MESSAGE_TYPE = item.MessageType,
-                                IS_READ = item.MessageAckStatus,
+                                IS_READ = item.IsMessageRead, ACK_STATUS = item.MessageAckStatus,
                                 MSG_EXPIRES_ON = item.MessageExpiresOn
                             };
                             await _db.InsertAsync(DBMessage);
@@ -121,7 +121,7 @@ namespace DraveTo.Core.Services
                             DBMessage.MSG_ADDED_ON = item.MessageAddedOn;
                             DBMessage.MSG_ADDED_BY = item.MessageAddedBy;
                             DBMessage.MESSAGE_TYPE = item.MessageType;
-                            DBMessage.IS_READ = item.MessageAckStatus;
+                            DBMessage.IS_READ = item.IsMessageRead; DBMessage.ACK_STATUS = item.MessageAckStatus;
                             DBMessage.MSG_EXPIRES_ON = item.MessageExpiresOn;
                             await _db.UpdateAsync(DBMessage);
                         }

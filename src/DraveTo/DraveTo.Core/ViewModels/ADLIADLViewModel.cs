@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DraveTo.Core.ExceptionService;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Services;

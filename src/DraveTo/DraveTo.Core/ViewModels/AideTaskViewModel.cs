@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DraveTo.Core.ExceptionService;
 using DraveTo.Core.Models.DataModels;
 using System.Threading.Tasks;
 using DraveTo.Core.Services;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using DraveTo.Core.Models.DataModels;
-using DraveTo.Core.Models.DBModels;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Services;
 using DraveTo.Core.Utility;

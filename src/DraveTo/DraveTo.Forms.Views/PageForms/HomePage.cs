@@ -3,7 +3,6 @@ using DraveTo.Core.Infras;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
-using DraveTo.Forms.Infras;
 using DraveTo.Core.Utility;
 using Xamarin.Forms;
 using DraveTo.Forms.Views.Message;

@@ -104,7 +104,7 @@ namespace DraveTo.Forms.Views.Helps
                 var item = (HelpPageItem)e.Item;
                 if (item != null && !string.IsNullOrWhiteSpace(item.Name))
                 {
-                    await PushAsync(new HelpDisplayPage(item.NavigateTO), animate: false);
+                    await PushAsync(new HelpDisplayPage(item.NavigateTO), isAnimated: false);
                 }
             }
             catch (System.Exception ex) { ProcessExceptionMessage("Settings", "item click", ex); }

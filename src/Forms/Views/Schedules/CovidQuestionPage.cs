@@ -9,11 +9,7 @@ using DraveTo.Core.Models.DataModels;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.Views.Schedules;
-using DraveTo.Forms.Views.Timer;
 using DraveTo.Core.Models.JSON;
-using DraveTo.Forms.Views.TimeClock;
-using DraveTo.Core.Enums;
-using DraveTo.Core.Helpers;
 
 namespace DraveTo.Views.Schedules
 {

@@ -8,8 +8,6 @@ using Color = Xamarin.Forms.Color;
 using Xamarin.Forms.Internals;
 using DraveTo.Forms.Views.Schedules;
 using DraveTo.Core.Models.DataModels;
-using DraveTo.Core.Enums;
-using DraveTo.Forms.Views.TimeClock;
 
 namespace DraveTo.Views.Schedules
 {
@@ -68,7 +66,7 @@ namespace DraveTo.Views.Schedules
                 JobTypeList.ItemTapped += JobTypeList_ItemTapped;
                 if (Device.OS.Equals(TargetPlatform.WinPhone))
                 {
-                    JobTypeList.GroupShortNameBinding =new Xamarin.Forms.Binding(path: nameof(JObTypeItem.HeaderShort));
+                    JobTypeList.GroupShortNameBinding =new Xamarin.Forms.Binding(path: nameof(JObTypeItem.HeaderName));
                 }
                 var stkinnerLayout = new CalrarelVerticalStackContent(lblMsgContentData, JobTypeList);
                 stkinnerLayout.VerticalOptions = LayoutOptions.Fill;

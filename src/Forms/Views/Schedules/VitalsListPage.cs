@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.ListCells;
-using DraveTo.Forms.Views.ConfigurableFormPage;
 
 using System.Collections.Generic;
 using System.Linq;
@@ -187,7 +186,7 @@ namespace DraveTo.Forms.Views.Schedules
                     Spacing = 0,
                     BackgroundColor = Color.FromHex("#F5F5F5")
                 };
-                Stack.Add(lstcontent);
+                Stack.Children.Add(lstcontent);
 
                 Content = Stack;
             }

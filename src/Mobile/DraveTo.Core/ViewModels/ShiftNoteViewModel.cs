@@ -1,5 +1,4 @@
 using DraveTo.Core.BL.BusinessEntities;
-using DraveTo.Core.Local;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Services;

@@ -1,5 +1,4 @@
 using DraveTo.Core.Infras;
-using DraveTo.Core.Local;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Services;
@@ -17,10 +16,10 @@ namespace DraveTo.Core.ViewModels
         private readonly IVitalService _VitalService;
         private readonly IDraveToService draveToService;
         List<VitalsItems> Vitallist = null;
-        public VitalsViewModel(IVitalService vitalService, INativeService nativeService, IConfigurationService configurationService, ILogService logServie) : base(nativeService, logServie, configurationService)
+        public VitalsViewModel(IVitalService vitalService, IDraveToService draveToService, INativeService nativeService, IConfigurationService configurationService, ILogService logServie) : base(nativeService, logServie, configurationService)
         {
             _VitalService = vitalService;
-            draveToService = draveToService;
+            this.draveToService = draveToService;
         }
         public int Scheduleid { get; set; }
         public int ClientId { get; set; }

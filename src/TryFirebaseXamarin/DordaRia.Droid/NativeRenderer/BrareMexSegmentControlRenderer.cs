@@ -5,6 +5,7 @@ using Xamarin.Forms.Platform.Android;
 using Android.Views;
 using DraveTo.Droid;
 using DraveTo.Forms.CustomControls;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BrareMexSegmentControl), typeof(DordaRia.Droid.NativeRenderer.BrareMexSegmentControlRenderer))]
 namespace DordaRia.Droid.NativeRenderer
 {
     internal class BrareMexSegmentControlRenderer : ViewRenderer<BrareMexSegmentControl, RadioGroup>

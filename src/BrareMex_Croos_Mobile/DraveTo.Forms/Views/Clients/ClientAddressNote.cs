@@ -4,7 +4,6 @@ using DraveTo.Forms.CustomControls;
 using DraveTo.Core.Infras;
 using DraveTo.Forms.Helpers;
 using DraveTo.Core.Utility;
-using DraveTo.Forms.Extensions;
 
 namespace DraveTo.Views.Clients
 {
@@ -35,13 +34,13 @@ namespace DraveTo.Views.Clients
             {
                 CalrarelLabel lblAddressType = new CalrarelLabel(NamedSize.Small, "Address Type- ");
                 lblAddressType.VerticalOptions = LayoutOptions.CenterAndExpand;
-                CalrarelLabel txtAddressType = new CalrarelLabel(NamedSize.Small, "ADDRESS_TYPE", isBoldText: true) { TextColor = Color.FromHex("#3A75B5") };
+                CalrarelLabel txtAddressType = new CalrarelLabel(NamedSize.Small, "ADDRESS_TYPE", isProperty: true, isBold: true) { TextColor = Color.FromHex("#3A75B5") };
                 txtAddressType.VerticalOptions = LayoutOptions.CenterAndExpand;
                 var AddressTypeConainer = new CalrarelHorizontalStackContent(lblAddressType, txtAddressType) { VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.StartAndExpand, Spacing = 0 };
                 CalrarelLabel lblNotes = new CalrarelLabel(NamedSize.Small, "NOTES");
                 lblNotes.TextColor = Color.Gray;
                 lblNotes.VerticalOptions = LayoutOptions.CenterAndExpand;
-                CalrarelLabel txtNotes = new CalrarelLabel(NamedSize.Small, "NOTES", isBoldText: true) { FontSize = 15 };
+                CalrarelLabel txtNotes = new CalrarelLabel(NamedSize.Small, "NOTES", isProperty: true, isBold: true) { FontSize = 15 };
                 txtNotes.LineBreakMode = LineBreakMode.WordWrap;
                 var NotesHeader = new CalrarelHorizontalStackContent(lblNotes) { VerticalOptions = LayoutOptions.StartAndExpand, BackgroundColor = Color.FromHex("#F5F5F5") };
                 var NotesContent = new CalrarelScrollView(new CalrarelVerticalStackContent(txtNotes) { VerticalOptions = LayoutOptions.Start });

@@ -2,14 +2,10 @@ using System;
 using Xamarin.Forms;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Core.ViewModels;
-using DraveTo.Forms.Utility.Responses;
 using DraveTo.Core.Models;
 using DraveTo.Core.Utility;
-using DraveTo.Forms.Utility.Services;
 using DraveTo.Forms.Helpers;
 using DraveTo.Core.Infras;
-using DraveTo.Forms.Extensions;
-using DraveTo.Forms.CustomControls.CustomLocateMap;
 using System.Net.Http;
 
 namespace DraveTo.Views.Clients

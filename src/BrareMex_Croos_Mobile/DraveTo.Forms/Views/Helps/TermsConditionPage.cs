@@ -1,12 +1,9 @@
 using System;
 using Xamarin.Forms;
 using DraveTo.Forms.CustomControls;
-using DraveTo.Forms.Utility.Services;
 using System.Net.Http;
 using Newtonsoft.Json;
 using DraveTo.Core.Infras;
-using DraveTo.Forms.Utility.Responses.SystemDomain;
-using DraveTo.Core.Models.Base;
 using DraveTo.Core.Utility;
 
 namespace DraveTo.Views.Helps
@@ -28,7 +25,7 @@ namespace DraveTo.Views.Helps
                 lblText.LineBreakMode = LineBreakMode.WordWrap;
                 Button btnClose = new CalrarelButtonFixedWidth("Close", 200);
                 btnClose.VerticalOptions =  LayoutOptions.EndAndExpand;
-                Content = new CalrarelVerticalStackContent(top, new CalrarelSeparator(StackOrientation.Horizontal, isVisible: false), lblText, btnClose);
+                Content = new CalrarelVerticalStackContent(top, new CalrarelSeparator(StackOrientation.Horizontal, IsDark: false), lblText, btnClose);
                 btnClose.Clicked += async (s, e) =>
                 {
                     await Navigation.PopModalAsync();

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(DraveTo.Forms.CustomControls.BrareMexCheckBox), typeof(DraveTo.Droid.NativeRenderers.BrareMexCheckBoxRenderer))]
+
 namespace DraveTo.Droid.NativeRenderers
 {
     using System;

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(DraveTo.Forms.CustomControls.CalrarelEditor), typeof(DraveTo.Droid.NativeRenderers.BrareMexEntryRender))]
+
 namespace DraveTo.Droid.NativeRenderers
 {
     using System.ComponentModel;

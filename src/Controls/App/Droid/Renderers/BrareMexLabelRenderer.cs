@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(DraveTo.Forms.CustomControls.BrareMexLabel), typeof(DraveTo.Droid.NativeRenderers.BrareMexLabelRenderer))]
+
 namespace DraveTo.Droid.NativeRenderers
 {
     using System;

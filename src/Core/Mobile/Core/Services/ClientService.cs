@@ -49,7 +49,7 @@ namespace DraveTo.Core.Services
                     }
                 }
 
-                if (response.Clients.Count > 0 && response.Clients != null)
+                if (response.Clients != null && response.Clients.Count > 0)
                 {
                     BL.BusinessEntities.ClientsInfo client = await _db.Table<BL.BusinessEntities.ClientsInfo>().FirstOrDefaultAsync();
                     if (client != null)

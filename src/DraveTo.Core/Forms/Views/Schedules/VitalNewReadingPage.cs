@@ -340,7 +340,7 @@ namespace DraveTo.Forms.Views.Schedules
                     case VITAL_MENUITEM.WEIGHT:
                         weightLayout.IsVisible = true;
                         break;
-                    case VITAL_MENUITEM.OSB:
+                    case VITAL_MENUITEM.PULSE_OXIMETRY:
                         o2SatLayout.IsVisible = true;
                         break;
                 }

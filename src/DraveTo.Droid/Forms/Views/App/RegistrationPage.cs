@@ -1,13 +1,10 @@
 using System;
 using DraveTo.Core.Infras;
 using DraveTo.Core.Models.DataModels;
-using DraveTo.Core.Utils;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
-using DraveTo.Forms.Views.Need_to_Work_Pages;
-using DraveTo.Resources;
 using DraveTo.Views;
 using DraveTo.Views.Helps;
 using Xamarin.Forms;

@@ -1,9 +1,6 @@
 using System;
-using DraveTo.Core.Utili.Interfaces;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;
-using DraveTo.Forms.Views.Need_to_Work_Pages;
-using DraveTo.Resources;
 using Xamarin.Forms;
 
 namespace DraveTo.Forms.Views.App

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using DraveTo.Core.Infras;
-using DraveTo.Core.Utili.Interfaces;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;

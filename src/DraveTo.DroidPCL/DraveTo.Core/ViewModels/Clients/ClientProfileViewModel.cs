@@ -137,7 +137,7 @@ namespace DraveTo.Core.ViewModels
             {
                 CancellationToken cancellationToken = new CancellationToken();
                 ClientProfile = await _clientservice.GetClientProfileAsync(CLIENT_NO, cancellationToken);
-                CompanyConfig = await ConfigurationService.GetCompanyConfig();
+                CompanyConfig = await configurationService.GetCompanyConfig();
                 OnPropertyChanged("ClientProfile");
                 OnPropertyChanged("HasAdditionalAdres");
                 OnPropertyChanged("HasAdresNotes");

@@ -6,8 +6,6 @@ using DraveTo.Core.Models.DataModels;
 using System.Runtime.CompilerServices;
 using DraveTo.Core.Models.JSON;
 using System.Linq;
-using DraveTo.Core.Enum;
-using DraveTo.Core.Utiliteis;
 using DraveTo.Core.Utility;
 
 namespace DraveTo.Core.ViewModels

@@ -1,13 +1,11 @@
 using System;
 using System.Threading.Tasks;
-using DraveTo.Core.Enums;
 using DraveTo.Core.Infras;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
-using DraveTo.Forms.Views.Dashboard;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -166,7 +164,7 @@ namespace DraveTo.Forms.Views.Schedules
                         HorizontalOptions = LayoutOptions.End,
                         TextColor=BrareMexColor.ThemeDarkColor.ToFormsColor()
                     };
-                    btnres.SetBinding<AideTaskItem>(CalrarelButtonNormal.IsVisibleProperty, vm => vm.IS_RES_ENABLE);
+                    btnres.SetBinding<AideTaskItem>(VisualElement.IsVisibleProperty, vm => vm.IS_RES_ENABLE);
                     btnres.Clicked += btnreason_Clicked;
                     btnres.HeightRequest = 40;
                     btnres.WidthRequest = 100;
@@ -229,7 +227,7 @@ namespace DraveTo.Forms.Views.Schedules
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     VerticalOptions = LayoutOptions.End
                 };
-                btnsave.SetBinding<AideTaskViewModel>(CalrarelButtonNormal.IsVisibleProperty, vm => vm.IsTaskEmpty, BindingMode.OneWay, new NotConverter());
+                btnsave.SetBinding<AideTaskViewModel>(VisualElement.IsVisibleProperty, vm => vm.IsTaskEmpty, BindingMode.OneWay, new NotConverter());
                 btnsave.Clicked += btnSave_Clicked;
 
                 CalrarelButtonFixedWidth btncancel = new CalrarelButtonFixedWidth("Cancel",200)

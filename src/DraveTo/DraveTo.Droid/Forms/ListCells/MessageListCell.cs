@@ -36,14 +36,14 @@ namespace DraveTo.Forms.ListCells
                     Aspect = Aspect.AspectFit
                 };
                 readStateImage.SetBinding(Image.SourceProperty, new Binding("IS_READ_ICON_VISIBLE", BindingMode.OneWay, new MessageImageConverter()));
-                var addedBy = new CalrarelLabel()
+                var addedBy = new CalrarelLabel(NamedSize.Small)
                 {
                     FontSize = 15,
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                 };
                 addedBy.SetBinding(Label.TextProperty, new Binding("MESSAGE_ADDED_BY"));
 
-                var addedDate = new CalrarelLabel()
+                var addedDate = new CalrarelLabel(NamedSize.Small)
                 {
                     TextColor = Color.Gray,
                     FontSize = 11,
@@ -66,7 +66,7 @@ namespace DraveTo.Forms.ListCells
                 };
                 messageTitle.SetBinding(Label.TextProperty, new Binding("MESSAGE_TITLE"));
 
-                var messageContents = new CalrarelLabel()
+                var messageContents = new CalrarelLabel(NamedSize.Small)
                 {
                     FontSize = 11,
                     TextColor = Color.Gray,

@@ -1,4 +1,3 @@
-using DraveTo.Core.Models.BusinessObjects;
 
 namespace DraveTo.Core.Models.JSON
 {

@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using DraveTo.Core.Models.BusinessObjects;
 
 namespace DraveTo.Core.Models.JSON
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using DraveTo.Core.Models.BusinessObjects;
-using DraveTo.Core.Common;
-using DraveTo.Core.Resources;
 
 namespace DraveTo.Core.Models.JSON
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 
-using DraveTo.Core.Models.AppDataModels;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;

@@ -1,16 +1,12 @@
 #region
 
 using DraveTo.Core.BL.BusinessEntities;
-using DraveTo.Core.BL.Services;
 using DraveTo.Core.Infras;
-using DraveTo.Core.Managers;
-using DraveTo.Core.Models.BusinessEntities;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Services;
 using DraveTo.Core.Utility;
 using DraveTo.Forms.ListCells;
-using DraveTo.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -296,7 +292,7 @@ namespace DraveTo.Core.ViewModels
                 }
 
                 var result = await _scheduleService.GetScheduleDetailsInfoAsync(par);
-                CompanyConfig = await ady.GetCompanyConfig();
+                CompanyConfig = await configurationService.GetCompanyConfig();
                 await GetScheduleDetails();
                 GetNotify();
                 await Task.Delay(500);

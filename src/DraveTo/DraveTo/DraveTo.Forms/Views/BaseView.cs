@@ -80,7 +80,7 @@ namespace DraveTo.Forms.Views
         {
             return Task.Run(() =>
             {
-                var network = DependencyService.Get<INativeService.INative>().IsNetworkAvailable();
+                var network = DependencyService.Get<Core.Services.INativeService>().IsNetworkAvailable();
 
                 return network;
             });

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DraveTo.Core.Infras;
-using DraveTo.Core.Interfaces.Helps;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;

@@ -1,9 +1,7 @@
 using System;
-using DraveTo.Core.Interfaces.Message;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
-using DraveTo.Forms.Controls;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.Views;

@@ -11,7 +11,7 @@ namespace DraveTo.Forms.ListCells
         private bool _IsMandatoryTaskDone;
         public MenuItems()
         {
-            schedulemenuitems = ScheduleMenuItem.Undefined;
+            schedulemenuitems = ScheduleMenuItem.NONE;
         }
 
         public string Name { get; set; }

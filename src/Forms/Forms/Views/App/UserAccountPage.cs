@@ -6,7 +6,6 @@ using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.ListCells;
 using Xamarin.Forms;
-using DraveTo.Forms.LocalDb;
 
 namespace DraveTo.Forms.Views.App
 {

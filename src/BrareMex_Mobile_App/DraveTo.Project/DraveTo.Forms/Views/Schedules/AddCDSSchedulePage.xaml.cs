@@ -1,13 +1,9 @@
-using DraveTo.API.JSON;
 using DraveTo.Core.Infras;
-using DraveTo.Core.Interfaces;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.ViewModels;
-using DraveTo.Forms.Controls;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.Views;
-using DraveTo.Forms.Views.Customers;
 using DraveTo.Forms.Views.Schedules;
 using Newtonsoft.Json;
 using System;
@@ -114,7 +110,7 @@ namespace DraveTo.Views.Schedules
             try
             {
                 var lblStartDate = new CalrarelLabel(NamedSize.Small, "Start Date:") { WidthRequest = 80, HorizontalTextAlignment = TextAlignment.End, HorizontalOptions = LayoutOptions.Start };
-                pkrstartDate = new CalrarelDatePicker("START_DATE", minimumDate: null, maximumDate: null)
+                pkrstartDate = new CalrarelDatePicker("START_DATE", minDate: null, MaxDate: null)
                 {
                     DisplayValue = DateTime.Now.Date.ToStringFormat2("M/d/yyyy"),
                     IsEnabled = false,

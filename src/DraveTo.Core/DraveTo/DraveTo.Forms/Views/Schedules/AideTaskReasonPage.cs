@@ -5,9 +5,6 @@ using DraveTo.Forms.CustomControls;
 using DraveTo.Core.ViewModels;
 using static DraveTo.Core.Utility.Settings;
 using DraveTo.Core.Infras;
-using DraveTo.Forms.HelperClass;
-using DraveTo.Core.HelperClass;
-using DraveTo.Forms.Views.Pages;
 namespace DraveTo.Forms.Views.Schedules
 {
     public class AideTaskReasonPage : BaseView

@@ -6,7 +6,6 @@ using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.Services;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
-using DraveTo.Core.Views;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.ListCells;
@@ -127,7 +126,7 @@ namespace DraveTo.Forms.Views.Schedules
             try
             {
 
-                CalrarelLabel day = new CalrarelLabel(size: NamedSize.Large, label: "")
+                CalrarelLabel day = new CalrarelLabel(nameSize: NamedSize.Large, textProp: "")
                 {
                     VerticalOptions = LayoutOptions.Center,
                     FontSize= 22,
@@ -144,7 +143,7 @@ namespace DraveTo.Forms.Views.Schedules
                                         );
 
 
-                CalrarelLabel _month = new CalrarelLabel(size: NamedSize.Small, label: "")
+                CalrarelLabel _month = new CalrarelLabel(nameSize: NamedSize.Small, textProp: "")
                 {
                     VerticalOptions = LayoutOptions.Center,
                     FontSize = 14,
@@ -158,7 +157,7 @@ namespace DraveTo.Forms.Views.Schedules
                                         source: this.ViewModel)
                 );
 
-                CalrarelLabel _year = new CalrarelLabel(size: NamedSize.Small, label: "")
+                CalrarelLabel _year = new CalrarelLabel(nameSize: NamedSize.Small, textProp: "")
                 {
                     VerticalOptions = LayoutOptions.Center,
                     FontSize = 8,
@@ -209,7 +208,7 @@ namespace DraveTo.Forms.Views.Schedules
                 ind.BackgroundColor = Color.Default;
 
 
-                CalrarelLabel lblProcessing = new CalrarelLabel(size: NamedSize.Small, label: "", bold: false, italic: false, treatAsEmojis: false, alignment: Align.Left);
+                CalrarelLabel lblProcessing = new CalrarelLabel(nameSize: NamedSize.Small, textProp: "", isBold: false, align: Align.Left);
                 lblProcessing.SetBinding(VisualElement.IsVisibleProperty,
                                     new Binding(path: "IsBusy",
                                                 mode: BindingMode.OneWay,
@@ -225,13 +224,13 @@ namespace DraveTo.Forms.Views.Schedules
                 lblProcessing.TextColor = BrareMexColor.ThemeBlue.ToFormsColor();
 
 
-                CalrarelLabel lblclientName = new CalrarelLabel(size: NamedSize.Small, label: "ScheduleDetails.CLIENT_NAME", bold: true, italic: false, treatAsEmojis: true, alignment: Align.Left)
+                CalrarelLabel lblclientName = new CalrarelLabel(nameSize: NamedSize.Small, textProp: "ScheduleDetails.CLIENT_NAME", isProperty: true, isBold: true, align: Align.Left)
                 {
                     LineBreakMode = LineBreakMode.WordWrap
                 };
                 lblclientName.VerticalOptions = LayoutOptions.StartAndExpand;
 
-                CalrarelLabel lblTask = new CalrarelLabel(size: NamedSize.Micro, label: "ScheduleDetails.JOB_TYPE", bold: true, italic: false, treatAsEmojis: true, alignment: Align.Left)
+                CalrarelLabel lblTask = new CalrarelLabel(nameSize: NamedSize.Micro, textProp: "ScheduleDetails.JOB_TYPE", isProperty: true, isBold: true, align: Align.Left)
                 {
                     LineBreakMode = LineBreakMode.TailTruncation,
                     FontFamily = "sans-serif-light",
@@ -239,7 +238,7 @@ namespace DraveTo.Forms.Views.Schedules
                 };
                 lblTask.VerticalOptions = LayoutOptions.StartAndExpand;
 
-                CalrarelLabel lblPlannedTime = new CalrarelLabel(size: NamedSize.Micro, label: "ScheduleDetails.PLANNED_TIME", bold: true, italic: false, treatAsEmojis: true, alignment: Align.Left)
+                CalrarelLabel lblPlannedTime = new CalrarelLabel(nameSize: NamedSize.Micro, textProp: "ScheduleDetails.PLANNED_TIME", isProperty: true, isBold: true, align: Align.Left)
                 {
                     TextColor = Color.Gray,
                     FontFamily = "sans-serif-light",
@@ -247,7 +246,7 @@ namespace DraveTo.Forms.Views.Schedules
                 };
                 lblPlannedTime.VerticalOptions = LayoutOptions.StartAndExpand;
 
-                CalrarelLabel lblScheduleStatus = new CalrarelLabel(size: NamedSize.Micro, label: "ScheduleDetails.SCHEDULE_STATUS_TXT", bold: true, italic: false, treatAsEmojis: true, alignment: Align.Left)
+                CalrarelLabel lblScheduleStatus = new CalrarelLabel(nameSize: NamedSize.Micro, textProp: "ScheduleDetails.SCHEDULE_STATUS_TXT", isProperty: true, isBold: true, align: Align.Left)
                 {
                     TextColor = Color.Gray,
                     FontFamily = "sans-serif-light",
@@ -343,18 +342,16 @@ namespace DraveTo.Forms.Views.Schedules
 
                 #region Checkin
 
-                CalrarelLabel lblcheckin = new CalrarelLabel(size: NamedSize.Small, label: "CHECK-IN", bold: false, italic: false, treatAsEmojis: true, alignment: Align.Left)
+                CalrarelLabel lblcheckin = new CalrarelLabel(nameSize: NamedSize.Small, textProp: "CHECK-IN", isBold: false, align: Align.Left)
                 {
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 10
                 };
 
-                CalrarelLabel lblCheckinTime = new CalrarelLabel(size: NamedSize.Small,
-                                                            label: "ScheduleDetails.CHECKIN_TIME",
-                                                            bold: true,
-                                                            italic: true,
-                                                            treatAsEmojis: false,
-                                                            alignment: Align.Left
+                CalrarelLabel lblCheckinTime = new CalrarelLabel(nameSize: NamedSize.Small,
+                                                            textProp: "ScheduleDetails.CHECKIN_TIME", isProperty: true,
+                                                            isBold: true,
+                                                            align: Align.Left
                                                             )
                 {
                     FontSize = 20,
@@ -486,7 +483,7 @@ namespace DraveTo.Forms.Views.Schedules
                 #region Checkout
 
 
-                CalrarelLabel lblcheckout = new CalrarelLabel(size: NamedSize.Small, label: "CHECK-OUT", bold: false, italic: false, treatAsEmojis: true, alignment: Align.Left)
+                CalrarelLabel lblcheckout = new CalrarelLabel(nameSize: NamedSize.Small, textProp: "CHECK-OUT", isBold: false, align: Align.Left)
                 {
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 10
@@ -509,12 +506,10 @@ namespace DraveTo.Forms.Views.Schedules
                                         );
 
 
-                CalrarelLabel lblcheckoutTime = new CalrarelLabel(size: NamedSize.Small,
-                                                            label: "ScheduleDetails.CHECKOUT_TIME",
-                                                            bold: true,
-                                                            italic: true,
-                                                            treatAsEmojis: false,
-                                                            alignment: Align.Left
+                CalrarelLabel lblcheckoutTime = new CalrarelLabel(nameSize: NamedSize.Small,
+                                                            textProp: "ScheduleDetails.CHECKOUT_TIME", isProperty: true,
+                                                            isBold: true,
+                                                            align: Align.Left
                                                             )
                 {
                     FontSize = 20,
@@ -1171,7 +1166,7 @@ namespace DraveTo.Forms.Views.Schedules
                     {
                         _Ctoken = new CancellationTokenSource();
                         
-                            await geolocator.GetPositionAsync(timeout: 60000, cancelToken: _Ctoken.Token).ContinueWith((t) =>
+                            await geolocator.GetPositionAsync(60000, _Ctoken.Token).ContinueWith((t) =>
                             {
                                 if (t.Status == TaskStatus.RanToCompletion)
                                 {
@@ -1246,7 +1241,7 @@ namespace DraveTo.Forms.Views.Schedules
                             await geolocator.StartListeningAsync(1, 1);
                     }
                     _Ctoken = new CancellationTokenSource();
-                    await geolocator.GetPositionAsync(timeout: 60000, cancelToken: _Ctoken.Token).ContinueWith((t) =>
+                    await geolocator.GetPositionAsync(60000, _Ctoken.Token).ContinueWith((t) =>
                     {
                         if (t.Status == TaskStatus.RanToCompletion)
                         {

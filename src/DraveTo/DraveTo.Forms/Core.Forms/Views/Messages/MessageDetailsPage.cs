@@ -1,6 +1,6 @@
 using System;
 using FluentValidation;
-using DraveTo.Core;
+using DraveTo.Core.Infras;
 using DraveTo.Core.Services;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.Views;

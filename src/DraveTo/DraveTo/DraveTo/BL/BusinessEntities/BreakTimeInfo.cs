@@ -3,7 +3,8 @@ namespace DraveTo.Core.BL.BusinessEntities
 {
     public class BreakTimeInfo : IBusinessEntity 
     {
-        [PrimaryKey]
+        [PrimaryKey, AutoIncrement]
+        public int BREAK_NO { get; set; }
         public int ID { get; set; }
         [MaxLength(50)]
         public string BREAK_START_TIME { get; set; }

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using DraveTo.Core.Infras;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.ViewModels;
-using DraveTo.Core.Views.Clients;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.ListCells;

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using IContainer = Autofac.IContainer;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.Helpers;
-using DraveTo.Forms.ViewModels;
 using System.Threading.Tasks;
 using Syncfusion.SfSchedule.XForms;
 using DraveTo.Core.Utility;

@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using DraveTo.Core.Models.Items;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DraveTo.Core;
@@ -81,20 +80,20 @@ namespace DraveTo.Forms.Views.Clients
 
                 };
 
-                var labelname = new CalrarelLabel(NamedSize.Small, alignment: Align.Left)
+                var labelname = new CalrarelLabel(NamedSize.Small, align: Align.Left)
                 {
                     TextColor = Color.FromHex("#3A75B5")
                 };
                 labelname.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("ClientProfile.CLIENT_NAME"));
                 labelname.LineBreakMode = LineBreakMode.TailTruncation;
 
-                var labelgender = new CalrarelLabel(NamedSize.Micro, alignment: Align.Left)
+                var labelgender = new CalrarelLabel(NamedSize.Micro, align: Align.Left)
                 {
                     TextColor = Color.Gray,
                 };
                 labelgender.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("ClientProfile.GENDER_NAME"));
 
-                var labelage = new CalrarelLabel(NamedSize.Micro, $" ", alignment: Align.Left)
+                var labelage = new CalrarelLabel(NamedSize.Micro, $" ", align: Align.Left)
                 {
                     TextColor = Color.Gray,
                 };
@@ -295,7 +294,7 @@ namespace DraveTo.Forms.Views.Clients
         }
         public static double textViewDidChange(string text)
         {
-            var notetext = new CalrarelLabel(NamedSize.Medium, text: text, alignment: Align.Left)
+            var notetext = new CalrarelLabel(NamedSize.Medium, textProp: text, align: Align.Left)
             {
                 TextColor = Color.Gray,
                 FontSize = 11

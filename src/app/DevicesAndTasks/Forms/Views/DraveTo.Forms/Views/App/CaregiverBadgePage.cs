@@ -1,7 +1,6 @@
 using System;
 using DraveTo.Core.Infras;
 using DraveTo.Core.Models.DataModels;
-using DraveTo.Core.Models.Items;
 using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;

@@ -5,7 +5,6 @@ using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Core.Models.JSON;
-using DraveTo.Forms.Views.Home;
 
 namespace DraveTo.Forms.Views.App
 {
