@@ -110,8 +110,11 @@ namespace Android.App
     {
         internal readonly Dictionary<string, NotificationChannel> Channels = new Dictionary<string, NotificationChannel>();
         public void CreateNotificationChannel(NotificationChannel channel) => Channels[channel.Id] = channel;
-        public void Notify(int id, Notification notification) =>
+        public void Notify(int id, Notification notification)
+        {
+            StandInHost.LastNotification = notification;
             StandInHost.Record(new HostEvent(HostEventKind.Notification) { Id = id, Notification = notification });
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -17,7 +17,8 @@
 // The app: StandInHost.Launch(activityType) creates the activity and calls its OnCreate(null);
 //   StandInHost.FindMainLauncher(assembly) finds the [Activity(MainLauncher = true)] class. StandInHost.AppAssembly (set by
 //   Launch or by hand, else found among the loaded assemblies) is where resource ids and services are looked up.
-//   An explicit intent's Intent.ComponentType is the .NET class it names.
+//   An explicit intent's Intent.ComponentType is the .NET class it names. StandInHost.OpenNotification() taps the last
+//   posted notification (StandInHost.LastNotification): a new instance of the activity its content intent names.
 // Firebase: StandInHost.RefreshFirebaseToken(token) sets FirebaseInstanceId.Instance.Token and calls OnTokenRefresh on
 //   the app's service filtered on com.google.firebase.INSTANCE_ID_EVENT; StandInHost.DeliverPush(data) calls
 //   OnMessageReceived(new RemoteMessage(data)) on the one filtered on com.google.firebase.MESSAGING_EVENT.
@@ -115,6 +116,17 @@ namespace Android
             var activity = (Activity)Activator.CreateInstance(activityType);
             activity.PerformCreate(null);
             return activity;
+        }
+
+        // The user taps the last posted notification: Android sends its content intent, i.e. starts a new instance of the
+        // activity it names (as when the app is not on screen) and, for AutoCancel, takes the notification away.
+        public static Notification LastNotification { get; internal set; }
+
+        public static Activity OpenNotification()
+        {
+            var n = LastNotification ?? throw new InvalidOperationException("No notification to open");
+            if (n.AutoCancel) LastNotification = null;
+            return Launch(n.ContentIntent.Intent.ComponentType);
         }
 
         public static void SetSize(View view, int width, int height) { view.Width = width; view.Height = height; }

@@ -19,8 +19,8 @@ namespace DraveTo.Device
     public sealed class Phone
     {
         public const string Help = "commands: tap N|text, type N text, enter N, pick N value (picker item, date yyyy-MM-dd or +days, time HH:mm, segment), "
-            + "toggle N, tool NAME, choose BUTTON, field K text (native dialog), back, gps LAT LON | gps off | gps on, draw N, "
-            + "push key=value..., token TOKEN, wait SECONDS, screen, quit";
+            + "toggle N, tool NAME, tab NAME, choose BUTTON, field K text (native dialog), back, refresh (pull the list), gps LAT LON | gps off | gps on, draw N, "
+            + "push key=value..., open (tap the last notification), token TOKEN, wait SECONDS, screen, quit";
 
         readonly List<Element> numbered = new List<Element>();
 
@@ -45,14 +45,17 @@ namespace DraveTo.Device
                 case "pick": { var (target, value) = Split(rest); Pick(Find(target), value); break; }
                 case "toggle": Toggle(Find(rest)); break;
                 case "tool": Toolbar().First(t => Same(t.Text, rest)).Activate(); break;
+                case "tab": { var tp = Tabs() ?? throw new ArgumentException("no tabs on screen"); tp.CurrentPage = tp.Children.First(c => Same(c.Title, rest)); break; }
                 case "choose": Choose(rest); break;
                 case "field": { var (k, text) = Split(rest); AHost.Dialogs.Last().EditTexts[int.Parse(k) - 1].Text = text; break; }
                 case "back": XHost.PressBack(); break;
+                case "refresh": All(XHost.CurrentPage).OfType<ListView>().First(l => l.IsPullToRefreshEnabled).BeginRefresh(); break;
                 case "gps": Gps(rest); break;
                 case "draw": AHost.Draw((SignaturePad.SignaturePadView)StandInPlugins.GetNativeControl((VisualElement)Find(rest)),
                     new System.Drawing.PointF(10, 10), new System.Drawing.PointF(60, 40), new System.Drawing.PointF(120, 20)); break;
                 case "push": AHost.DeliverPush(Pairs(rest)); break;
                 case "token": AHost.RefreshFirebaseToken(rest); break;
+                case "open": AHost.OpenNotification(); break;
                 case "wait": Wait(double.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "screen": break;
                 case "help": return Help;
@@ -131,7 +134,9 @@ namespace DraveTo.Device
                     p.SelectedIndex = i >= 0 ? i : int.Parse(value) - 1;
                     break;
                 case DatePicker d:
-                    d.Date = value.StartsWith("+") || value.StartsWith("-") ? DateTime.Today.AddDays(int.Parse(value)) : DateTime.Parse(value, CultureInfo.InvariantCulture);
+                    var date = value.StartsWith("+") || value.StartsWith("-") ? DateTime.Today.AddDays(int.Parse(value)) : DateTime.Parse(value, CultureInfo.InvariantCulture);
+                    if (d is BrareMexDatePicker nd) nd.NullableDate = date; // the dialog's OK sets the value, also when it shows that date already
+                    else d.Date = date;
                     break;
                 case TimePicker t: t.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture); break;
                 case BrareMexSegmentControl s:
@@ -191,6 +196,12 @@ namespace DraveTo.Device
                 if (p is Page page) foreach (var t in page.ToolbarItems) yield return t;
         }
 
+        static TabbedPage Tabs()
+        {
+            for (Element p = XHost.CurrentPage; p != null; p = p.Parent) if (p is TabbedPage tp) return tp;
+            return null;
+        }
+
         public string Screen()
         {
             numbered.Clear();
@@ -199,6 +210,7 @@ namespace DraveTo.Device
             sb.AppendLine(page == null ? "== (no page) ==" : "== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " \"" + page.Title + "\"") + (page.IsBusy ? " (busy)" : "") + " ==");
             var tools = Toolbar().Select(t => "[" + t.Text + "]").ToList();
             if (tools.Count > 0) sb.AppendLine("toolbar: " + string.Join(" ", tools));
+            if (Tabs() is TabbedPage tabs) sb.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select(c => c == tabs.CurrentPage ? "<" + c.Title + ">" : "[" + c.Title + "]")));
             if (page != null) Walk(page, 1, sb);
             foreach (var d in XHost.Dialogs)
                 sb.AppendLine((d.IsActionSheet ? "action sheet: " : "alert: ") + d.Title + (string.IsNullOrEmpty(d.Message) ? "" : " / " + d.Message)
@@ -233,7 +245,7 @@ namespace DraveTo.Device
             || (e is Label && e.Parent is View p && Tappable(p));
 
         static bool HasActionableInside(Element e) =>
-            XHost.VisibleChildren(e).Any(c => (Actionable(c) && !(c is Label)) || HasActionableInside(c));
+            XHost.VisibleChildren(e).Any(c => (Actionable(c) && (!(c is Label) || Tappable(c))) || HasActionableInside(c));
 
         static IEnumerable<string> Texts(Element e)
         {
@@ -256,6 +268,7 @@ namespace DraveTo.Device
                 case TextCell tc: return tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail);
                 case BrareMexCheckBox cb: return cb.Text;
                 case Cell c: return string.Join(" | ", Texts(c));
+                case Image img when Tappable(img): return Source(img.Source); // an icon is found by its picture's name
                 default: return Tappable(e) ? string.Join(" | ", Texts(e)) : null;
             }
         }
@@ -270,6 +283,7 @@ namespace DraveTo.Device
                 case Editor ed: return "Editor: " + ed.Text + (ed.IsEnabled ? "" : " (disabled)");
                 case Switch s: return "Switch: " + (s.IsToggled ? "on" : "off");
                 case Picker p: return "Picker (" + p.Title + "): " + (p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "") + "  {" + string.Join(" | ", p.Items) + "}";
+                case BrareMexDatePicker nd when nd.NullableDate == null: return "Date: " + nd.DisplayValue;
                 case DatePicker dp: return "Date: " + dp.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 case TimePicker tp: return "Time: " + tp.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture);
                 case BrareMexCheckBox cb: return "CheckBox [" + (cb.IsChecked ? "x" : " ") + "] " + cb.Text;
@@ -281,11 +295,22 @@ namespace DraveTo.Device
                 case SfSchedule sch: return "Schedule " + sch.ScheduleView + " " + StandInPlugins.VisibleDate(sch).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
                     + (sch.DataSource is IEnumerable<ScheduleAppointment> apps ? ": " + string.Join(" | ", apps.Select(a => a.StartTime.ToString("MM-dd HH:mm", CultureInfo.InvariantCulture) + " " + a.Subject)) : "");
                 case TextCell tc: return "row: " + Text(tc);
-                case Cell c: return "row: " + Text(c);
+                case Cell c: return "row: " + Text(c) + (HasActionableInside(c) ? "" : Pictures(c));
                 case Image img: return img.Source == null ? null : "Image: " + Source(img.Source);
                 default: return Tappable(e) ? "tap: " + Text(e) : null;
             }
         }
+
+        // The pictures of a row that is shown as one line (status icons, marks), after its texts.
+        static string Pictures(Element e)
+        {
+            var names = Images(e).Select(i => Source(i.Source)).ToList();
+            return names.Count == 0 ? "" : "  {" + string.Join(", ", names) + "}";
+        }
+
+        static IEnumerable<Image> Images(Element e) => All(e).OfType<Image>().Where(i => i.Source != null);
+
+        static IEnumerable<Element> All(Element e) => XHost.VisibleChildren(e).SelectMany(c => new[] { c }.Concat(All(c)));
 
         static string Source(ImageSource s) => s is FileImageSource f ? f.File : s is UriImageSource u ? u.Uri?.ToString() : "(picture)";
 

@@ -170,8 +170,8 @@ namespace Xamarin.Forms
 
             property.PropertyChanging?.Invoke(this, old, value);
             slot.Value = value;
+            if (!fromBinding && slot.Binding != null) slot.Binding.OnTargetChanged(); // as Xamarin.Forms: the source first, then the property's callback
             property.PropertyChanged?.Invoke(this, old, value);
-            if (!fromBinding && slot.Binding != null) slot.Binding.OnTargetChanged();
             OnPropertyChanged(property.PropertyName);
         }
 

@@ -106,7 +106,7 @@ namespace Xamarin.Forms
         readonly BindableProperty _property;
         readonly List<Part> _parts = new List<Part>();
         object _context;
-        bool _applying;
+        bool _applying, _writing, _changedWhileWriting;
         bool _applied;
 
         public BindingExpression(BindingBase binding, BindableObject target, BindableProperty property)
@@ -138,8 +138,8 @@ namespace Xamarin.Forms
             if (Mode == BindingMode.OneTime && _applied && Equals(context, _context)) return;
             _context = context;
             _applied = true;
-            if (Mode == BindingMode.OneWayToSource) { Subscribe(false); OnTargetChanged(); return; }
-            ApplyToTarget();
+            if (Mode == BindingMode.OneWayToSource) OnTargetChanged();
+            else ApplyToTarget();
         }
 
         public void Unapply()
@@ -251,6 +251,7 @@ namespace Xamarin.Forms
 
         void Refresh()
         {
+            if (_writing) { _changedWhileWriting = true; return; }
             if (_applying) return;
             if (Mode == BindingMode.OneWayToSource) { Subscribe(false); return; }
             ApplyToTarget();
@@ -259,19 +260,14 @@ namespace Xamarin.Forms
         void ApplyToTarget()
         {
             if (_applying) return;
-            object value;
-            if (_parts.Count == 0) value = Source;
-            else if (!Subscribe(true, out value))
+            object value = Source;
+            // No source, or a link of the path is null or missing: the property's default value.
+            if (_parts.Count == 0 ? value == null : !Subscribe(true, out value))
             {
                 _target.SetValueFromBinding(_property, _property.DefaultValue);
                 return;
             }
             if (Mode == BindingMode.OneTime) foreach (var p in _parts) Unhook(p);
-            if (_parts.Count == 0 && Source == null)
-            {
-                _target.SetValueFromBinding(_property, _property.DefaultValue);
-                return;
-            }
             value = Binding.GetSourceValue(value, _property.ReturnType);
             if (!BindableProperty.TryConvertTo(_property.ReturnType, ref value)) return;
             _applying = true;
@@ -282,7 +278,7 @@ namespace Xamarin.Forms
         // Target changed: write back to the source for TwoWay / OneWayToSource.
         public void OnTargetChanged()
         {
-            if (_applying || (Mode != BindingMode.TwoWay && Mode != BindingMode.OneWayToSource)) return;
+            if (_applying || _writing || (Mode != BindingMode.TwoWay && Mode != BindingMode.OneWayToSource)) return;
             if (_parts.Count == 0) return;
             if (!Subscribe(false, out _)) return;
             var last = _parts[_parts.Count - 1];
@@ -301,9 +297,12 @@ namespace Xamarin.Forms
             if (pi == null || pi.SetMethod == null || !pi.SetMethod.IsPublic) return;
             object value = Binding.GetTargetValue(_target.GetValue(_property), pi.PropertyType);
             if (!BindableProperty.TryConvertTo(pi.PropertyType, ref value)) return;
-            _applying = true;
+            _writing = true;
+            _changedWhileWriting = false;
             try { pi.SetValue(owner, value, index); }
-            finally { _applying = false; }
+            finally { _writing = false; }
+            // The source may have changed the value it was given (trimmed, clamped...): show what it holds, as Xamarin.Forms does.
+            if (_changedWhileWriting && Mode == BindingMode.TwoWay) ApplyToTarget();
         }
     }
 

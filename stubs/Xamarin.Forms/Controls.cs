@@ -88,7 +88,7 @@ namespace Xamarin.Forms
         void OnCanExecuteChanged(object sender, EventArgs e)
         {
             var cmd = Command;
-            if (cmd != null) IsEnabled = cmd.CanExecute(CommandParameter);
+            if (cmd != null) SetValueFromRenderer(IsEnabledProperty, cmd.CanExecute(CommandParameter));
         }
 
         /// <summary>The user taps the button: the command (if it can execute), then Clicked, as Xamarin.Forms. Ignored when disabled.</summary>
@@ -222,7 +222,7 @@ namespace Xamarin.Forms
             {
                 if (_resetting) return;
                 int old = SelectedIndex;
-                SelectedIndex = old;  // coerced into the new range
+                SetValueFromRenderer(SelectedIndexProperty, old);  // coerced into the new range
                 if (old == SelectedIndex) UpdateSelectedItem(SelectedIndex);
             };
             Items = items;
@@ -256,8 +256,7 @@ namespace Xamarin.Forms
                 foreach (var item in ItemsSource) Items.Add(item?.ToString());
             }
             finally { _resetting = false; }
-            int old = SelectedIndex;
-            SelectedIndex = old;
+            SetValueFromRenderer(SelectedIndexProperty, SelectedIndex);
             UpdateSelectedItem(SelectedIndex);
         }
 
@@ -267,15 +266,12 @@ namespace Xamarin.Forms
             SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        // Index and item follow each other without dropping the app's bindings on either.
         void UpdateSelectedItem(int i)
-        {
-            if (i < 0) SelectedItem = null;
-            else if (ItemsSource != null) SelectedItem = i < ItemsSource.Count ? ItemsSource[i] : null;
-            else SelectedItem = i < Items.Count ? Items[i] : null;
-        }
+            => SetValueFromRenderer(SelectedItemProperty, i < 0 ? null : ItemsSource != null ? (i < ItemsSource.Count ? ItemsSource[i] : null) : (i < Items.Count ? Items[i] : null));
 
         void OnSelectedItemChanged(object item)
-            => SelectedIndex = ItemsSource != null ? ItemsSource.IndexOf(item) : Items.IndexOf(item as string);
+            => SetValueFromRenderer(SelectedIndexProperty, ItemsSource != null ? ItemsSource.IndexOf(item) : Items.IndexOf(item as string));
     }
 
     public class DatePicker : View

@@ -42,8 +42,6 @@ namespace Xamarin.Forms
                 default: return targetElementType == typeof(Entry) || targetElementType == typeof(Editor) ? 18 : 14;
             }
         }
-
-        public static double GetNamedSize(NamedSize size, Element targetElement) => GetNamedSize(size, targetElement?.GetType());
     }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
@@ -178,11 +176,5 @@ namespace Xamarin.Forms
         public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
         public void Execute(object parameter) => _execute(parameter);
         public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-    }
-
-    public sealed class Command<T> : Command
-    {
-        public Command(Action<T> execute) : base(o => execute((T)o)) { }
-        public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute((T)o), o => canExecute((T)o)) { }
     }
 }

@@ -24,8 +24,7 @@ namespace Xamarin.Forms
         Element _parent;
         readonly List<Element> _logicalChildren = new List<Element>();
 
-        public event EventHandler<ElementEventArgs> ChildAdded;
-        public event EventHandler<ElementEventArgs> ChildRemoved;
+        // Raised on the element and every ancestor (up to the Application) for each element entering or leaving the tree below it.
         public event EventHandler<ElementEventArgs> DescendantAdded;
         public event EventHandler<ElementEventArgs> DescendantRemoved;
 
@@ -37,15 +36,12 @@ namespace Xamarin.Forms
                 if (_parent == value) return;
                 _parent = value;
                 SetInheritedBindingContext(this, value?.BindingContext);
-                OnParentSet();
                 OnPropertyChanged();
             }
         }
 
         /// <summary>The element's logical children in order (content, layout children, list rows, cells...).</summary>
         public IReadOnlyList<Element> LogicalChildren => _logicalChildren;
-
-        protected virtual void OnParentSet() { }
 
         // What a renderer (or the Device program) sets as the user's input: keeps OneWay bindings, writes TwoWay ones back.
         void IElementController.SetValueFromRenderer(BindableProperty property, object value) => SetValueFromRenderer(property, value);
@@ -69,18 +65,16 @@ namespace Xamarin.Forms
             foreach (var c in _logicalChildren.ToList()) RemoveLogicalChild(c);
         }
 
-        protected virtual void OnChildAdded(Element child)
+        void OnChildAdded(Element child)
         {
             child.Parent = this;
-            ChildAdded?.Invoke(this, new ElementEventArgs(child));
             RaiseDescendantAdded(child);
             foreach (var d in child.Descendants()) RaiseDescendantAdded(d);
         }
 
-        protected virtual void OnChildRemoved(Element child)
+        void OnChildRemoved(Element child)
         {
             if (child.Parent == this) child.Parent = null;
-            ChildRemoved?.Invoke(this, new ElementEventArgs(child));
             RaiseDescendantRemoved(child);
             foreach (var d in child.Descendants()) RaiseDescendantRemoved(d);
         }

@@ -47,6 +47,7 @@ namespace Xamarin.Forms
         public event EventHandler ForceUpdateSizeRequested;
 
         protected virtual void OnTapped() => Tapped?.Invoke(this, EventArgs.Empty);
+        internal void RaiseTapped() => OnTapped();
 
         /// <summary>The user taps the cell (a TableView row; ListView rows go through ListView.NotifyRowTapped).</summary>
         public void SendTapped() { if (IsEnabled) OnTapped(); }
@@ -197,7 +198,6 @@ namespace Xamarin.Forms
                     _items.RemoveAt(e.OldStartingIndex);
                     _cells.RemoveAt(e.OldStartingIndex);
                     RemoveLogicalChild(cell);
-                    cell.BindingContext = null;
                 }
             }
             else Realize();
@@ -218,7 +218,6 @@ namespace Xamarin.Forms
         // Rebuilds every row from ItemsSource through ItemTemplate (nothing is virtualized).
         void Realize()
         {
-            foreach (var c in _cells) c.BindingContext = null;
             ClearLogicalChildren();
             _cells.Clear();
             _items.Clear();
@@ -247,7 +246,7 @@ namespace Xamarin.Forms
             _previousRow = index;
             if (changed && Equals(SelectedItem, item)) RaiseItemSelected(item);
             else SelectedItem = item;
-            cell.SendTapped();
+            cell.RaiseTapped();
             ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item, index));
         }
 
@@ -293,7 +292,6 @@ namespace Xamarin.Forms
         public int Count => _children.Count;
         public bool IsReadOnly => false;
         public void Add(T item) => _children.Add(item);
-        public void Add(IEnumerable<T> items) { foreach (var i in items) _children.Add(i); }
         public void Clear() => _children.Clear();
         public bool Contains(T item) => _children.Contains(item);
         public void CopyTo(T[] array, int arrayIndex) => _children.CopyTo(array, arrayIndex);
@@ -307,15 +305,10 @@ namespace Xamarin.Forms
 
     public sealed class TableSection : TableSectionBase<Cell>
     {
-        public TableSection() { }
         public TableSection(string title) : base(title) { }
     }
 
-    public sealed class TableRoot : TableSectionBase<TableSection>
-    {
-        public TableRoot() { }
-        public TableRoot(string title) : base(title) { }
-    }
+    public sealed class TableRoot : TableSectionBase<TableSection> { }
 
     public class TableView : View
     {
@@ -324,8 +317,7 @@ namespace Xamarin.Forms
 
         TableRoot _root;
 
-        public TableView() : this(null) { }
-        public TableView(TableRoot root) { Root = root ?? new TableRoot(); }
+        public TableView() { Root = new TableRoot(); }
 
         public TableIntent Intent { get; set; } = TableIntent.Data;
         public int RowHeight { get => (int)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }

@@ -35,9 +35,6 @@ namespace Xamarin.Forms
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public IList<ToolbarItem> ToolbarItems { get; }
 
-        public event EventHandler Appearing;
-        public event EventHandler Disappearing;
-
         protected virtual void OnAppearing() { }
         protected virtual void OnDisappearing() { }
 
@@ -46,7 +43,6 @@ namespace Xamarin.Forms
             if (_appeared) return;
             _appeared = true;
             OnAppearing();
-            Appearing?.Invoke(this, EventArgs.Empty);
         }
 
         public void SendDisappearing()
@@ -54,7 +50,6 @@ namespace Xamarin.Forms
             if (!_appeared) return;
             _appeared = false;
             OnDisappearing();
-            Disappearing?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void OnBindingContextChanged()
@@ -173,7 +168,6 @@ namespace Xamarin.Forms
         void PushPage(Page page)
         {
             if (page == null) throw new ArgumentNullException(nameof(page));
-            if (_stack.Contains(page) || page.Parent != null) throw new InvalidOperationException("Page must not already have a parent.");
             _stack.Add(page);
             AddLogicalChild(page);
             OnPropertyChanged(nameof(CurrentPage));
@@ -190,6 +184,7 @@ namespace Xamarin.Forms
 
         public Task PushAsync(Page page, bool animated)
         {
+            if (_stack.Contains(page)) return Task.CompletedTask;
             PushPage(page);
             Application.ScheduleShownUpdate();
             return Task.CompletedTask;

@@ -15,8 +15,6 @@ namespace Xamarin.Forms
             _isSet = true;
         }
 
-        public Color(double r, double g, double b) : this(r, g, b, 1) { }
-        public Color(double value) : this(value, value, value, 1) { }
 
         static double Clamp(double v) => v < 0 ? 0 : v > 1 ? 1 : v;
 
@@ -29,9 +27,7 @@ namespace Xamarin.Forms
         public static Color Default => default(Color);
 
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
-        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b, 1);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
-        public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
 
         public static Color FromHex(string hex)
         {
@@ -48,8 +44,6 @@ namespace Xamarin.Forms
                 default: return Default;
             }
         }
-
-        public Color MultiplyAlpha(double alpha) => new Color(R, G, B, A * alpha);
 
         public string ToHex() => $"#{(int)(A * 255):X2}{(int)(R * 255):X2}{(int)(G * 255):X2}{(int)(B * 255):X2}";
 
@@ -88,8 +82,6 @@ namespace Xamarin.Forms
 
         public static Font SystemFontOfSize(double size, FontAttributes attributes = FontAttributes.None) => new Font { FontSize = size, FontAttributes = attributes };
         public static Font SystemFontOfSize(NamedSize size, FontAttributes attributes = FontAttributes.None) => new Font { NamedSize = size, FontAttributes = attributes };
-        public static Font BoldSystemFontOfSize(double size) => SystemFontOfSize(size, FontAttributes.Bold);
-        public static Font BoldSystemFontOfSize(NamedSize size) => SystemFontOfSize(size, FontAttributes.Bold);
         public static Font OfSize(string name, double size) => new Font { FontFamily = name, FontSize = size };
         public Font WithAttributes(FontAttributes attributes) { var f = this; f.FontAttributes = attributes; return f; }
 
@@ -113,8 +105,6 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
 
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
 
@@ -175,9 +165,6 @@ namespace Xamarin.Forms
         public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
 
         public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto);
         public static readonly GridLength Star = new GridLength(1, GridUnitType.Star);

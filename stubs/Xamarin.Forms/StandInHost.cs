@@ -177,6 +177,13 @@ namespace Xamarin.Forms
                 lock (_dialogs) _dialogs.Remove(this);
                 Answer(button);
             }
+
+            /// <summary>Back button or a touch outside: the dialog is cancelled (an alert answers false, an action sheet null).</summary>
+            public void Dismiss()
+            {
+                lock (_dialogs) _dialogs.Remove(this);
+                Answer(null);
+            }
         }
 
         static readonly List<Dialog> _dialogs = new List<Dialog>();
@@ -195,10 +202,13 @@ namespace Xamarin.Forms
         /// <summary>The page on screen: the top modal page or MainPage, followed through NavigationPage/TabbedPage to the leaf.</summary>
         public static Page CurrentPage => Application.Current?.ShownChain().LastOrDefault();
 
-        /// <summary>The Android back button, as FormsAppCompatActivity passes it on: to the top modal page (popped if it does not
-        /// handle it) or to MainPage (a NavigationPage pops). Returns false when nothing handled it, i.e. Android would close the app.</summary>
+        /// <summary>The Android back button: dismisses the top open dialog if any; else, as FormsAppCompatActivity passes it on, goes to
+        /// the top modal page (popped if it does not handle it) or to MainPage (a NavigationPage pops). Returns false when nothing
+        /// handled it, i.e. Android would close the app.</summary>
         public static bool PressBack()
         {
+            var dialog = Dialogs.LastOrDefault();
+            if (dialog != null) { dialog.Dismiss(); return true; }
             var app = Application.Current;
             if (app == null) return false;
             if (app.Modals.Count > 0)

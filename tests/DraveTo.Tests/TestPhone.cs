@@ -16,7 +16,7 @@ namespace DraveTo.Tests
     {
         public WebApplication Server { get; private set; }
         public Server.State State => Server.Services.GetRequiredService<Server.State>();
-        public Phone Phone { get; } = new Phone();
+        public Phone Phone { get; private set; } = new Phone();
 
         public static async Task<TestPhone> StartAsync(bool launch = true)
         {
@@ -24,11 +24,7 @@ namespace DraveTo.Tests
             var home = Path.Combine(Path.GetTempPath(), "drave-phone-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
             Environment.SetEnvironmentVariable("HOME", home);
-            typeof(Settings).GetField("current", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Xamarin.Forms.StandInHost.Reset();
-            Xamarin.Forms.StandInPlugins.Reset();
-            Android.StandInHost.TakeEvents();
-            Android.StandInHost.Dialogs.Clear();
+            ResetPhone();
             t.Server = DraveTo.Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
             await t.Server.StartAsync();
             Settings.Current.SERVICE_URL = t.Server.Urls.First() + "/api/";
@@ -36,11 +32,35 @@ namespace DraveTo.Tests
             return t;
         }
 
+        // What a new process starts without: the Settings singleton (read again from HOME's file) and the stand-ins' state.
+        static void ResetPhone()
+        {
+            typeof(Settings).GetField("current", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Xamarin.Forms.StandInHost.Reset();
+            Xamarin.Forms.StandInPlugins.Reset();
+            Android.StandInHost.TakeEvents();
+            Android.StandInHost.Dialogs.Clear();
+        }
+
+        /// <summary>Restarts the app as a new process on the same HOME and server would, and returns the first screen.</summary>
+        public string Restart()
+        {
+            ResetPhone();
+            Phone = new Phone();
+            var outer = SynchronizationContext.Current;
+            try { Phone.Start(); }
+            finally { SynchronizationContext.SetSynchronizationContext(outer); }
+            return Phone.Screen();
+        }
+
         /// <summary>Runs the commands in order and returns the last screen.</summary>
         public string Do(params string[] commands)
         {
             string screen = null;
-            foreach (var c in commands) screen = Phone.Do(c);
+            var outer = SynchronizationContext.Current; // the test's own; meanwhile this thread plays the app's main thread,
+            Xamarin.Forms.StandInHost.Install();       // so the app's async handlers run on the dispatcher the phone waits for
+            try { foreach (var c in commands) screen = Phone.Do(c); }
+            finally { SynchronizationContext.SetSynchronizationContext(outer); }
             return screen;
         }
 

@@ -257,7 +257,7 @@ namespace DraveTo.Core.Services
                     CLIENT_NAME = s.CLIENT_NAME,
                     CHECKIN_TIME = s.CHECKIN_TIME,
                     CHECKOUT_TIME = s.CHECKOUT_TIME,
-                    MILEAGE = s.MILEAGE,
+                    MILEAGE = s.MILEAGE == 0 && !s.IS_MILEAGE_REIMBURSE && string.IsNullOrEmpty(s.DESTINATION) ? (float?)null : s.MILEAGE,
                     CAN_CHECKIN = s.CAN_CHECK_IN,
                     CLIENT_LATITUDE = s.CLIENT_LATITUDE,
                     CLIENT_LONGITUDE = s.CLIENT_LONGITUDE,
@@ -558,10 +558,10 @@ namespace DraveTo.Core.Services
                 var response = await _draveToService.UpdateAideTaskAsync(Params);
                 if (response == null)
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
-                if (response.Error.ResponseCode != 1)
-                    return result;
                 result.Code = response.Error.ResponseCode;
                 result.Message = response.Error.Message;
+                if (response.Error.ResponseCode != 1)
+                    return result;
                 result.IsSucess = true;
                 return result;
             }

@@ -23,14 +23,14 @@ namespace Xamarin.Forms
 
     public static class Forms
     {
+        static bool _initialized;
         public static AContext Context { get; private set; }
-        public static bool IsInitialized { get; private set; }
 
         public static void Init(AContext activity, Bundle bundle)
         {
             Context = activity;
-            if (IsInitialized) return;
-            IsInitialized = true;
+            if (_initialized) return;
+            _initialized = true;
             StandInHost.PageShown += Xamarin.Forms.Platform.Android.Platform.OnPageShown;
         }
     }

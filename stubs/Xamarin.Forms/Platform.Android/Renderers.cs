@@ -18,7 +18,6 @@ namespace Xamarin.Forms.Platform.Android
     public interface IVisualElementRenderer
     {
         VisualElement Element { get; }
-        AView View { get; }
         void SetElement(VisualElement element);
     }
 
@@ -38,7 +37,6 @@ namespace Xamarin.Forms.Platform.Android
         public TNativeView Control { get; private set; }
 
         VisualElement IVisualElementRenderer.Element => Element;
-        AView IVisualElementRenderer.View => this;
         AView INativeControlHolder.NativeControl => Control;
 
         public void SetElement(VisualElement element)

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace DLToolkit.Forms.Controls
 {
-    public enum FlowColumnExpand { None, First, Last, Proportional, ProportionalFirst, ProportionalLast }
+    public enum FlowColumnExpand { None }
 
     public class FlowViewCell : ContentView { }
 

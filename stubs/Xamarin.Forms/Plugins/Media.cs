@@ -7,14 +7,10 @@ using Plugin.Media.Abstractions;
 
 namespace Plugin.Media.Abstractions
 {
-    public enum PhotoSize { Small, Medium, Large, Full }
-
     public class StoreCameraMediaOptions
     {
         public string Directory { get; set; }
         public string Name { get; set; }
-        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
-        public int CompressionQuality { get; set; } = 100;
     }
 
     public sealed class MediaFile : IDisposable
@@ -56,7 +52,7 @@ namespace Plugin.Media
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
             if (options == null) throw new ArgumentNullException(nameof(options));
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), options.Directory ?? "");
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), options.Directory ?? "");
             Directory.CreateDirectory(folder);
             var name = string.IsNullOrEmpty(options.Name) ? "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png" : options.Name;
             var path = Path.Combine(folder, name);

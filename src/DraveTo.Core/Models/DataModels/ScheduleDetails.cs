@@ -64,6 +64,7 @@ namespace DraveTo.Core.Models.DataModels
 
         public string MILEAGE_DESC => MILEAGE > 0 ? $"{MILEAGE} Miles " : "";
 
-        public string CAREGIVER_SIGN_ACK => IS_CAREGIVER_SIGN_ACK == null ? "" : IS_CAREGIVER_SIGN_ACK.Value ? "Yes" : "No";
+        // the answer to "Were you injured during the shift?": the acknowledgement (true) is the "No"
+        public string CAREGIVER_SIGN_ACK => IS_CAREGIVER_SIGN_ACK == null ? "" : IS_CAREGIVER_SIGN_ACK.Value ? "No" : "Yes";
     }
 }

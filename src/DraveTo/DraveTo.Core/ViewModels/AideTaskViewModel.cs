@@ -24,6 +24,7 @@ namespace DraveTo.Core.ViewModels
         public bool IsFutureDaySchedule { get; set; }
         public AideTaskItem AideTaskSelected { get; set; }
         public bool IsTaskSaveAlert { get; set; }
+        public string SaveMessage { get; set; }
         private bool _IsTaskEmpty;
         public bool IsTaskEmpty
         {
@@ -112,6 +113,7 @@ namespace DraveTo.Core.ViewModels
                         Params.IsTaskCompleted = true;
                 }
                 result = await _scheduleservice.UpdateAideTask(Params);
+                SaveMessage = result.Message;
 
                 // if sucess then delete in database
                 if (result.Code == 1)

@@ -3,7 +3,6 @@ using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace DraveTo.Forms.ListCells

@@ -1,7 +1,6 @@
 using DraveTo.Forms.Helpers;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace DraveTo.Forms.NativeServices

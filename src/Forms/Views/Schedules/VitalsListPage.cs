@@ -5,7 +5,6 @@ using DraveTo.Forms.ListCells;
 
 using System.Collections.Generic;
 using System.Linq;
-using Xamarin.Forms.Xaml;
 using DraveTo.Core.ViewModels;
 
 namespace DraveTo.Forms.Views.Schedules

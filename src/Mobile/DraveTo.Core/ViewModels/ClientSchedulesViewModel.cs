@@ -14,6 +14,7 @@ namespace DraveTo.Core.ViewModels
     {
         private readonly IClientService _clientService;
         private readonly IDraveToService _draveToService;
+        private readonly IScheduleService _scheduleService;
         private int _DaySpan;
         private ClientDetailsItem _ClientDetails;
         private string _ClientProfilePic;
@@ -21,8 +22,9 @@ namespace DraveTo.Core.ViewModels
         private bool _IsCdsEnable;
         Command loadTweetsCommand;
 
-        public ClientSchedulesViewModel(IClientService clientService, IDraveToService draveToService, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
+        public ClientSchedulesViewModel(IClientService clientService, IDraveToService draveToService, IScheduleService scheduleService, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
         {
+            _scheduleService = scheduleService;
             _clientService = clientService;
             _draveToService = draveToService;
         }
@@ -70,7 +72,7 @@ namespace DraveTo.Core.ViewModels
                 }
                 else
                     par.UserNo = user.UserNo;
-                var result = await _clientService.GetClientScheduleInfo(par);
+                var result = await _scheduleService.GetScheduleListAsync(par);
                 if (result != null)
                 {
                     await GetClientDetailsItem();

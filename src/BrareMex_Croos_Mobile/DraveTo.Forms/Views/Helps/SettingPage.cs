@@ -5,7 +5,6 @@ using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using Xamarin.Forms;
 using DraveTo.Core.Infras;
-using Xamarin.Forms.Xaml;
 using DraveTo.Core.Services;
 using DraveTo.Core.ViewModels;
 

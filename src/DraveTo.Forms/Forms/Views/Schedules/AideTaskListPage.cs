@@ -481,7 +481,8 @@ namespace DraveTo.Forms.Views.Schedules
                     await stkinnerLayout.FadeTo(0.2);
                     ViewModel.IsLoading = true;
                     bool result = await ViewModel.UpdateTasks();
-                    await PopAsync(false);
+                    if (result) await PopAsync(false);
+                    else await DisplayAlert("Alert!", string.IsNullOrEmpty(ViewModel.SaveMessage) ? "The Daily Task list could not be saved." : ViewModel.SaveMessage, "Ok");
                 }
                 ViewModel.IsBusy = false;
                 ViewModel.IsLoading = false;

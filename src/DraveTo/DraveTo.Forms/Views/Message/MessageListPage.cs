@@ -101,7 +101,7 @@ namespace DraveTo.Forms.Views.Message
 					VerticalOptions=LayoutOptions.Center,
 					HorizontalOptions=LayoutOptions.FillAndExpand
 				};
-				btnSegment.SetBinding<MessageViewModel> (BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.MESSAGE_SPAN,BindingMode.TwoWay,null,"0");
+				btnSegment.SetBinding<MessageViewModel> (BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.MESSAGE_SPAN,BindingMode.TwoWay);
 				btnSegment.OnSegmentClick += SegmentDay_OnSegmentClick;
 
 
@@ -361,7 +361,7 @@ namespace DraveTo.Forms.Views.Message
 					(sender as ListView).SelectedItem = null;
 					ViewModel.SelectedMessage=(MessageItem)e.Item;
 
-					if(!ViewModel.SelectedMessage.IS_READ && ViewModel.SelectedMessage.MESSAGE_TYPE != 2){
+					if(!ViewModel.SelectedMessage.IS_READ && ViewModel.SelectedMessage.MESSAGE_TYPE == 1){
 						bool IsSucess =	await ViewModel.UpdateMessageAcknowledgement ();
 					    if(IsSucess)
 					    {  							

@@ -55,6 +55,8 @@ namespace DraveTo.Forms.Views.Schedules
                 {
                     if (Core.Utility.Settings.Current.IS_REFRESH_REQUIRED)
                         await LoadSchedules();
+                    else
+                        await ViewModel.GetSchedules();
 
                     Core.Utility.Settings.Current.IS_REFRESH_REQUIRED = false;
                 }
@@ -76,7 +78,7 @@ namespace DraveTo.Forms.Views.Schedules
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                 };
 
-                btn.SetBinding<SchedulesViewModel>(BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.DaySpan, BindingMode.TwoWay, null, "1");
+                btn.SetBinding<SchedulesViewModel>(BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.DaySpan, BindingMode.TwoWay, null, null);
                 btn.OnSegmentClick += SegmentDay_OnSegmentClick;
 
                 var cntr = new ContentView { Content = btn, Padding = new Thickness(5, 5), HorizontalOptions = LayoutOptions.FillAndExpand };

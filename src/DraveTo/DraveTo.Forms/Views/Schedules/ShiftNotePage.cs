@@ -67,7 +67,7 @@ namespace DraveTo.Forms.Views.Schedules
 
                 var editEditor = new CalrarelEditor("", 150, 250);
                 editEditor.BackgroundColor = Color.FromHex("#F6F6F6");
-                editEditor.SetBinding<ShiftNoteViewModel>(Editor.TextProperty, vm => vm.SHIFT_NOTE_DESC, BindingMode.OneWay);
+                editEditor.SetBinding<ShiftNoteViewModel>(Editor.TextProperty, vm => vm.SHIFT_NOTE_DESC, BindingMode.TwoWay);
                 editEditor.TextColor = Color.Black;
                 editEditor.IsEnabled = !Core.Utility.Settings.Current.IS_READ;
                 editEditor.TextChanged += editComment_TextChanged;

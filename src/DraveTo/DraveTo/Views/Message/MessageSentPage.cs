@@ -313,7 +313,7 @@ namespace DraveTo.Views.Message
                 }
                 await ViewModel.SendCaregiverMessage();
                 if (ViewModel.REPLY_MESSAGE_ID > 0)
-                    Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 1]);
+                    Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
 
                 Settings.Current.IS_REFRESH_REQUIRED = true;
                 await PopAsync(false);

@@ -5,7 +5,6 @@ using DraveTo.Core.ViewModels;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.Views;
 using DraveTo.Forms.CustomControls;
-using Xamarin.Forms.Xaml;
 using DraveTo.Core.Utility;
 using DraveTo.Core.Infras;
 

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DraveTo.Views.Schedules
 {

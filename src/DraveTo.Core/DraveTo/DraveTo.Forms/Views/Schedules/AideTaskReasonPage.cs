@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Core.ViewModels;
 using static DraveTo.Core.Utility.Settings;

@@ -16,7 +16,6 @@ using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using Syncfusion.SfSchedule.XForms;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 using System.Threading.Tasks;
 

@@ -11,7 +11,6 @@ using DraveTo.NativeServices;
 using DraveTo.Forms.Helpers;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.Views;
-using Syncfusion.XForms.Buttons;
 
 namespace DraveTo.Views.Schedules
 {

@@ -13,7 +13,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 using CustomControls = DraveTo.Forms.CustomControls;
 

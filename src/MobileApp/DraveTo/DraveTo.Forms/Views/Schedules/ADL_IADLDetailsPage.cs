@@ -5,7 +5,6 @@ using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using DraveTo.Forms.Views;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using IContainer = Autofac.IContainer;
 using DraveTo.Core.Models.DataModels;
 using DraveTo.Core.ViewModels;
