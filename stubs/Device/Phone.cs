@@ -98,7 +98,7 @@ namespace DraveTo.Device
             }
             for (var el = e; el != null; el = el.Parent)
             {
-                if (el is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer t) { t.SendTapped(v); return; }
+                if (el is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer t) { if (v.IsEnabled) t.SendTapped(v); return; }
                 if (el is Cell c) { Tap(c); return; }
             }
             throw new ArgumentException("nothing happens on a tap there");
@@ -293,7 +293,10 @@ namespace DraveTo.Device
                 case WebView w: return "WebView: " + (w.Source is UrlWebViewSource u ? u.Url : "");
                 case ActivityIndicator ai: return ai.IsRunning ? "(working...)" : null;
                 case SfSchedule sch: return "Schedule " + sch.ScheduleView + " " + StandInPlugins.VisibleDate(sch).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
-                    + (sch.DataSource is IEnumerable<ScheduleAppointment> apps ? ": " + string.Join(" | ", apps.Select(a => a.StartTime.ToString("MM-dd HH:mm", CultureInfo.InvariantCulture) + " " + a.Subject)) : "");
+                    + (sch.DataSource is IEnumerable<ScheduleAppointment> apps ? ": " + string.Join(" | ", apps
+                        .Where(a => sch.ScheduleView == ScheduleView.MonthView || a.StartTime.Date == StandInPlugins.VisibleDate(sch).Date)
+                        .Select(a => a.StartTime.ToString("MM-dd HH:mm", CultureInfo.InvariantCulture) + " " + a.Subject?.Replace("\n", " ")
+                            + (a.Color == Color.Green ? " {green}" : a.Color == Color.Gray ? " {gray}" : a.Color.IsDefault ? "" : " {" + a.Color + "}"))) : "");
                 case TextCell tc: return "row: " + Text(tc);
                 case Cell c: return "row: " + Text(c) + (HasActionableInside(c) ? "" : Pictures(c));
                 case Image img: return img.Source == null ? null : "Image: " + Source(img.Source);

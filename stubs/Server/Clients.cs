@@ -77,9 +77,27 @@ public partial class Api
         if (!Cfg.PocTypeIncluded || string.IsNullOrWhiteSpace(cl.PocText)) return new JPocTypeResponse { IS_FILE_EXIST = false };
         return new JPocTypeResponse
         {
-            IS_FILE_EXIST = true, IsNewStack = true, PocVersionNO = cl.PocVersion, PocCreatedOn = DateTime.Today,
-            PocTypeFileName = $"POC_{cl.ClientNo}_v{cl.PocVersion}.html", PocTypeData = Encoding.UTF8.GetBytes(PocHtml(cl))
+            IS_FILE_EXIST = true, IsNewStack = !cl.PocPdf, PocVersionNO = cl.PocVersion, PocCreatedOn = DateTime.Today,
+            PocTypeFileName = $"POC_{cl.ClientNo}_v{cl.PocVersion}.{(cl.PocPdf ? "pdf" : "html")}",
+            PocTypeData = cl.PocPdf ? PocPdf(cl) : Encoding.UTF8.GetBytes(PocHtml(cl))
         };
+    }
+
+    // One page of Helvetica text lines: the smallest PDF a viewer opens.
+    static byte[] PocPdf(Client cl)
+    {
+        var lines = new[] { $"Plan of Care: {cl.Info.FirstName} {cl.Info.LastName}", $"Version {cl.PocVersion}" }.Concat(cl.PocText.Split('\n'));
+        var text = string.Concat(lines.Select((l, i) => $"BT /F1 12 Tf 50 {750 - 18 * i} Td ({l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")}) Tj ET\n"));
+        string[] objs = { "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 612 792] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+            "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>", $"<< /Length {text.Length} >>\nstream\n{text}endstream" };
+        var pdf = new StringBuilder("%PDF-1.4\n");
+        var at = new List<int>();
+        for (var i = 0; i < objs.Length; i++) { at.Add(pdf.Length); pdf.Append($"{i + 1} 0 obj\n{objs[i]}\nendobj\n"); }
+        var xref = pdf.Length;
+        pdf.Append($"xref\n0 {objs.Length + 1}\n0000000000 65535 f \n").Append(string.Concat(at.Select(o => $"{o:D10} 00000 n \n")));
+        pdf.Append($"trailer\n<< /Size {objs.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+        return Encoding.ASCII.GetBytes(pdf.ToString());
     }
 
     static string Page(string title, string body) =>

@@ -32,7 +32,7 @@ public class Client
     public JClientInfo Info;
     public int PocVersion;
     public string Password, Photo, PocText, VitalSigns;
-    public bool PocType, IncludeAdlIadl, SurveyEnabled, Cds;
+    public bool PocType, IncludeAdlIadl, SurveyEnabled, Cds, PocPdf; // PocPdf: the older kind, a PDF snapshot instead of the POC page
     public List<JClientAddress> Addresses = new();
     public List<TaskDef> Tasks = new();
     public List<JCDSJobType> JobTypes = new();

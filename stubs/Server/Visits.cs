@@ -399,7 +399,7 @@ public partial class Api
         var ack = S.PocAcks.LastOrDefault(a => a.ClientNo == cl.ClientNo && a.Version == cl.PocVersion && a.UserNo == user);
         return new JPocAckResponse
         {
-            ClientNo = cl.ClientNo, PocVersion = cl.PocVersion, IsNewStack = true, IsPocAcknowledged = ack.UserNo > 0, Signature = ack.Signature,
+            ClientNo = cl.ClientNo, PocVersion = cl.PocVersion, IsNewStack = !cl.PocPdf, IsPocAcknowledged = ack.UserNo > 0, Signature = ack.Signature,
             Acknowledge_On = ack.UserNo > 0 ? Stamp(ack.At) : null,
             PocAckMessage = $"I have read the Plan of Care (version {cl.PocVersion}) of {cl.Info.FirstName} {cl.Info.LastName} and will follow it."
         };

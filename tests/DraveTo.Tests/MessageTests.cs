@@ -35,6 +35,7 @@ namespace DraveTo.Tests
             Assert.DoesNotContain("Timesheets", screen); // James Carter's
             t.State.Messages.Add(new Server.Message { Index = 50, MessageId = 150, UserNo = 501, Type = 2, Title = "Day off", Content = "Friday?", From = "Maria Lopez", Read = true, At = DateTime.Now });
             screen = t.Do("pick 1 Outbox");
+            Assert.Contains("Segments: Inbox | <Outbox> | Draft", screen);
             Assert.Contains("row: Maria Lopez", Row(screen, "Day off"));
             Assert.DoesNotContain("Flu shots", screen);
             screen = t.Do("pick 1 Inbox", "tool Filter", "pick 2 -1", "tap _ic_send.png");

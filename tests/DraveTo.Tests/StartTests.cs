@@ -141,7 +141,8 @@ namespace DraveTo.Tests
             Assert.Contains("LoginPage", screen);
             Assert.Equal(("1001", 4021), t.State.LogoutAudits.Select(a => (a.UserID, a.CompanyId)).Single());
             screen = t.Do("tap Register new Account", "type 1 1003", "type 2 care1003", "type 3 4021", "tap 4", "tap REGISTER CAREGIVER");
-            Assert.Contains("row: Messages | (00)", screen);
+            Assert.Contains("row: Messages", screen);
+            Assert.DoesNotContain("(00)", screen); // no unread message: no count
             screen = t.Do("tool Logout", "choose Yes");
             Assert.Contains("UserAccountPage", screen);
             Assert.Equal("1003", t.State.LogoutAudits.Last().UserID);

@@ -6,6 +6,7 @@ namespace DraveTo.Tests
     public class VisitRecordsTests
     {
         const string Near = "gps 39.7991 -89.6441"; // Eleanor Brooks (client 301) lives at 39.7990, -89.6440
+        static readonly string[] ClockIn = { "tap Screening Questions", "tap 1", "choose No", "tap 2", "choose No", "tap 3", "choose No", "tap Save", "tap CHECK-IN", "choose Check-in" };
 
         // Caregiver 1001 on the details page of today's visit 9003, clocked in there unless told not to.
         static async Task<(TestPhone, Server.Schedule)> OnVisit(bool clockIn = true)
@@ -14,8 +15,7 @@ namespace DraveTo.Tests
             t.Do(Near);
             t.RegisterCaregiver();
             t.Do("tap Schedules", "tap Brooks");
-            if (clockIn)
-                t.Do("tap Screening Questions", "tap 1", "choose No", "tap 2", "choose No", "tap 3", "choose No", "tap Save", "tap CHECK-IN", "choose Check-in");
+            if (clockIn) t.Do(ClockIn);
             return (t, t.State.Schedules.Single(s => s.ScheduleNo == 9003));
         }
 
@@ -118,6 +118,43 @@ namespace DraveTo.Tests
             Assert.Equal(new[] { 103, 202 }, x.Adl.Select(a => a.AdlIadlIndexId));
             Assert.All(x.Adl, a => Assert.Equal(1, a.AdlIadlValue));
             Assert.Contains("row: Housekeeping  {_ic_task_done.png}", t.Do("tap ADL - IADL", "tap IADL"));
+        }
+
+        [Fact]
+        public async Task AideTasksBeforeClockInWaitForTheScreeningAndAfterClockOutKeepMandatoryTasksDone()
+        {
+            var (t, x) = await OnVisit(clockIn: false);
+            await using var _ = t;
+            Assert.DoesNotContain("Button: Save", t.Do("tap Daily Activity"));
+            Assert.Contains("alert: Alert! / You have either not answered all the Screening questions", t.Do("tap Bathing"));
+            Assert.Contains("alert: Alert! / You have not checked in, check in then try again", t.Do("choose Ok", "tap Reason>>"));
+            t.Do("choose Ok", "tap Cancel");
+            t.Do(ClockIn.Take(8).ToArray());
+            t.Do("tap Daily Activity", "tap Bathing", "choose Done", "tap Save", "choose Update");
+            Assert.Equal(1, Status(x, "T01")); // the agency lets tasks be done before clock-in once the screening passed
+            t.Do(ClockIn.Skip(8).ToArray());
+            (x.CheckOut, x.Status) = (DateTime.Now, 2);
+            var screen = t.Do("back", "tap Brooks", "tap Daily Activity", "tap Bathing", "choose Not Done", "tap Save");
+            Assert.Contains("alert: Alert! / Mandatory tasks must be performed.", screen);
+            Assert.Equal(1, Status(x, "T01"));
+        }
+
+        [Fact]
+        public async Task RecordPagesWaitForClockInAndASignatureForTheLocation()
+        {
+            var (t, x) = await OnVisit(clockIn: false);
+            await using var _ = t;
+            foreach (var row in new[] { "Client Signature", "Caregiver Signature", "Shift Note", "Break Time", "ADL - IADL" })
+            {
+                Assert.Contains("alert: Alert! / You have not checked in, check in then try again", t.Do("tap " + row));
+                Assert.Contains("ScheduleDetailPage", t.Do("choose Ok"));
+            }
+            t.Do(ClockIn);
+            var screen = t.Do("gps off", "tap Caregiver Signature", "tap Sign", "draw 1", "tap Save");
+            Assert.Contains("alert: Location Service Error! / Location service is turned off.", screen);
+            Assert.Null(x.CaregiverSign);
+            t.Do("choose OK", Near, "tap Sign", "tap Save");
+            Assert.Equal("39.7991", x.CaregiverSign?.Lat);
         }
     }
 }

@@ -24,6 +24,7 @@ namespace DraveTo.Droid
             DependencyService.Register<INativeService, DroidNativeService>();
             DependencyService.Register<IAudioService, DroidAudioService>();
             DependencyService.Register<IUserDialogService, UserDialogService>();
+            DependencyService.Get<INativeService>().GetAppVersion();
             LoadApplication(new App(new Setup()));
         }
     }

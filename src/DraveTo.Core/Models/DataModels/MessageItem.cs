@@ -20,7 +20,7 @@ namespace DraveTo.Core.Models.DataModels
             {
                 if (string.IsNullOrWhiteSpace(COunt))
                     return false;
-                else if (COunt.Equals("0"))
+                else if (COunt.Equals("(00)"))
                     return false;
                 else
                     return true;

@@ -82,7 +82,7 @@ namespace DraveTo.Views.Schedules
                     Content = commandImage
                 };
 
-                Content = new CalrarelVerticalStackContent(wave)
+                Content = new CalrarelVerticalStackContent(wave, audioCommandLabel)
                 {
                     BackgroundColor = Color.White,
                     VerticalOptions = LayoutOptions.FillAndExpand,

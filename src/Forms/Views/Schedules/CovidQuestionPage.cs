@@ -248,7 +248,7 @@ namespace DraveTo.Views.Schedules
                                         ViewModel.CovidSelectedItem.Reason = "";
                                         ViewModel.CovidSelectedItem.IsReasonEnable = false;
                                         await ViewModel.UpdateCOVIDQuestion();
-                                        ViewModel.IsSurevyAnswerSaveAlert = true;
+                                        ViewModel.IsCOIVDAnswerSaveAlert = true;
                                     }
                                     else
                                     {
@@ -257,7 +257,7 @@ namespace DraveTo.Views.Schedules
                                         SurveyQuestionReasonPage.BindingContext = ViewModel;
                                         await PushAsync(SurveyQuestionReasonPage, false);
                                         await ViewModel.UpdateCOVIDQuestion();
-                                        ViewModel.IsSurevyAnswerSaveAlert = true;
+                                        ViewModel.IsCOIVDAnswerSaveAlert = true;
                                     }
                                 }
                                 break;

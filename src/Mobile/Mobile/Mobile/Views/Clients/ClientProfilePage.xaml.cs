@@ -518,7 +518,7 @@ namespace DraveTo.Forms.Views.Clients
                         {
                             try
                             {
-                                await Task.Run(() => Xamarin.Forms.DependencyService.Get<INativeService>().ReDirectToSettings());
+                                await Task.Run(() => Xamarin.Forms.DependencyService.Get<INativeService>().ReDirectToappSettings());
                             }
                             catch (Exception est)
                             {
