@@ -49,7 +49,7 @@ public partial class Api
             ClientLatitude = cl.Info.ClientLatitude, ClientLongitude = cl.Info.ClientLongitude, Mileage = x.Mileage ?? 0, Destination = x.Destination,
             IsMileageReimbursed = x.MileageReimbursed, ScheduleNote = x.Note, ShiftNote = x.ShiftNote, CanCheckInPayer = true, CaregiverAck = x.CaregiverAck,
             CanCheckIn = x.Status == 0 && x.Date == DateTime.Today && !x.Approved && Cfg.CanCheckInOut, CanCheckOut = x.Status == 1 && Cfg.CanCheckInOut,
-            IsAideTaskDone = Done(x.TasksSaved && x.Tasks.All(t => t.TaskStatus != 0)), IsMandatoryTaskDone = OpenTasks(x).Any(), // true while mandatory tasks are open: the app then marks the row (MenuItems)
+            IsAideTaskDone = Done(x.TasksSaved && !OpenTasks(x).Any()), IsMandatoryTaskDone = OpenTasks(x).Any(), // true while mandatory tasks are open: the app then marks the row (MenuItems)
             AideTaskReason = x.TaskReason, IsAIDLTaskDone = Done(x.Adl.Count > 0), IsClientSignDone = Done(x.ClientSign != null),
             IsCaregiverSignDone = Done(x.CaregiverSign != null), IsShiftNoteDone = Done(!string.IsNullOrWhiteSpace(x.ShiftNote)),
             IsBreakTimeDone = Done(x.BreakEnd != null), IsApproved = x.Approved ? 1 : 0, ClientPocType = cl.PocType, IncludeADLIADL = cl.IncludeAdlIadl,

@@ -168,7 +168,7 @@ public partial class Api(State s, string baseUrl)
         Check(p.UserParams);
         if (p.ERROR_LIST == null || p.ERROR_LIST.Count == 0) throw new ApiError(109, "There are no error logs.");
         S.ErrorLogs.Add(p);
-        return new JBaseResponse();
+        return new JBaseResponse { Error = { Message = "Your error logs were received." } };
     }
 
     public JCompanyLogoResponse GetCompanyLogo(JCompanyLogoParam p)

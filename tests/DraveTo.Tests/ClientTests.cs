@@ -137,6 +137,7 @@ namespace DraveTo.Tests
             screen = t.Do("back", "tap REPORT ERROR");
             Assert.Contains("Label: Send Logs", screen);
             screen = t.Do("tap 1", "choose Send");
+            Assert.Contains("alert: Success / Your error logs were received.", screen);
             Assert.Contains("There are no logs available.", screen);
             Assert.Equal(new[] { "timeout", "no gps" }, t.State.ErrorLogs.Single().ERROR_LIST.Select(e => e.LOG_DESCRIPTION));
             Assert.Equal(0, await log.GetExceptionCount());

@@ -103,7 +103,7 @@ namespace DraveTo.Tests
         [InlineData("1.0", true, 0, null)]                    // not newer than the manifest's 1.0: no notice
         [InlineData("1.1", true, 0, "[Download Now] [Later]")] // mandatory, warnings left: the user may wait
         [InlineData("1.1", true, 3, "Upgrade Available")]      // mandatory, warnings used up: store, then back to login
-        [InlineData("1.1", false, 0, "Upgrade Available")]
+        [InlineData("1.1", false, 3, "[Download Now] [Later]")] // not mandatory: offered, never forced
         public async Task LoginShowsTheUpdateNoticeTheServerAsksFor(string latest, bool mandatory, int warned, string notice)
         {
             await using var t = await TestPhone.StartAsync();

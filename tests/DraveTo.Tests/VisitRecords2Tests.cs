@@ -181,7 +181,10 @@ namespace DraveTo.Tests
             t.Do("choose Ok");
             foreach (var comment in new[] { "Client in the garden", "Kitchen after cleaning" })
             {
-                screen = t.Do("tool Take Photo", "choose OK", "type 1 " + comment, "tool Send", "choose Save");
+                screen = t.Do("tool Take Photo");
+                if (t.State.Photos.Count == 0) t.Do("choose OK"); // the first photo asks for the camera's permissions
+                else Assert.DoesNotContain("alert:", screen);
+                screen = t.Do("type 1 " + comment, "tool Send", "choose Save");
                 Assert.Contains("alert: Success / Image saved successfully", screen);
                 t.Do("choose Ok", "tap Capture Client picture");
             }

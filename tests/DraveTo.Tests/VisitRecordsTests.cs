@@ -32,7 +32,8 @@ namespace DraveTo.Tests
             Assert.Equal(0, Status(x, "T01"));
             screen = t.Do("choose Ok", "tap Reason>>");
             Assert.Contains("Label: Declined reason", screen);
-            t.Do("type 1 Client refused the pills.", "tap Done", "tap Meal Preparation", "choose Done", "tap Save", "choose Update");
+            screen = t.Do("type 1 Client refused the pills.", "tap Done", "tap Meal Preparation", "choose Done", "tap Save", "choose Update");
+            Assert.Contains("row: Daily Activity | Done", screen); // mandatory tasks done, an optional one left: the list is complete
             Assert.Equal(new[] { 1, 2, 1, 0 }, new[] { "T01", "T02", "T03", "T04" }.Select(k => Status(x, k)));
             Assert.Equal("Client refused the pills.", x.Tasks[1].TaskDeclineReason);
             screen = t.Do("tap Daily Activity");
@@ -77,6 +78,7 @@ namespace DraveTo.Tests
             Assert.Contains("row: Shift Note | Done", t.Do("choose Save"));
             Assert.Equal("Gave a bath. Client ate well.", x.ShiftNote);
             Assert.Contains("Editor: Gave a bath. Client ate well.", t.Do("tap Shift Note"));
+            Assert.DoesNotContain("alert:", t.Do("tap Cancel")); // nothing changed: nothing to save
         }
 
         [Fact]

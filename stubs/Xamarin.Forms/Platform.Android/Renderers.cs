@@ -71,7 +71,7 @@ namespace Xamarin.Forms.Platform.Android
             if (Control == null)
             {
                 var edit = new EditText(Context);
-                edit.TextChanged += (s, a) => { if (Element != null && Element.Text != edit.Text) Element.Text = edit.Text; };
+                edit.TextChanged += (s, a) => { if (Element != null && (Element.Text ?? "") != edit.Text) Element.Text = edit.Text; };
                 SetNativeControl(edit);
             }
             Control.Text = Element.Text;

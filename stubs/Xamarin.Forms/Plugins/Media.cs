@@ -52,6 +52,7 @@ namespace Plugin.Media
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
             if (options == null) throw new ArgumentNullException(nameof(options));
+            Plugin.Permissions.CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera, Plugin.Permissions.Abstractions.Permission.Storage); // the plugin asks for both itself
             var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), options.Directory ?? "");
             Directory.CreateDirectory(folder);
             var name = string.IsNullOrEmpty(options.Name) ? "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png" : options.Name;

@@ -116,7 +116,7 @@ namespace DraveTo.Forms.Views.App
                         var minhours = DateTime.UtcNow.Subtract(Settings.Current.LAST_ALERTED_FOR_APP_UPDATES).TotalMinutes;
                         if (Settings.Current.IS_NEW_VERSION_AVAILABLE)
                         {
-                            if (Settings.Current.FREQ_TO_CHECK_UPDATES >= Settings.Current.UPDATE_WARNING_COUNTER || !Settings.Current.IS_APP_UPDATE_MANDATORY)
+                            if (Settings.Current.FREQ_TO_CHECK_UPDATES >= Settings.Current.UPDATE_WARNING_COUNTER && Settings.Current.IS_APP_UPDATE_MANDATORY)
                             {
                                 await DisplayAlert("Upgrade Available", string.Format("There is a  new version ({0}) avaialble to download at {1}.\nWhat's new in this version? \n-{2}", Settings.Current.NEW_APP_VERSION, Settings.Current.PLATFORM_CONTEXT == (int)DevicePlatformClass.android ? "Play Store" : Settings.Current.PLATFORM_CONTEXT == (int)DevicePlatformClass.ios ? "App Store" : "Window store", Settings.Current.APP_UPDATE_MESSAGE), "Download Now");
                                 App_update_tap();
