@@ -4,6 +4,8 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Media.Abstractions
 {
@@ -49,10 +51,10 @@ namespace Plugin.Media
         public bool IsCameraAvailable => true;
         public bool IsTakePhotoSupported => true;
 
-        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+        public async Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
             if (options == null) throw new ArgumentNullException(nameof(options));
-            Plugin.Permissions.CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera, Plugin.Permissions.Abstractions.Permission.Storage); // the plugin asks for both itself
+            await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera, Permission.Storage); // the plugin asks for both itself
             var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), options.Directory ?? "");
             Directory.CreateDirectory(folder);
             var name = string.IsNullOrEmpty(options.Name) ? "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png" : options.Name;
@@ -60,7 +62,7 @@ namespace Plugin.Media
             for (int i = 1; File.Exists(path); i++)   // the plugin never overwrites: name_1.ext, name_2.ext...
                 path = Path.Combine(folder, Path.GetFileNameWithoutExtension(name) + "_" + i + Path.GetExtension(name));
             File.WriteAllBytes(path, Convert.FromBase64String(Photo));
-            return Task.FromResult(new MediaFile(path));
+            return new MediaFile(path);
         }
     }
 }
