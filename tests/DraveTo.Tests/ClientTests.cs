@@ -85,6 +85,24 @@ namespace DraveTo.Tests
         }
 
         [Fact]
+        public async Task ListsPulledWhileTheServerIsDownKeepWhatTheyShow()
+        {
+            await using var t = await Start();
+            t.Do("tap Clients", "tap Brooks", "tab Shift Notes", "tab Schedule");
+            t.Offline();
+            Assert.Contains("row: 08:00 AM - 10:00 AM", t.Do("refresh"));
+            Assert.Contains("assisted with bath", t.Do("tab Shift Notes", "refresh"));
+            Assert.Contains("row: Brooks, Eleanor", t.Do("back", "refresh"));
+            foreach (var (list, row) in new[] { ("Messages", "| Flu shots |"), ("Open Schedules", "row: Nguyen, Harold") })
+            {
+                t.Offline(false);
+                t.Do("back", "tap " + list);
+                t.Offline();
+                Assert.Contains(row, t.Do("refresh"));
+            }
+        }
+
+        [Fact]
         public async Task OpenSchedulesMarkInterestInTheListAndCalendar()
         {
             await using var t = await Start();

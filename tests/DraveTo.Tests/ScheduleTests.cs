@@ -71,6 +71,10 @@ namespace DraveTo.Tests
             Assert.Contains("row: Screening Questions | Done  {_ic_task_done.png", screen);
             Assert.Equal(3, Visit(t, 9003).Covid.Count);
             Assert.Contains("row: Daily Activity | Done  {_ic_task_done.png", t.Do("back", "pick 1 Previous", "tap Brooks")); // all tasks done
+            t.Offline(); // the page says so instead of loading for ever
+            screen = t.Do("back", "tap Brooks");
+            Assert.Contains("alert: Network Error", screen);
+            Assert.DoesNotContain("(working...)", screen);
         }
 
         [Fact]
@@ -146,19 +150,29 @@ namespace DraveTo.Tests
         public async Task NewCdsScheduleIsValidatedCreatedOpenedAndListed()
         {
             await using var t = await Start();
+            t.State.Client(303).JobTypes.Clear();
             var screen = t.Do("tap Schedules", "tap 4", "tap Create");
             Assert.Contains("Client Name must be selected", screen);
             Assert.Contains("Job Type must be selected", screen);
             screen = t.Do("choose OK", "pick 1 Nguyen, Harold", "tap 2");
             Assert.Contains("row: Job types of Private Pay", screen);
-            screen = t.Do("tap CDS-RESP", "pick 4 15:00", "pick 5 16:30", "tap Create");
+            screen = t.Do("back", "pick 1 Delgado, Rosa", "tap 2"); // none of the last client's job types
+            Assert.Contains("Label: Client is not registered with any job type", screen);
+            Assert.DoesNotContain("row: CDS-RESP", screen);
+            screen = t.Do("back", "pick 1 Nguyen, Harold", "tap 2", "tap CDS-RESP", "pick 4 15:00", "pick 5 16:30", "tap Create");
             Assert.Contains("alert: Authorization failed / The schedule overlaps your schedule with Nguyen, Harold", screen);
+            t.Offline();
             screen = t.Do("choose OK", "pick 4 17:00", "pick 5 18:00", "tap Create");
+            Assert.Contains("alert: Authorization failed / Connection refused", screen);
+            t.Offline(false);
+            screen = t.Do("choose OK", "tap Create");
             Assert.Contains("ScheduleDetailPage", screen);
             Assert.Contains("05:00 PM - 06:00 PM", screen);
             var x = t.State.Schedules.Last();
             Assert.Equal((302, 501, "CDS-RESP", DateTime.Today), (x.ClientNo, x.CaregiverNo, x.JobType, x.Date));
             Assert.Contains("row: Nguyen, Harold | 05:00 PM - 06:00 PM | CDS-RESP", t.Do("back", "back"));
+            t.Offline(); // the form can still be left when the clients can't be read
+            Assert.Contains("ScheduleListPage", t.Do("tap ic_add", "tap Cancel"));
         }
 
         [Fact]

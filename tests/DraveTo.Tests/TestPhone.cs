@@ -64,6 +64,9 @@ namespace DraveTo.Tests
             return screen;
         }
 
+        /// <summary>Points the app at a closed port, as when the server can't be reached, or back at the server.</summary>
+        public void Offline(bool off = true) => Settings.Current.SERVICE_URL = off ? "http://127.0.0.1:9/api/" : Server.Urls.First() + "/api/";
+
         /// <summary>Registers caregiver 1001 of agency 4021 from a first start and answers the update notice: Home is on screen.</summary>
         public string RegisterCaregiver(string id = "1001", string password = "care1001") =>
             Do("tap Register as Caregiver", "type 1 " + id, "type 2 " + password, "type 3 4021", "tap 4", "tap REGISTER CAREGIVER");

@@ -96,6 +96,9 @@ namespace DraveTo.Tests
             Assert.Contains("alert: Alert! / Reason can not be balnk.", screen);
             Assert.Empty(x.Survey);
             t.Do("choose Ok", "tap Reason>>", "type 1 Refused the evening dose", "tap Done");
+            t.State.Agency.CompanyId = 4022; // refused: the answers stay on screen to be saved again
+            Assert.Contains("SurveryQuestionPage", t.Do("tap Save"));
+            t.State.Agency.CompanyId = 4021;
             Assert.Contains("row: Survey Question | Done", t.Do("tap Save"));
             Assert.Equal(new[] { true, false, false }, new[] { 11, 12, 13 }.Select(k => x.Survey[k].Actual));
             Assert.Equal("Refused the evening dose", x.Survey[12].Reason);

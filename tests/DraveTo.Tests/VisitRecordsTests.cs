@@ -115,7 +115,10 @@ namespace DraveTo.Tests
             screen = t.Do("choose Ok", "tap ADL", "tap Dressing", "tap Toileting");
             Assert.Contains("row: Toileting  {_ic_task_done.png}", screen);
             Assert.DoesNotContain("Dressing  {", screen); // one observation per section
-            screen = t.Do("back", "tap IADL", "tap Housekeeping", "back", "tap Save");
+            t.State.Agency.CompanyId = 4022; // refused: the answers stay on screen to be saved again
+            Assert.Contains("ADL_IADLPage", t.Do("back", "tap IADL", "tap Housekeeping", "back", "tap Save"));
+            t.State.Agency.CompanyId = 4021;
+            screen = t.Do("tap Save");
             Assert.Contains("row: ADL - IADL | Done", screen);
             Assert.Equal(new[] { 103, 202 }, x.Adl.Select(a => a.AdlIadlIndexId));
             Assert.All(x.Adl, a => Assert.Equal(1, a.AdlIadlValue));

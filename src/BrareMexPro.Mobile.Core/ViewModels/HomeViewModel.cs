@@ -47,7 +47,7 @@ namespace DraveTo.Core.ViewModels
         {
             get
             {
-                return (Core.Utility.Settings.Current.UNREAD_MESSAGE_COUNT > 0) ? (Settings.Current.UNREAD_MESSAGE_COUNT >= 9 ? Settings.Current.UNREAD_MESSAGE_COUNT + "" : "0" + Settings.Current.UNREAD_MESSAGE_COUNT) : "";
+                return (Core.Utility.Settings.Current.UNREAD_MESSAGE_COUNT > 0) ? (Settings.Current.UNREAD_MESSAGE_COUNT >= 10 ? Settings.Current.UNREAD_MESSAGE_COUNT + "" : "0" + Settings.Current.UNREAD_MESSAGE_COUNT) : "";
             }
         }
 
@@ -178,7 +178,7 @@ namespace DraveTo.Core.ViewModels
                 MenuItems.Add(new HomePageItem() { Name = "Schedules", ImageName = "ic_schedules_menu.png" });
                 if (!Settings.Current.IS_CLIENT_CENTRIC())
                 {
-                        MenuItems.Add(new HomePageItem() { Name = "Messages", ImageName = "ic_messages_menu.png", COunt =$"({(Settings.Current.UNREAD_MESSAGE_COUNT < 9 ? "0" + Settings.Current.UNREAD_MESSAGE_COUNT : Settings.Current.UNREAD_MESSAGE_COUNT+"") })" });
+                        MenuItems.Add(new HomePageItem() { Name = "Messages", ImageName = "ic_messages_menu.png", COunt =$"({(Settings.Current.UNREAD_MESSAGE_COUNT < 10 ? "0" + Settings.Current.UNREAD_MESSAGE_COUNT : Settings.Current.UNREAD_MESSAGE_COUNT+"") })" });
                         MenuItems.Add(new HomePageItem() { Name = "Open Schedules", ImageName = "ic_open_schedule_menu.png" });
                        
                 }

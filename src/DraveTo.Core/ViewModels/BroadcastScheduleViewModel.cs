@@ -51,7 +51,7 @@ namespace DraveTo.Core.ViewModels
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => await GetBroadcastschedule(), () =>
+                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await GetBroadcastschedule(); } catch (Exception) { IsProcessing = false; } }, () =>
                 {
                     return !IsProcessing;
                 }));

@@ -224,7 +224,8 @@ namespace DraveTo.Core.ViewModels
 
             catch (Exception)
             {
-
+                LoadingMessage = "";
+                IsBusy = false;
                 return false;
             }
         }
@@ -246,6 +247,7 @@ namespace DraveTo.Core.ViewModels
 
                 var response = await _DraveToService.GetCDSJobTypeList(param);
 
+                ClientJobTypeList = new List<JObTypeItem>();
                 if (response.CDSJobTypeList.Count > 0)
                 {
                     CDSJobTypeList = response.CDSJobTypeList;
@@ -302,7 +304,8 @@ namespace DraveTo.Core.ViewModels
 
             catch (Exception)
             {
-
+                LoadingMessage = "";
+                IsBusy = false;
                 return false;
             }
         }
@@ -383,10 +386,13 @@ namespace DraveTo.Core.ViewModels
                     NewCDSScheuduleNo = response.CDSScheduleNo;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 NewCDSScheuduleNo = 0;
+                errorMsg = ex.Message;
             }
+            LoadingMessage = "";
+            IsBusy = false;
             return errorMsg;
         }
         public async Task<string> ValidatingNewCDSSchedule()
@@ -421,9 +427,11 @@ namespace DraveTo.Core.ViewModels
                 IsBusy = false;
                 return SaveAlertMsg.ToString();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return "";
+                LoadingMessage = "";
+                IsBusy = false;
+                return ex.Message;
             }
         }
     }

@@ -130,6 +130,7 @@ namespace DraveTo.Core.ViewModels
                                 break;
                         }
                     }
+                    OnPropertyChanged("CGBadgeList");
                 }
 
             }

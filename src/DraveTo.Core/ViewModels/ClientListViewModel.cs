@@ -62,6 +62,7 @@ namespace DraveTo.Core.ViewModels
             catch (Exception ex)
             {
                 LoadingMessage = "";
+                IsProcessing = false;
                 Utils.WriteException(ex);
                 throw ex;
             }
@@ -72,7 +73,7 @@ namespace DraveTo.Core.ViewModels
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => await FetchClients(), () =>
+                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await FetchClients(); } catch (Exception) { } }, () =>
                 {
                     return !IsProcessing;
                 }));

@@ -93,7 +93,7 @@ namespace DraveTo.Core.ViewModels
 
                 JBaseResponse result = await _scheduleService.SaveAdlIadltems(param);
 
-                return true;
+                return result.Error.ResponseCode == 1;
             }
             catch (Exception ex)
             {

@@ -98,6 +98,8 @@ namespace DraveTo.Core.ViewModels
             }
             catch (Exception)
             {
+                LoadingMessage = "";
+                IsBusy = false;
                 return false;
             }
         }
@@ -146,6 +148,8 @@ namespace DraveTo.Core.ViewModels
             param.ScheduleId = scheduleNO;
             param.PatientIdentifier = GetPatientIdentifierString();
             var resp = await _draveToService.UpdatePatientIdentifierList(param);
+            LoadingMessage = "";
+            IsBusy = false;
             if (resp.Error.ResponseCode == 1)
             {
                 return true;

@@ -41,7 +41,7 @@ namespace DraveTo.Core.ViewModels
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => await FetchSchedules(), () => !IsProcessing));
+                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await FetchSchedules(); } catch (Exception) { } }, () => !IsProcessing));
             }
         }
 

@@ -37,7 +37,7 @@ namespace DraveTo.Core.ViewModels
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => await FetchMessageList(), () => !IsProcessing));
+                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await FetchMessageList(); } catch (Exception) { } }, () => !IsProcessing));
             }
         }
 

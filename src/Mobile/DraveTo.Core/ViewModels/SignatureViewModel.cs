@@ -131,8 +131,9 @@ namespace DraveTo.Core.ViewModels
                 var result = await _scheduleService.SaveSignatureAsync(param);
                 if (result.Code == 1)
                 {
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception ex)
             {
@@ -159,8 +160,9 @@ namespace DraveTo.Core.ViewModels
                 var result = await _scheduleService.SaveCaregiverAcknowledgement(param);
                 if (result.Code == 1)
                 {
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception ex)
             {
@@ -221,8 +223,9 @@ namespace DraveTo.Core.ViewModels
                 var res = await _draveToService.SavePocAckDetailsAsync(param);
                 if (res.Error.ResponseCode == 1)
                 {
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception ex)
             {

@@ -223,7 +223,7 @@ namespace DraveTo.Core.ViewModels
                     await fetchBreakTime();
                 }
 
-                return true;
+                return result.Error.ResponseCode == 1;
             }
             catch (Exception ex)
             {

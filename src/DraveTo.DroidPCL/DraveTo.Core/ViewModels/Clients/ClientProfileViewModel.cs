@@ -119,7 +119,7 @@ namespace DraveTo.Core.ViewModels
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => await GetClientShiftNotes(), () =>
+                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await GetClientShiftNotes(); } catch (Exception) { } }, () =>
                 {
                     return !IsProcessing;
                 }));
@@ -304,6 +304,7 @@ namespace DraveTo.Core.ViewModels
             }
             catch (Exception ex)
             {
+                IsProcessing = false;
                 throw ex;
             }
         }

@@ -66,6 +66,8 @@ namespace DraveTo.Core.ViewModels
             }
             catch (Exception ex)
             {
+                LoadingMessage = "";
+                IsBusy = false;
                 Utils.WriteException(ex);
                 return false;
             }
@@ -123,7 +125,7 @@ namespace DraveTo.Core.ViewModels
             {
                 Utils.WriteException(ex);
             }
-            return true;
+            return false;
         }
         public async Task<bool> GetReasonInfo()
         {
@@ -204,6 +206,8 @@ namespace DraveTo.Core.ViewModels
             }
             catch (Exception ex)
             {
+                LoadingMessage = "";
+                IsBusy = false;
                 Utils.WriteException(ex);
                 return false;
             }
@@ -235,7 +239,7 @@ namespace DraveTo.Core.ViewModels
                 {
                     if (COVIDQuestionList.Count > 0)
                     {
-                        List<COVIDQuestionItem> item = COVIDQuestionList.FindAll(x => x.FormatedAnswer != null || !string.IsNullOrWhiteSpace(x.FormatedAnswer)).ToList();
+                        List<COVIDQuestionItem> item = COVIDQuestionList.FindAll(x => x.FormatedAnswer != null && !string.IsNullOrWhiteSpace(x.FormatedAnswer)).ToList();
                         if (item.Count == COVIDQuestionList.Count)
                             return true;
                         else

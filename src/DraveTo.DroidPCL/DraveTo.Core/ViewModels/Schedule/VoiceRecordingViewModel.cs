@@ -117,9 +117,11 @@ namespace DraveTo.Core.ViewModels
 
                 return data;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                LoadingMessage = "";
+                IsBusy = false;
+                Utils.WriteException(ex);
                 return null;
             }
         }
@@ -157,7 +159,7 @@ namespace DraveTo.Core.ViewModels
                 OnPropertyChanged("IsVoiceRecorded");
                 LoadingMessage = "";
                 IsBusy = false;
-                return true;
+                return data.Error.ResponseCode == 1;
             }
             catch (Exception ex)
             {

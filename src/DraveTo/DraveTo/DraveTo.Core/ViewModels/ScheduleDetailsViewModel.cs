@@ -454,7 +454,7 @@ namespace DraveTo.Core.ViewModels
                         {
                             foreach (ClientAdditionalAdddres ServiceAdd in ScheduleDetails.ClientAddress)
                             {
-                                if (!string.IsNullOrEmpty(ServiceAdd.CLIENT_LATITUDE) || !string.IsNullOrEmpty(ServiceAdd.CLIENT_LONGITUDE))
+                                if (!string.IsNullOrEmpty(ServiceAdd.CLIENT_LATITUDE) && !string.IsNullOrEmpty(ServiceAdd.CLIENT_LONGITUDE))
                                 {
                                     distanceval = Utils.GetDistanceFromLatLonInMts(lat, lon, Convert.ToDouble(ServiceAdd.CLIENT_LATITUDE), Convert.ToDouble(ServiceAdd.CLIENT_LONGITUDE));
                                     distanceval = Math.Round(distanceval);
@@ -966,7 +966,9 @@ namespace DraveTo.Core.ViewModels
             }
             catch (Exception ex)
             {
-
+                ex.WriteException();
+                LoadingMessage = "";
+                IsBusy = false;
                 return false;
             }
         }
