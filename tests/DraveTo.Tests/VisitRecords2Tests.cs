@@ -1,5 +1,6 @@
 using Autofac;
 using DraveTo.Core.Infras;
+using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms;
 using Xunit;
@@ -96,7 +97,13 @@ namespace DraveTo.Tests
             Assert.Contains("alert: Alert! / Reason can not be balnk.", screen);
             Assert.Empty(x.Survey);
             t.Do("choose Ok", "tap Reason>>", "type 1 Refused the evening dose", "tap Done");
-            Assert.Contains("row: Survey Question | Done", t.Do("tap Save"));
+            x.Approved = true; // the office approves the visit meanwhile: the server refuses the answers
+            screen = t.Do("tap Cancel", "choose Save");
+            Assert.Contains("SurveryQuestionPage", screen);
+            Assert.Contains("alert: Alert! / The Survey answers could not be saved.", screen);
+            Assert.Contains("alert: Alert! / The Survey answers could not be saved.", t.Do("choose Ok", "tap Save"));
+            x.Approved = false;
+            Assert.Contains("row: Survey Question | Done", t.Do("choose Ok", "tap Save"));
             Assert.Equal(new[] { true, false, false }, new[] { 11, 12, 13 }.Select(k => x.Survey[k].Actual));
             Assert.Equal("Refused the evening dose", x.Survey[12].Reason);
             Assert.Contains("row: Did the client take the medications as prescribed? | Answer: No | Reason>>", t.Do("tap Survey Question"));
@@ -135,6 +142,9 @@ namespace DraveTo.Tests
             var name = screen.Split('\n').Single(l => l.Contains("Label: Audiofile_")).Trim()["Label: ".Length..];
             Assert.Equal(x.Voice, File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "sdcard", name)));
             Assert.Contains("row: Voice recording | Done", t.Do("back", "back"));
+            t.Do("tap Voice recording");
+            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the network drops as the player opens
+            Assert.Contains("AudioPlayerPage", t.Do("tap _ic_audio_play.png", "tap ic_music")); // nothing to play, and no crash
         }
 
         [Fact]
@@ -142,7 +152,12 @@ namespace DraveTo.Tests
         {
             var (t, _) = await OnVisit();
             await using var __ = t;
-            var screen = t.Do("tap POC Acknowledgement", "tap View POC");
+            var server = Settings.Current.SERVICE_URL;
+            t.Do("tap POC Acknowledgement");
+            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the network drops while the POC is fetched
+            Assert.Contains("alert: Network Error", t.Do("tap View POC"));
+            Settings.Current.SERVICE_URL = server;
+            var screen = t.Do("choose OK", "tap View POC"); // the button works again
             var url = screen.Split('\n').Single(l => l.Contains("WebView: ")).Trim()["WebView: ".Length..];
             using (var http = new HttpClient())
                 Assert.Contains("Check blood pressure, pulse and temperature at each visit.", await http.GetStringAsync(url));

@@ -27,7 +27,9 @@ namespace DraveTo.Tests
             var (t, x) = await OnVisit();
             await using var _ = t;
             Assert.NotNull(x.CheckIn);
-            var screen = t.Do("tap Daily Activity", "tap Bathing", "choose Done", "tap Medication Reminder", "choose Declined", "tap Save", "choose Update");
+            var screen = t.Do("tap Daily Activity", "tap Bathing", "choose Done", "tap Medication Reminder", "choose Declined", "tap Cancel", "choose Save");
+            Assert.Contains("alert: Alert! / Enter the reason for task Medication reminder.", screen); // a refused save on Cancel keeps the page and its marks
+            screen = t.Do("choose Ok", "tap Save", "choose Update");
             Assert.Contains("alert: Alert! / Enter the reason for task Medication reminder.", screen); // the agency wants a reason for a declined task
             Assert.Equal(0, Status(x, "T01"));
             screen = t.Do("choose Ok", "tap Reason>>");
@@ -79,6 +81,12 @@ namespace DraveTo.Tests
             Assert.Equal("Gave a bath. Client ate well.", x.ShiftNote);
             Assert.Contains("Editor: Gave a bath. Client ate well.", t.Do("tap Shift Note"));
             Assert.DoesNotContain("alert:", t.Do("tap Cancel")); // nothing changed: nothing to save
+            screen = t.Do("tap Shift Note", "type 1 Gave a bath. Client ate well. Walked!", "type 1 Gave a bath. Client ate well. Walked", "tap Cancel");
+            Assert.Contains("alert: Warning! / You have not saved recently changed tasks.Do you want to Save?", screen); // a deleted character is a change too
+            x.Approved = true; // the office approves the visit meanwhile: the server refuses the note
+            Assert.Contains("alert: Alert! / Schedule has already been approved. You are not able to make changes.", t.Do("choose Save"));
+            Assert.Contains("Editor: Gave a bath. Client ate well. Walked", t.Do("choose Ok"));
+            Assert.Contains("alert: Alert! / Schedule has already been approved.", t.Do("tap Save"));
         }
 
         [Fact]

@@ -168,6 +168,7 @@ namespace DraveTo.Views.Schedules
             }
             catch (Exception ex)
             {
+                ViewModel.IsBusy = false;
                 ProcessExceptionMessage("PocAckPage", "BtnContinue_Clicked", ex);
             }
         }
@@ -230,6 +231,8 @@ namespace DraveTo.Views.Schedules
             }
             catch (Exception ex)
             {
+                ViewModel.IsProcessing = false;
+                ViewModel.IsBusy = false;
                 ProcessExceptionMessage("PocACkPage", "BtnViewPoc_Clicked", ex);
             }
 

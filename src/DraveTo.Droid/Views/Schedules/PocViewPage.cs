@@ -43,10 +43,7 @@ namespace DraveTo.Views.Schedules
                 if (await SignOutIfSessionExpired())
                     return;
                 base.OnAppearing();
-                await Task.Run(async () =>
-                {
-                    LoadPoc();
-                });
+                LoadPoc();
             }
             catch (Exception ex)
             {

@@ -420,6 +420,9 @@ namespace DraveTo.Views.Schedules
                                 await PopAsync(false);
                                 return;
                             }
+                            await DisplayAlert("Alert!", "The Survey answers could not be saved.", "Ok");
+                            ViewModel.IsBusy = false;
+                            return;
                         }
                         else
                         {
@@ -466,6 +469,7 @@ namespace DraveTo.Views.Schedules
                                 Settings.Current.IS_REFRESH_REQUIRED = true;
                                 await Navigation.PopAsync();
                             }
+                            else await DisplayAlert("Alert!", "The Survey answers could not be saved.", "Ok");
                             ViewModel.IsBusy = false;
                         }
                     }

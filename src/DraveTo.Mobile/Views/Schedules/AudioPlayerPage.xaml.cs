@@ -103,6 +103,8 @@ namespace DraveTo.Views.Schedules
 
         public async void PlayAudio()
         {
+            try
+            {
             if (voicerecording.AudioFile != null)
             {
                 var permissionStatus = await Plugin.Permissions.CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
@@ -121,16 +123,28 @@ namespace DraveTo.Views.Schedules
                     StartPlaying();
                 }
             }
+            }
+            catch (Exception ex)
+            {
+                ProcessExceptionMessage("AudioPlayerPage", "PlayAudio", ex);
+            }
         }
 
         public async void StartPlaying()
         {
+            try
+            {
             var details = Xamarin.Forms.DependencyService.Get<IAudioService>().SaveAndPlayAudio(voicerecording.AudioFile);
 
             ViewModel.AudioByteArrayString = details.AudioData;
             ViewModel.LocalAudioPath = details.FilePath;
             ViewModel.AudioFileName = details.FileName;
             await ViewModel.SaveRecordedAudio();
+            }
+            catch (Exception ex)
+            {
+                ProcessExceptionMessage("AudioPlayerPage", "StartPlaying", ex);
+            }
         }
     }
 }

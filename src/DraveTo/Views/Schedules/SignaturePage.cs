@@ -20,7 +20,7 @@ namespace DraveTo.Forms.Views.Schedules
         private Button btnSaveSign, btnEditSign, btnClose;
         private IGeolocator geolocator;
         private System.Threading.CancellationTokenSource _Ctoken = null;
-        private GeolocatorInfo locatorInfo = null;
+        private GeolocatorInfo locatorInfo = new GeolocatorInfo();
         public SignaturePage(int ScheduleNo, bool IsClientSign = false, bool IsFromPoc = false, int pocVersion = 0, int clientNo = 0)
         {
             try

@@ -123,7 +123,7 @@ namespace DraveTo.Core.ViewModels
             {
                 Utils.WriteException(ex);
             }
-            return true;
+            return false;
         }
         public async Task<bool> GetReasonInfo()
         {

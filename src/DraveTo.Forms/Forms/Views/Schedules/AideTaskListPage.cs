@@ -377,7 +377,7 @@ namespace DraveTo.Forms.Views.Schedules
                         (sender as ListView).SelectedItem = null;
                         break;
                 }
-                ViewModel.IsTaskSaveAlert = true;
+                if (choice == "Done" || choice == "Not Done" || choice == "Declined") ViewModel.IsTaskSaveAlert = true;
                 (sender as ListView).SelectedItem = null;                
                 ViewModel.IsBusy = false;
             }
@@ -418,12 +418,13 @@ namespace DraveTo.Forms.Views.Schedules
                         
                         await stkinnerLayout.FadeTo(0.2);
                         ViewModel.IsLoading = true;
-                        await ViewModel.UpdateTasks();
+                        bool result = await ViewModel.UpdateTasks();
                         await Task.Delay(500);
                         ViewModel.IsLoading = false;
                         await stkinnerLayout.FadeTo(1);
                         ViewModel.IsBusy = false;
-                        await PopAsync(false);
+                        if (result) await PopAsync(false);
+                        else await DisplayAlert("Alert!", string.IsNullOrEmpty(ViewModel.SaveMessage) ? "The Daily Task list could not be saved." : ViewModel.SaveMessage, "Ok");
                         return;
                     }
                 }

@@ -176,7 +176,7 @@ namespace DraveTo.Forms.Views.Schedules
 
                 if ((e.OldTextValue != null))
                 {
-                    IsTaskSaveAlert = (e.NewTextValue.Length > e.OldTextValue.Length);
+                    IsTaskSaveAlert = true;
                 }
             }
             catch (Exception ex)
@@ -200,8 +200,9 @@ namespace DraveTo.Forms.Views.Schedules
 
                 ViewModel.IsBusy = true;
 
-                await ViewModel.UpdateShiftNote();
-                await PopAsync(false);
+                var result = await ViewModel.UpdateShiftNote();
+                if (result.Code == 1) await PopAsync(false);
+                else await DisplayAlert("Alert!", result.Message, "Ok");
                 ViewModel.IsBusy = false;
             }
             catch (Exception ex)
@@ -225,7 +226,13 @@ namespace DraveTo.Forms.Views.Schedules
                     bool confirm = await DisplayAlert("Warning!", "You have not saved recently changed tasks.Do you want to Save?", "Save", "Cancel");
                     if (confirm)
                     {
-                        await ViewModel.UpdateShiftNote();
+                        var result = await ViewModel.UpdateShiftNote();
+                        if (result.Code != 1)
+                        {
+                            await DisplayAlert("Alert!", result.Message, "Ok");
+                            ViewModel.IsBusy = false;
+                            return;
+                        }
                     }
                 }
 

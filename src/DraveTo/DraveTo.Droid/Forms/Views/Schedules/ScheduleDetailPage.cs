@@ -1357,10 +1357,14 @@ namespace DraveTo.Forms.Views.Schedules
                 else if (locResult.status == LocationStatus.NotFound)
                 {
                     locLogs = $"{(isCheckin ? "Checkin" : "Checkout")} Location not found({locResult.Code})";
+                    await DisplayAlert("Error!", locLogs, "OK");
                     return;
                 }
                 else if (locResult.status == LocationStatus.Error)
+                {
                     locLogs = $"Error({locResult.Code}) while getting {(isCheckin ? "Checkin" : "Checkout")} Location";
+                    await DisplayAlert("Error!", locLogs, "OK");
+                }
 
                 if (locResult.status == LocationStatus.Found)
                 {
