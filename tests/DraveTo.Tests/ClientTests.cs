@@ -3,6 +3,7 @@ using Autofac;
 using DraveTo.Core.BL.BusinessEntities;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Services;
+using DraveTo.Core.Utility;
 using DraveTo.Forms;
 using Xunit;
 
@@ -99,13 +100,21 @@ namespace DraveTo.Tests
             Assert.Contains("not interested", t.Do("tap 2"));
             t.Do("choose Yes");
             Assert.Equal(new[] { (501, 9503) }, t.State.Interested);
-            screen = t.Do("tool Calendar");
+            var url = Settings.Current.SERVICE_URL;
+            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the server out of reach: a notice, no crash
+            Assert.Contains("alert: Network Error", t.Do("tap 4", "choose Yes"));
+            Settings.Current.SERVICE_URL = url;
+            screen = t.Do("choose OK", "tool Calendar");
             Assert.Contains("Schedule MonthView", screen);
             Assert.Contains("(Brooks, Eleanor) Springfield {green}", screen);
             Assert.Contains("(Nguyen, Harold) Springfield {gray}", screen);
             screen = t.Do("pick 1 " + Day(4));
             Assert.Contains("Schedule DayView " + Day(4) + ": ", screen);
             Assert.DoesNotContain("Brooks", screen);
+            var log = AppContainer.Container.Resolve<ILogService>();
+            var errors = await log.GetExceptionCount();
+            t.Do("pick 1 " + Day(4, "T03:00")); // an empty time slot: nothing happens
+            Assert.Equal(errors, await log.GetExceptionCount());
             screen = t.Do("pick 1 " + Day(4, "T09:30"), "choose Yes");
             Assert.Contains("(Delgado, Rosa) Springfield {green}", screen);
             Assert.Contains((501, 9502), t.State.Interested);

@@ -24,6 +24,16 @@ namespace DraveTo.Tests
 
         static string Row(string screen, string text) => screen.Split('\n').Single(l => l.Contains("row:") && l.Contains(text));
 
+        // A quick typist: the editor changes letter by letter before the main thread has run any of it.
+        static void TypeQuickly(TestPhone t, string editor, string text)
+        {
+            var ed = (Xamarin.Forms.Editor)t.Phone.Find(editor);
+            var outer = SynchronizationContext.Current;
+            Xamarin.Forms.StandInHost.Install();
+            try { for (int i = 1; i <= text.Length; i++) ed.Text = text.Substring(0, i); }
+            finally { SynchronizationContext.SetSynchronizationContext(outer); }
+        }
+
         [Fact]
         public async Task ListShowsInboxOutboxAndTheDateFilterNarrowsIt()
         {
@@ -51,6 +61,7 @@ namespace DraveTo.Tests
         public async Task TappingAnUnreadMessageAcknowledgesItAndHomesCountFollows()
         {
             await using var t = await Start();
+            Settings.Current.SESSION_TIMEOUT_LIMIT = 0; // the agency set no session timeout
             Assert.Contains("row: Messages | (02)", t.Phone.Screen());
             var screen = t.Do("tap Messages", "tap Schedule change");
             Assert.Contains("MessageDetailsPage", screen);
@@ -75,12 +86,18 @@ namespace DraveTo.Tests
             screen = t.Do("choose Ok", "type 1 I will be there.", "tap Send");
             Assert.Contains("MessageListPage", screen); // the details page under the reply is gone too
             Assert.Equal((2, "I will be there."), (Msg(t, "Flu shots").Type, Msg(t, "Flu shots").Content));
-            screen = t.Do("tap _ic_float_add", "type 1 Day off", "type 2 Can I have Friday off?", "back", "pick 1 Draft");
+            t.Do("tap _ic_float_add", "type 1 Day off");
+            TypeQuickly(t, "2", "Can I have Friday off?");
+            screen = t.Do("back", "pick 1 Draft");
             Assert.Contains("Can I have Friday off?", Row(screen, "Day off"));
             screen = t.Do("tap Day off");
             Assert.Contains("Editor: Day off", screen);
             Assert.False(Msg(t, "Schedule change").Read); // opening a draft acknowledges nothing
-            screen = t.Do("type 2 Can I have Friday off, please?", "tap Send");
+            var url = Settings.Current.SERVICE_URL;
+            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the server out of reach: a notice, then Send again
+            Assert.Contains("alert: Network Error", t.Do("type 2 Can I have Friday off, please?", "tap Send"));
+            Settings.Current.SERVICE_URL = url;
+            screen = t.Do("choose OK", "tap Send");
             Assert.DoesNotContain("Day off", screen);
             screen = t.Do("pick 1 Outbox");
             Assert.Contains("Can I have Friday off, please?", Row(screen, "Day off"));
@@ -121,6 +138,9 @@ namespace DraveTo.Tests
             await using var t = await Start();
             Settings.Current.LAST_INTERACTION_TIME = DateTime.UtcNow.AddHours(-5);
             Assert.Contains("LoginPage", t.Do(PushForMaria, "open"));
+            t.Do("type 1 care1001", "tap LOGIN", "choose Later");
+            (Settings.Current.SESSION_TIMEOUT_LIMIT, Settings.Current.LAST_INTERACTION_TIME) = (0, DateTime.UtcNow.AddHours(-5)); // no timeout
+            Assert.Contains("HomePageNew", t.Do(PushForMaria, "open"));
         }
 
         [Fact]

@@ -46,7 +46,11 @@ namespace DraveTo.Tests
         public async Task ClientDeviceChecksAccessOnRestartAndLetsAnAssignedCaregiverIn()
         {
             await using var t = await TestPhone.StartAsync();
-            var screen = t.Do("tap Register as Client", "type 1 7001", "type 2 wrong", "type 3 4021", "tap 4", "tap REGISTER CLIENT");
+            t.Do("tap Register as Client", "type 1 7001", "type 2 wrong", "type 3 4021", "tap 4");
+            Android.StandInHost.NetworkConnected = false;
+            try { Assert.Contains("Label: No internet connection.", t.Do("tap REGISTER CLIENT", "choose OK")); }
+            finally { Android.StandInHost.NetworkConnected = true; }
+            var screen = t.Do("tap REGISTER CLIENT");
             Assert.Contains("ClientRegistrationPage", screen);
             Assert.Contains("Invalid Client ID or Password", screen);
             screen = t.Do("choose OK", "type 2 client7001", "tap REGISTER CLIENT");
@@ -68,6 +72,9 @@ namespace DraveTo.Tests
             Assert.Contains("row: Client Profile", screen);
             Assert.DoesNotContain("row: Messages", screen);
             Assert.Contains("BROOKS, ELEANOR", t.Do("tap Client Profile"));
+            t.State.Agency.CompanyId = 4022; // the server refuses the check: after its message, the login
+            Assert.Contains("alert: Error / Unknown agency reference number.", t.Restart());
+            Assert.Contains("LOGIN CAREGIVER", t.Do("choose OK"));
         }
 
         [Fact]
@@ -119,6 +126,10 @@ namespace DraveTo.Tests
             screen = t.Do("choose Download Now");
             Assert.Contains("market://details?id=com.example.homecare", screen);
             Assert.Contains("LoginPage", screen);
+            t.Do("type 1 care1001", "tap LOGIN");
+            Android.StandInHost.NetworkConnected = false; // Download Now while offline: the network notice, then the login again
+            try { Assert.Contains("LoginPage", t.Do("choose Download Now", "choose OK")); }
+            finally { Android.StandInHost.NetworkConnected = true; }
         }
 
         [Fact]

@@ -194,6 +194,14 @@ namespace DraveTo.Tests
             Assert.Contains("Editor: Client in the garden (disabled)", screen);
             Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("Image: (picture)"))); // the preview and two in the gallery
             Assert.Contains("Editor: Kitchen after cleaning (disabled)", t.Do("tap 3"));
+            double Opacity() => Xamarin.Forms.StandInHost.CurrentPage.Descendants().OfType<Xamarin.Forms.Grid>().First().Opacity;
+            t.State.Config.IsClientPhotoIncluded = false; // the server refuses the photo: after the notice the page is bright again
+            Assert.Contains("alert: Failed", t.Do("tool Take Photo", "tool Send", "choose Save"));
+            t.Do("choose Ok");
+            Assert.Equal(1, Opacity());
+            Assert.Contains("alert: Failed", t.Do("tap Cancel", "choose Save", "choose Save"));
+            t.Do("choose Ok");
+            Assert.Equal(1, Opacity());
         }
 
         [Fact]

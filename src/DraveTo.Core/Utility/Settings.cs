@@ -105,11 +105,11 @@ namespace DraveTo.Core.Utility
         }
 
         /// <summary>
-        /// Same test as BaseView.IsSessionTimeOut: minutes since the last interaction (UTC) over the company's limit
+        /// Same test as BaseView.IsSessionTimeOut: minutes since the last interaction (UTC) over the company's limit, when it has one (0: no timeout)
         /// </summary>
         public bool Sessiontimeout()
         {
-            return DateTime.UtcNow.Subtract(LAST_INTERACTION_TIME).TotalMinutes > SESSION_TIMEOUT_LIMIT;
+            return DateTime.UtcNow.Subtract(LAST_INTERACTION_TIME).TotalMinutes > SESSION_TIMEOUT_LIMIT && SESSION_TIMEOUT_LIMIT > 0;
         }
 
         /// <summary>

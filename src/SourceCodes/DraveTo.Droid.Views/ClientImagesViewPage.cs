@@ -278,6 +278,7 @@ namespace DraveTo.Views
                             else
                             {
                                 await DisplayAlert("Failed", "oops something went wrong", "Ok");
+                                await grdimage.FadeTo(1, 1);
                                 return;
                             }
                         
@@ -336,6 +337,7 @@ namespace DraveTo.Views
                     else
                     {
                         await DisplayAlert("Failed", "oops something went wrong", "Ok");
+                        await grdimage.FadeTo(1, 1);
                         return;
                     }
 

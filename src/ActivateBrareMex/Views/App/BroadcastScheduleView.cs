@@ -243,7 +243,7 @@ namespace DraveTo.Views.App
             catch (Exception ex)
             {
                 ViewModel.IsBusy = false;
-                throw ex;
+                ProcessExceptionMessage("BroadcastScheduleView", "Swtchinterest_Clicked", ex);
             }
         }
 

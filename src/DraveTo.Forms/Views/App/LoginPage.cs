@@ -404,11 +404,11 @@ namespace DraveTo.Forms.Views.App
 
         private async void App_update_tap()
         {
-            if (!await CheckInternet()) throw new BrareMexException((int)ExceptionType.NoInternet);
-
-            ViewModel.IsBusy = true;
             try
             {
+                if (!await CheckInternet()) throw new BrareMexException((int)ExceptionType.NoInternet);
+
+                ViewModel.IsBusy = true;
                 await Task.Run(() => DependencyService.Get<INativeService>().ReDirectToStore());
                 ViewModel.IsBusy = false;
             }

@@ -91,7 +91,7 @@ namespace DraveTo.Forms.Views.App
                 var progressLayout = new CalrarelVerticalStackContent(loadingIndicator);
 
                 var containerLayout = new CalrarelVerticalStackContent(logoLayout, clientIdLayout, passwordLayout, referenceNoLayout,
-                    checkboxSeeden, termsLabel, progressLayout, btnRegister);
+                    checkboxSeeden, termsLabel, progressLayout, btnRegister, lblProcessMessage);
 
                 var containerSection = new CalrarelSection(false, containerLayout, verticalOptions: true);
 

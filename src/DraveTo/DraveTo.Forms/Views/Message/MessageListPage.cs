@@ -452,7 +452,7 @@ namespace DraveTo.Forms.Views.Message
 			catch(Exception ex)
 			{
 				ViewModel.IsBusy = false;
-				WriteExceptionLog (ex);
+				ProcessExceptionMessage ("MessageListPage", "SegmentDay_OnSegmentClick", ex);
 			}
         }
         #endregion

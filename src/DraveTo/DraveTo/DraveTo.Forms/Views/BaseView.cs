@@ -131,7 +131,7 @@ namespace DraveTo.Forms.Views
             {
                 var diffInSeconds = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
 
-                if (diffInSeconds > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT)
+                if ((diffInSeconds > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT) && (Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT > 0))
                 {
 
                     Core.Utility.Settings.Current.KillUserSession();

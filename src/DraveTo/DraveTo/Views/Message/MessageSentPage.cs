@@ -261,10 +261,18 @@ namespace DraveTo.Views.Message
                     ViewModel.draftmessage = new DraftMessage();
                 ViewModel.draftmessage.Title = e.NewTextValue;
                 await ViewModel.SaveDraftMessage();
+                // text typed while it saved returned at IsBusy: save what the editors hold now
+                while (ViewModel.draftmessage.Title != txtTitle.Text || ViewModel.draftmessage.MESSAGE_CONTENTS != editMsgContents.Text)
+                {
+                    ViewModel.draftmessage.Title = txtTitle.Text;
+                    ViewModel.draftmessage.MESSAGE_CONTENTS = editMsgContents.Text;
+                    await ViewModel.SaveDraftMessage();
+                }
                 ViewModel.IsBusy = false;
             }
             catch (Exception ex)
             {
+                ViewModel.IsBusy = false;
                 ProcessExceptionMessage("MessageSentPage", "TxtTitle_TextChanged", ex);
             }
         }
@@ -283,10 +291,18 @@ namespace DraveTo.Views.Message
                     ViewModel.draftmessage = new DraftMessage();
                 ViewModel.draftmessage.MESSAGE_CONTENTS = e.NewTextValue;
                 await ViewModel.SaveDraftMessage();
+                // text typed while it saved returned at IsBusy: save what the editors hold now
+                while (ViewModel.draftmessage.Title != txtTitle.Text || ViewModel.draftmessage.MESSAGE_CONTENTS != editMsgContents.Text)
+                {
+                    ViewModel.draftmessage.Title = txtTitle.Text;
+                    ViewModel.draftmessage.MESSAGE_CONTENTS = editMsgContents.Text;
+                    await ViewModel.SaveDraftMessage();
+                }
                 ViewModel.IsBusy = false;
             }
             catch (Exception ex)
             {
+                ViewModel.IsBusy = false;
                 ProcessExceptionMessage("MessageSentPage", "EditMsgContents_TextChanged", ex);
             }
         }
@@ -321,6 +337,7 @@ namespace DraveTo.Views.Message
             }
             catch (Exception ex)
             {
+                ViewModel.IsBusy = false;
                 ProcessExceptionMessage("MessageSentPage", "btnSave_Clicked", ex);
             }
         }

@@ -191,6 +191,11 @@ namespace DraveTo.Views.App
                         {
 
                             var item = e.Appointment as ScheduleAppointment;
+                            if (item == null)
+                            {
+                                ViewModel.IsBusy = false;
+                                return;
+                            }
                             int schId = Convert.ToInt32(item.Notes);
 
                             var itemselcted = ViewModel.BroadcastSchedulelist.Find(x => x.ScheduleID == schId);

@@ -150,11 +150,15 @@ namespace DraveTo.Views.Clients
 
                 if (await CheckInternet() == false)
                 {
+                    ViewModel.IsBusy = false;
+                    ViewModel.IsLoading = false;
                     return;
                 }
 
                 if (await SignOutIfSessionExpired() == true)
                 {
+                    ViewModel.IsBusy = false;
+                    ViewModel.IsLoading = false;
                     return;
                 }              
 

@@ -60,6 +60,8 @@ namespace DraveTo.Forms.Views.App
                     {
                         page = new LoginPage(false, 0, 0);
                     }
+                    else
+                        page = new SplashPage();
 
                 }
                 else
@@ -90,6 +92,7 @@ namespace DraveTo.Forms.Views.App
                         {
                             if (!string.IsNullOrEmpty(result.Error.Message))
                                 await DisplayAlert("Error", result.Error.Message, "OK");
+                            page = new LoginPage(false, 0, 0);
                         }
                     }
                     catch (Exception ex)
