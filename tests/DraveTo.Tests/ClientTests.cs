@@ -27,12 +27,14 @@ namespace DraveTo.Tests
         public async Task ClientsOpenProfileScheduleDirectionsAndShiftNotesTabs()
         {
             await using var t = await Start();
+            t.State.Clients.Single(c => c.ClientNo == 301).Info.DOB = DateTime.Today.AddYears(-85).AddDays(1).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             var screen = t.Do("tap Clients");
             Assert.Contains("[1] row: Brooks, Eleanor", screen);
             Assert.Contains("[3] row: Nguyen, Harold", screen);
             screen = t.Do("tap Brooks");
             Assert.Contains("tabs: <Profile> [Schedule] [Directions] [Shift Notes]", screen);
             Assert.Contains("Label: Female", screen);
+            Assert.Contains("Label: ( 84 years )", screen); // her birthday is tomorrow
             Assert.Contains("Label: eleanor.brooks@example.com", screen);
             Assert.Contains("Label: CM41-Park ,Linda", screen);
             Assert.Contains("q=12 Oak Street, Springfield, IL, 62701", t.Do("tap 1"));

@@ -44,9 +44,9 @@ namespace DraveTo.Core.Services
             }
             catch (Exception ex)
             {
-                
+                Utils.WriteException(ex);
 
-                return null;
+                return Task.FromResult<List<CDSClientItem>>(null);
 
             }
         }

@@ -1029,7 +1029,7 @@ namespace DraveTo.Core.Services
         public Task<List<GalleryImage>> GetClientImages(int ClientNo, CancellationToken cancellationToken = default)
         {
             List<GalleryImage> ClientImageGalary = null;
-            var response = _db.Table<ClientPhotoInfo>().ToListAsync();
+            var response = _db.Table<ClientPhotoInfo>().Where(x => x.Client_No == ClientNo).ToListAsync();
 
             return
                response.ContinueWith(t =>

@@ -75,8 +75,9 @@ namespace DraveTo.Core.Services
                 }
                 return user.ID;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Utils.WriteException(ex);
                 return 0;
 
             }
@@ -123,7 +124,7 @@ namespace DraveTo.Core.Services
                         {
                             userlist.Remove(item);
                         }
-                        u = userlist[0];
+                        u = userlist.FirstOrDefault();
                     }
 
                     if (u != null)

@@ -232,7 +232,7 @@ namespace DraveTo
 
                 if (!t.Contains("AM") && !t.Contains("PM"))
                 {
-                    var str = System.TimeSpan.Parse(t).ToStringFormat().ToUpper();
+                    var str = DateTime.Today.Add(System.TimeSpan.Parse(t)).ToStringFormatAMPM().ToUpper();
                     if (!str.Contains("A. M.") && !str.Contains("P. M."))
                     {
                         return DateTime.ParseExact(str, format, CultureInfo.InvariantCulture).TimeOfDay;

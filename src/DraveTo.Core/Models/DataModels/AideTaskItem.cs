@@ -28,6 +28,8 @@ namespace DraveTo.Core.Models.DataModels
                 OnPropertyChanged(nameof(TASK_STATUS));
                 OnPropertyChanged(nameof(DAILY_TASK_STATUS));
                 OnPropertyChanged(nameof(IS_RES_ENABLE));
+                OnPropertyChanged(nameof(IsNotDoneReasonVisble));
+                OnPropertyChanged(nameof(IsDeclinedReasonVisble));
             }
             get
             {

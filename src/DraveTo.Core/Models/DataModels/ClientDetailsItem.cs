@@ -211,6 +211,8 @@ namespace DraveTo.Core.Models.DataModels
             var Year = BirthDate.Year;
             var CurrentYear = DateTime.Today.Year;
             var AgeCal = CurrentYear - Year;
+            if (BirthDate.Date > DateTime.Today.AddYears(-AgeCal))
+                AgeCal--;
             return string.Format(" ( {0} )", AgeCal + " years");
         }
 

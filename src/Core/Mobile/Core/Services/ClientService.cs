@@ -343,6 +343,8 @@ namespace DraveTo.Core.Services
             catch (Exception ex)
             {
                 Utility.Utils.WriteException(ex);
+                if (response == null)
+                    response = new Models.JSON.JPocTypeResponse();
                 response.IS_FILE_EXIST = false;
                 return response;
             }
