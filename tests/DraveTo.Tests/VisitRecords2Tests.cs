@@ -166,7 +166,7 @@ namespace DraveTo.Tests
             Assert.DoesNotContain("Continue to Acknowledgement", screen);
             screen = t.Do("tap View POC", "choose OK"); // the storage notice of a fresh phone, then the snapshot
             Assert.Contains("typ=application/pdf", screen);
-            var pdf = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "sdcard", "POC_302_v1.pdf.pdf"));
+            var pdf = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "sdcard", "POC_302_v1.pdf"));
             Assert.StartsWith("%PDF-", pdf);
             Assert.Contains("(Do the laundry on Fridays.) Tj", pdf);
         }
@@ -184,6 +184,7 @@ namespace DraveTo.Tests
                 screen = t.Do("tool Take Photo");
                 if (t.State.Photos.Count == 0) t.Do("choose OK"); // the first photo asks for the camera's permissions
                 else Assert.DoesNotContain("alert:", screen);
+                Assert.False(Xamarin.Forms.StandInPlugins.GetNativeControl((Xamarin.Forms.VisualElement)t.Phone.Find("1")).IsFocused); // the comment box waits for a tap
                 screen = t.Do("type 1 " + comment, "tool Send", "choose Save");
                 Assert.Contains("alert: Success / Image saved successfully", screen);
                 t.Do("choose Ok", "tap Capture Client picture");

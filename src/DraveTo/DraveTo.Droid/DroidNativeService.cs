@@ -183,7 +183,7 @@ namespace DraveTo.Droid
 
                 var sdCard = Android.OS.Environment.ExternalStorageState;
                 var _ext = System.IO.Path.GetExtension(filename); 
-                var filePath = Android.OS.Environment.ExternalStorageDirectory.Path + "/" + filePathpocname + _ext;
+                var filePath = Android.OS.Environment.ExternalStorageDirectory.Path + "/" + System.IO.Path.GetFileNameWithoutExtension(filePathpocname) + _ext;
 
 
                 File.WriteAllBytes(filePath, PocPdfByte);

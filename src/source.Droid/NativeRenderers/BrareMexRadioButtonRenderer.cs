@@ -24,6 +24,8 @@ namespace DraveTo.Droid.NativeRenderers
 
 
                 base.OnElementChanged(e);
+                if (e.NewElement == null)
+                    return;
                 if (e.OldElement == null)
                     SetNativeControl(new global::Android.Widget.RadioButton(this.Context));
 
@@ -77,7 +79,7 @@ namespace DraveTo.Droid.NativeRenderers
                     try
                     {
                         if (Control != null)
-                            Control.Checked = (Element.EnumSource.ToString() == Element.EnumParam);
+                            Control.Checked = (Element.EnumSource?.ToString() == Element.EnumParam);
                     }
                     catch (Exception ex)
                     {

@@ -29,6 +29,8 @@ namespace DraveTo.Droid.NativeRenderers
                 Control.Settings.SetSupportZoom(true);
                 Control.ScrollBarStyle = global::Android.Views.ScrollbarStyles.OutsideOverlay;
                 Control.SetWebViewClient(new global::Android.Webkit.WebViewClient());
+                if (Element != null)
+                    Control.LoadUrl(Element.Uri);
 
             
 
@@ -36,7 +38,7 @@ namespace DraveTo.Droid.NativeRenderers
             }
             catch (Exception exp)
             {
-
+                DraveTo.Core.Utility.Utils.WriteException(exp);
             }
         }
 

@@ -4,7 +4,7 @@ namespace DraveTo.NativeServices
 {
     public interface IAudioService
     {
-        AudioValue startRecording();
+        System.Threading.Tasks.Task<AudioValue> startRecording();
         void stopRecording();
         AudioValue SaveAndPlayAudio(byte[] audio);
         void StopPlayingAudio();

@@ -19,7 +19,7 @@ namespace DraveTo.Forms.Helpers
                     font = Device.OnPlatform(isBold ? Font.SystemFontOfSize(namedSize, FontAttributes.Bold) : Font.SystemFontOfSize(namedSize), isBold ? Font.SystemFontOfSize(16, FontAttributes.Bold) : Font.SystemFontOfSize(16), isBold ? Font.SystemFontOfSize(namedSize, FontAttributes.Bold) : Font.SystemFontOfSize(16));
                     break;
                 case NamedSize.Micro:
-                    font = Device.OnPlatform(isBold ? Font.SystemFontOfSize(namedSize) : Font.SystemFontOfSize(namedSize), isBold ? Font.SystemFontOfSize(12, FontAttributes.Bold) : Font.SystemFontOfSize(12), isBold ? Font.SystemFontOfSize(namedSize, FontAttributes.Bold) : Font.SystemFontOfSize(12));
+                    font = Device.OnPlatform(isBold ? Font.SystemFontOfSize(namedSize, FontAttributes.Bold) : Font.SystemFontOfSize(namedSize), isBold ? Font.SystemFontOfSize(12, FontAttributes.Bold) : Font.SystemFontOfSize(12), isBold ? Font.SystemFontOfSize(namedSize, FontAttributes.Bold) : Font.SystemFontOfSize(12));
                     break;
                 default:
                     font = isBold ? Font.SystemFontOfSize(namedSize, FontAttributes.Bold) : Font.SystemFontOfSize(namedSize);

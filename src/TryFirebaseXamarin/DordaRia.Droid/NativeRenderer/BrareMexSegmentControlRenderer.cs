@@ -76,6 +76,7 @@ namespace DordaRia.Droid.NativeRenderer
             }
             catch (Exception ex)
             {
+                DraveTo.Core.Utility.Utils.WriteException(ex);
             }
         }
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -25,6 +25,11 @@ namespace DraveTo.Droid.NativeRenderers
             try
             {
                 base.OnElementChanged(e);
+                if (e.NewElement == null)
+                {
+                    return;
+                }
+
                 if (e.OldElement == null)
                 {
                     this.SetNativeControl(new CheckBox(this.Context));

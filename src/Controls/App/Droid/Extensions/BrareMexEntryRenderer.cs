@@ -37,7 +37,7 @@ namespace DraveTo.Droid.NativeRenderers
         {
             base.OnElementPropertyChanged(sender, e);
 
-            if (this.Control != null)
+            if (this.Control != null && e.PropertyName == Xamarin.Forms.Editor.TextProperty.PropertyName)
             {
                 this.Control.RequestFocus();
                 this.Control.SetSelection(this.Control.Text.Length);

@@ -28,6 +28,11 @@ namespace DraveTo.Droid.NativeRenderers
             try
             {
                 base.OnElementChanged(e);
+                if (e.NewElement == null)
+                {
+                    return;
+                }
+
                 if (e.OldElement == null)
                 {
                     this.SetNativeControl(new TextView(this.Context));
@@ -55,16 +60,9 @@ namespace DraveTo.Droid.NativeRenderers
 
                 if (this.Element != null)
                 {
-                    if (e.PropertyName == TextProperty.PropertyName)
+                    if (e.PropertyName == TextProperty.PropertyName && this.Control != null)
                     {
-                        if (this.Element.Text != null)
-                        {
-                            if (this.Control != null)
-                            {
-                                this.Control.Text = this.Element.Text;
-                            }
-
-                        }
+                        this.Control.Text = this.Element.Text;
 
                         this.Control.SetTextColor(this.Element.TextColor.ToAndroid());
                         this.Control.Typeface = this.Element.Font.ToTypeface();

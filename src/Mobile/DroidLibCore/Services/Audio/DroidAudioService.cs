@@ -2,6 +2,7 @@ namespace DraveTo.Droid.Services
 {
     using System;
     using System.IO;
+    using System.Threading.Tasks;
     using Android.Content;
     using Android.Media;
     using Android.OS;
@@ -39,13 +40,13 @@ namespace DraveTo.Droid.Services
         /// <summary>
         ///     The start recording.
         /// </summary>
-        public AudioValue startRecording()
+        public async Task<AudioValue> startRecording()
         {
             AudioValue ret = new AudioValue();
             try
             {
                 OnFileCreated += DroidAudioService_OnFileCreated;
-                this.setFileNameAndPath();
+                await this.setFileNameAndPath();
                 this.mRecorder = new MediaRecorder();
                 this.mRecorder.Reset();
                 this.mRecorder.SetAudioSource(AudioSource.Mic);
@@ -77,7 +78,7 @@ namespace DraveTo.Droid.Services
         /// <summary>
         ///     The set file name and path.
         /// </summary>
-        public async void setFileNameAndPath()
+        public async Task setFileNameAndPath()
         {
             var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
             if (status == PermissionStatus.Granted)

@@ -241,7 +241,7 @@ namespace DraveTo.Views.Schedules
             {
                 if (!ViewModel.IsRecoridngStarted)
                 {
-                    var path = DependencyService.Get<IAudioService>().startRecording();
+                    var path = await DependencyService.Get<IAudioService>().startRecording();
                     ViewModel.IsRecoridngStarted = true;
                     if (path != null)
                     {

@@ -49,7 +49,7 @@ namespace DraveTo.ListCells
             grid.Children.Add(lblLabel, 0, 0);
             grid.Children.Add(lblHeader1, 0, 1);
             grid.Children.Add(Swtchinterest, 1, 1);
-            grid.Children.Add(detailContent, 0, 1);
+            grid.Children.Add(detailContent, 0, 2);
             grid.Children.Add(lblHeader2, 1, 0);
 
 

@@ -7,6 +7,8 @@ namespace DraveTo.ListCells
 {
     class BreakTimeCell : ViewCell
     {
+        public event System.EventHandler DeleteTapped;
+
         #region Constructor
         public BreakTimeCell()
         {
@@ -53,6 +55,7 @@ namespace DraveTo.ListCells
 
             ImgDelete.HorizontalOptions = LayoutOptions.End;
             TapGestureRecognizer DelettapGestureRecognizer = new TapGestureRecognizer();
+            DelettapGestureRecognizer.Tapped += (s, e) => DeleteTapped?.Invoke(s, e);
 
             ImgDelete.GestureRecognizers.Add(DelettapGestureRecognizer);
 
