@@ -3,7 +3,6 @@ using Autofac;
 using DraveTo.Core.BL.BusinessEntities;
 using DraveTo.Core.Models.JSON;
 using DraveTo.Core.Services;
-using DraveTo.Core.Utility;
 using DraveTo.Forms;
 using Xunit;
 
@@ -120,10 +119,9 @@ namespace DraveTo.Tests
             Assert.Contains("not interested", t.Do("tap 2"));
             t.Do("choose Yes");
             Assert.Equal(new[] { (501, 9503) }, t.State.Interested);
-            var url = Settings.Current.SERVICE_URL;
-            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the server out of reach: a notice, no crash
+            t.Offline(); // the server out of reach: a notice, no crash
             Assert.Contains("alert: Network Error", t.Do("tap 4", "choose Yes"));
-            Settings.Current.SERVICE_URL = url;
+            t.Offline(false);
             screen = t.Do("choose OK", "tool Calendar");
             Assert.Contains("Schedule MonthView", screen);
             Assert.Contains("(Brooks, Eleanor) Springfield {green}", screen);

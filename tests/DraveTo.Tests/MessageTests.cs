@@ -93,10 +93,9 @@ namespace DraveTo.Tests
             screen = t.Do("tap Day off");
             Assert.Contains("Editor: Day off", screen);
             Assert.False(Msg(t, "Schedule change").Read); // opening a draft acknowledges nothing
-            var url = Settings.Current.SERVICE_URL;
-            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the server out of reach: a notice, then Send again
+            t.Offline(); // the server out of reach: a notice, then Send again
             Assert.Contains("alert: Network Error", t.Do("type 2 Can I have Friday off, please?", "tap Send"));
-            Settings.Current.SERVICE_URL = url;
+            t.Offline(false);
             screen = t.Do("choose OK", "tap Send");
             Assert.DoesNotContain("Day off", screen);
             screen = t.Do("pick 1 Outbox");

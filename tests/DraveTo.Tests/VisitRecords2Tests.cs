@@ -1,6 +1,5 @@
 using Autofac;
 using DraveTo.Core.Infras;
-using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms;
 using Xunit;
@@ -143,7 +142,7 @@ namespace DraveTo.Tests
             Assert.Equal(x.Voice, File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "sdcard", name)));
             Assert.Contains("row: Voice recording | Done", t.Do("back", "back"));
             t.Do("tap Voice recording");
-            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the network drops as the player opens
+            t.Offline(); // the network drops as the player opens
             Assert.Contains("AudioPlayerPage", t.Do("tap _ic_audio_play.png", "tap ic_music")); // nothing to play, and no crash
         }
 
@@ -152,11 +151,10 @@ namespace DraveTo.Tests
         {
             var (t, _) = await OnVisit();
             await using var __ = t;
-            var server = Settings.Current.SERVICE_URL;
             t.Do("tap POC Acknowledgement");
-            Settings.Current.SERVICE_URL = "http://127.0.0.1:1/api/"; // the network drops while the POC is fetched
+            t.Offline(); // the network drops while the POC is fetched
             Assert.Contains("alert: Network Error", t.Do("tap View POC"));
-            Settings.Current.SERVICE_URL = server;
+            t.Offline(false);
             var screen = t.Do("choose OK", "tap View POC"); // the button works again
             var url = screen.Split('\n').Single(l => l.Contains("WebView: ")).Trim()["WebView: ".Length..];
             using (var http = new HttpClient())
