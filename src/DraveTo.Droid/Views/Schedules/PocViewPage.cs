@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
-using System.Threading.Tasks;
 using DraveTo.Core.Services;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
