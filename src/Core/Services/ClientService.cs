@@ -27,7 +27,7 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if(response.Error.ResponseCode != 1 || response.Clients == null)
+                if(response.Error.ResponseCode != (int)Utility.BrareMexResonseCode.SUCCESS || response.Clients == null)
                 {
                     BL.BusinessEntities.ClientsInfo client = await _db.Table<BL.BusinessEntities.ClientsInfo>().FirstOrDefaultAsync();
                     if (client != null)
@@ -39,7 +39,7 @@ namespace DraveTo.Core.Services
                     return res;
                 }
 
-                if (response.Error.ResponseCode != 1 || response.ClientAddress == null)
+                if (response.Error.ResponseCode != (int)Utility.BrareMexResonseCode.SUCCESS || response.ClientAddress == null)
                 {
                     BL.BusinessEntities.ClientAddress ClientAddress = await _db.Table<BL.BusinessEntities.ClientAddress>().FirstOrDefaultAsync();
                     if (ClientAddress != null)

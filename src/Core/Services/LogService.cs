@@ -74,7 +74,7 @@ namespace DraveTo.Core.Services
                 if (response==null) throw new BrareMexException(ExceptionType.NoData);
                 res.Code = response.Error.ResponseCode; 
                 res.Message = response.Error.Message;
-                if (response.Error.ResponseCode != 1) return res;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return res;
                 res.IsSucess = true;
                 await DeleteAllException();
                 return res;

@@ -75,7 +75,7 @@ namespace DraveTo.Core.Services
                 response = await _draveToService.GetBroadcastMessageAsync(Param);
 
                 if (response == null) throw new BrareMexException(ExceptionType.NoData);
-                if (response.Error.ResponseCode != 1 ||response.BroadcastMessagesList==null)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS ||response.BroadcastMessagesList==null)
                 {
                     MessageInfo DBMessage = await _db.Table<MessageInfo>().FirstOrDefaultAsync();
                     if (DBMessage != null)
@@ -143,7 +143,7 @@ namespace DraveTo.Core.Services
                 var response = await _draveToService.UpdateMessageAcknowledgementAsync(Params);
                 if (response == null) throw new BrareMexException(ExceptionType.NoData);
 
-                if (response.Error.ResponseCode != 1) return false;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return false;
 
                 return true;
             }
@@ -160,7 +160,7 @@ namespace DraveTo.Core.Services
             try {
                 var response  = await _draveToService.SendCaregiverMessageAsync(Params);
                 if (response == null) throw new BrareMexException(ExceptionType.NoData);
-                if (response.Error.ResponseCode != 1) return false;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return false;
                 return true;
             }
             catch (System.Exception ex)

@@ -37,8 +37,8 @@ namespace DraveTo.Core.Services
 
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
-                if ((response.Error.ResponseCode == 1 && response.Schedules != null) ||
-                    (response.Error.ResponseCode == 1 && response.Schedules == null))
+                if ((response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.Schedules != null) ||
+                    (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.Schedules == null))
                 {
                     var schedules = await _db.Table<BL.BusinessEntities.ScheduleInfo>().FirstOrDefaultAsync();
                     if (schedules != null)
@@ -47,8 +47,8 @@ namespace DraveTo.Core.Services
 
                     }
                 }
-                if ((response.Error.ResponseCode == 1 && response.ClientAddress != null) ||
-                    (response.Error.ResponseCode == 1 && response.ClientAddress == null))
+                if ((response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.ClientAddress != null) ||
+                    (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.ClientAddress == null))
                 {
                     var ClientAddress = await _db.Table<BL.BusinessEntities.ClientAddress>().FirstOrDefaultAsync();
                     if (ClientAddress != null)
@@ -166,7 +166,7 @@ namespace DraveTo.Core.Services
                 if (response == null)
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
 
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     return new TResult { Code = response.Error.ResponseCode, Message = response.Error.Message };
 
                 res.Code = response.Error.ResponseCode;
@@ -453,7 +453,7 @@ namespace DraveTo.Core.Services
                 if (response == null)
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
 
-                if (response.Error.ResponseCode == 1 && response.AideTask != null && response.AideTask.Count != 0)
+                if (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.AideTask != null && response.AideTask.Count != 0)
                 {
                     result.Code = response.Error.ResponseCode;
                     result.Message = response.Error.Message;
@@ -560,7 +560,7 @@ namespace DraveTo.Core.Services
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
                 result.Code = response.Error.ResponseCode;
                 result.Message = response.Error.Message;
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     return result;
                 result.IsSucess = true;
                 return result;
@@ -722,7 +722,7 @@ namespace DraveTo.Core.Services
                 result.Code = response.Error.ResponseCode;
                 result.Message = response.Error.Message;
 
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     return result;
                 result.IsSucess = true;
                 return result;
@@ -748,7 +748,7 @@ namespace DraveTo.Core.Services
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
                 result.Code = response.Error.ResponseCode;
                 result.Message = response.Error.Message;
-                if (response.Error.ResponseCode == 1)
+                if (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS)
                 {
                     signatureParam = new Models.DataModels.SignatureItems();
                     signatureParam.SIGNATURE_BASE64 = response.Signature;
@@ -778,7 +778,7 @@ namespace DraveTo.Core.Services
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
                 result.Code = response.Error.ResponseCode;
                 result.Message = response.Error.Message;
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     return result;
                 result.IsSucess = true;
 
@@ -824,7 +824,7 @@ namespace DraveTo.Core.Services
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
                 result.Code = response.Error.ResponseCode;
                 result.Message = response.Error.Message;
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     return result;
                 result.IsSucess = true;
 
@@ -849,10 +849,10 @@ namespace DraveTo.Core.Services
                 var ret = new Models.DataModels.TResult();
 
                 response = await _draveToService.GetBreakTime(Param);
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
 
-                if (response.Error.ResponseCode == 1)
+                if (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS)
                 {
                     ret.Code = response.Error.ResponseCode;
                     ret.Message = response.Error.Message;
@@ -951,7 +951,7 @@ namespace DraveTo.Core.Services
                 List<ADLIADLItems> ADLIADLlist = new List<ADLIADLItems>();
                 var response = await _draveToService.GetAdlIadlsDetails(Param);
 
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
 
                 if (response.AdlIadlList != null)
@@ -1010,7 +1010,7 @@ namespace DraveTo.Core.Services
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
                 result.Code = response.Error.ResponseCode;
                 result.Message = response.Error.Message;
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     return result;
                 result.IsSucess = true;
                 return result;
@@ -1122,8 +1122,8 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if ((response.Error.ResponseCode == 1 && response.SurveyQuestionList != null) ||
-                    (response.Error.ResponseCode == 1 && response.SurveyQuestionList == null))
+                if ((response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.SurveyQuestionList != null) ||
+                    (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.SurveyQuestionList == null))
                 {
                     var surveyQuestion = await _db.Table<BL.BusinessEntities.DmasSurveyQuestion>().FirstOrDefaultAsync();
                     if (surveyQuestion != null)
@@ -1296,8 +1296,8 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if ((response.Error.ResponseCode == 1 && response.COVIDQuestionList != null) ||
-                    (response.Error.ResponseCode == 1 && response.COVIDQuestionList == null))
+                if ((response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.COVIDQuestionList != null) ||
+                    (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.COVIDQuestionList == null))
                 {
                     var covidQuestion = await _db.Table<BL.BusinessEntities.COVIDScreeningQuestion>().FirstOrDefaultAsync();
                     if (covidQuestion != null)
@@ -1579,8 +1579,8 @@ namespace DraveTo.Core.Services
                 if (response == null)
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
 
-                if ((response.Error.ResponseCode == 1 && response.AudioFile != null) ||
-                (response.Error.ResponseCode == 1 && response.AudioFile == null))
+                if ((response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.AudioFile != null) ||
+                (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS && response.AudioFile == null))
                 {
                     var audiofile = await _db.Table<BL.BusinessEntities.AudioRecording>().Where(x =>
                     x.SCHEDULE_ID == Params.ScheduleNO).FirstOrDefaultAsync();

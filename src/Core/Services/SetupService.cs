@@ -105,7 +105,7 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if (response.Error.ResponseCode != 1) return res;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return res;
 
                 bool isNew = false;
                 var careGiverid = Convert.ToInt32(response.UserID);
@@ -198,7 +198,7 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if (response.Error.ResponseCode != 1) return response;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return response;
                 res.IsSucess = true;
                 return response;
             }
@@ -221,7 +221,7 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if (response.Error.ResponseCode != 1)
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                 {
                     Utils.WriteLog("SetupService", "GetUserInfo", string.Format("something wrong, Response Code: {0}", response.Error.ResponseCode));
 
@@ -385,7 +385,7 @@ namespace DraveTo.Core.Services
             res.Code = response.Error.ResponseCode;
             res.Message = response.Error.Message;
 
-            if (response.Error.ResponseCode != 1) return res;
+            if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return res;
 
             Settings.Current.NEW_APP_VERSION = response.NewAppVersion;
             Settings.Current.IS_APP_UPDATE_MANDATORY = response.IsAppUpdateMandatory;
@@ -408,10 +408,10 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if (response.Error.ResponseCode != 1) return res;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return res;
                 res.IsSucess = true;
 
-                if (response.Error.ResponseCode == 1)
+                if (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS)
                 {
                     Core.Utility.Settings.Current.IS_TOKEN_UPDATEDTOSERVER = true;
                 }
@@ -631,7 +631,7 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if (response.Error.ResponseCode != 1) return response;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return response;
                 Settings.Current.USER_FULL_NAME = response.CG_FULL_NAME;
                 Settings.Current.REG_CLIENT_CG_ID = response.UserNo;
                 Settings.Current.REG_CLIENT_CG_LOGINID = response.CG_ID.ToString();
@@ -657,7 +657,7 @@ namespace DraveTo.Core.Services
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
 
-                if (response.Error.ResponseCode != 1) return response;
+                if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS) return response;
              
                 res.IsSucess = true;
                 return response;
