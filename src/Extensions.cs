@@ -108,7 +108,7 @@ namespace DraveTo
             }
             catch (Exception ex)
             {
-                return value = 0;
+                return 0;
             }
             return value;
         }
@@ -116,7 +116,7 @@ namespace DraveTo
         {
             if (inputstring.Length > 0)
             {
-                return inputstring.ToString().ToUpper(CultureInfo.InvariantCulture);
+                return inputstring.ToUpper(CultureInfo.InvariantCulture);
             }
             return inputstring;
         }
@@ -185,8 +185,8 @@ namespace DraveTo
 
             return builder.ToString();
         }
-        #region DateTimeFormatting1
-        public static string ToStringFormat1(this DateTime? d, string foramat = "M/d/yyyy")
+        #region DateTimeFormatting (M/d/yyyy)
+        public static string ToMonthDayYearFormat(this DateTime? d, string foramat = "M/d/yyyy")
         {
             try
             {
@@ -198,7 +198,7 @@ namespace DraveTo
                 return string.Empty;
             }
         }
-        public static string ToStringFormat2(this DateTime d, string foramat = "M/d/yyyy")
+        public static string ToMonthDayYearFormat(this DateTime d, string foramat = "M/d/yyyy")
         {
             try
             {

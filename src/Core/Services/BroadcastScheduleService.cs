@@ -30,7 +30,7 @@ namespace DraveTo.Core.Services
 
         public async Task<List<BroadcastSchedule>> GetBroadcastScheduleList(JUserParams Param)
         {
-            JBroadcastScheduleResponse response = new JBroadcastScheduleResponse();
+            JBroadcastScheduleResponse response;
 
             TResult res = new TResult();
 
@@ -41,7 +41,7 @@ namespace DraveTo.Core.Services
                 response = await _draveToService.GetBroadcastScheduleList(Param);
                 
                 if (response == null) 
-                    throw new BrareMexException(0);
+                    throw new BrareMexException(ErrorCodes.Unknown);
 
                 res.Code = response.Error.ResponseCode;
                 res.Message = response.Error.Message;
@@ -74,11 +74,11 @@ namespace DraveTo.Core.Services
         }
         public async Task<JBaseResponse> AcknowledgeBroadcastSchedule(JAcknowledgeBroadcastscheduleParam Param)
         {
-            JBaseResponse response = new JBaseResponse();
+            JBaseResponse response;
             try
             {
                 response =await _draveToService.AcknowledgeBroadcastSchedule(Param);
-                if (response == null) throw new BrareMexException(0);
+                if (response == null) throw new BrareMexException(ErrorCodes.Unknown);
                 response.Error.ResponseCode = response.Error.ResponseCode;
                 response.Error.Message = response.Error.Message;
                

@@ -221,7 +221,7 @@ namespace DraveTo.Core.Services
 
                 if(ClientAdres != null)
                 {
-                    var ss = ClientAdres.Select(tclnt => new Models.DataModels.ClientAdditionalAdddres
+                    var addresses = ClientAdres.Select(tclnt => new Models.DataModels.ClientAdditionalAdddres
                     {
                         PHONE = tclnt.PHONE,
                         ADDRESS_TYPE = tclnt.ADDRESS_TYPE,
@@ -230,7 +230,7 @@ namespace DraveTo.Core.Services
                         NOTES = tclnt.NOTES
                     }).ToList();
 
-                    ClientProfiledata.ClientAddress = ss;
+                    ClientProfiledata.ClientAddress = addresses;
                 }
 
                 if (ClientProfiledata.ClientAddress != null && ClientProfiledata.ClientAddress.Count>0)
@@ -432,7 +432,7 @@ namespace DraveTo.Core.Services
                                 case ShiftNotes_FilterType.BY_ME:
                                     ClientShiftNtoeslst = ClientShiftNtoeslst.Where(x => x.EMpId == Utility.Settings.Current.REG_CLIENT_CG_ID).ToList();
                                     break;
-                                case ShiftNotes_FilterType.BY_ALL:
+                                case ShiftNotes_FilterType.BY_OTHERS:
                                     ClientShiftNtoeslst = ClientShiftNtoeslst.Where(x => x.EMpId != Utility.Settings.Current.REG_CLIENT_CG_ID).ToList();
                                     break;
                                 default:
@@ -446,7 +446,7 @@ namespace DraveTo.Core.Services
                                 case ShiftNotes_FilterType.BY_ME:
                                     ClientShiftNtoeslst = ClientShiftNtoeslst.Where(x => x.EMpId == Utility.Settings.Current.USER_NO).ToList();
                                     break;
-                                case ShiftNotes_FilterType.BY_ALL:
+                                case ShiftNotes_FilterType.BY_OTHERS:
                                     ClientShiftNtoeslst = ClientShiftNtoeslst.Where(x => x.EMpId != Utility.Settings.Current.USER_NO).ToList();
                                     break;
                                 default:

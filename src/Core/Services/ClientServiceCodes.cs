@@ -9,6 +9,6 @@ namespace DraveTo.Core.Services
     public static class ShiftNotes_FilterType
     {
         public const int BY_ME = 0;
-        public const int BY_ALL = 1;
+        public const int BY_OTHERS = 1;
     }
 }

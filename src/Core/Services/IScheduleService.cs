@@ -53,7 +53,7 @@ namespace DraveTo.Core.Services
         Task<List<PatientIdentifierItem>> GetPatientIdentifierList(int scheduleNO);
         Task<bool> UpdatePatientIdentifierList(PatientIdentifierItem item, int scheduleNo);
         Task<bool> SavePatientIdentifierList(ObservableCollection<PatientIdentifierItem> list, int scheduleNo);
-        Task<bool> SaveAudioFilePath(int scheduleNO, AudioRecording path);
+        Task<bool> SaveAudioFilePath(int scheduleNO, AudioRecording audioDetails);
         Task<JVoiceRecordingResponse> GetRecordedAudioAsync(JVoiceRecodingParam Params);
     }
 }

@@ -16,10 +16,10 @@ namespace DraveTo.Core.Services
         Task<bool> UpdateLogoutAudit(JBaseParams par);
         Task<TResult> GetAppUpdate(JAppUpdateParam par);
         Task<TResult> UpdateNotificationTokenToServer(JUpdateTokenParams par);
-        Task<JDeviceRegisterResponse> RegisterDeviceAsync1(JDeviceRegistrationRequestParams Params);
-        Task<TResult> UpdateUserDetails(JDeviceRegisterResponse Params);
+        Task<JDeviceRegisterResponse> RegisterDeviceOnServerAsync(JDeviceRegistrationRequestParams Params);
+        Task<TResult> UpdateUserDetails(JDeviceRegisterResponse response);
         Task<JDeviceRegisterForClientResponse> RegisterDeviceForClient(JDeviceRegistrationForClientParams Params);
-        Task<TResult> UpdateClientDetails(JDeviceRegisterForClientResponse Params);
+        Task<TResult> UpdateClientDetails(JDeviceRegisterForClientResponse response);
         Task<JAuthenticateRespose> AuthenticateCGLoginForClient(JAuthenticateCGParams par);
         Task<JAuthenticateRespose> CheckAccessForClient(JAuthenticateCGParams par);
     }

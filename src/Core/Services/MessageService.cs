@@ -15,9 +15,9 @@ namespace DraveTo.Core.Services
     public class MessageService : SqliteService, IMessageServcie
     {
         readonly IDraveToService _draveToService = null;
-        public MessageService(IDraveToService calrarelMobileService)
+        public MessageService(IDraveToService draveToService)
         {
-            _draveToService = calrarelMobileService;
+            _draveToService = draveToService;
         }
 
         public async Task<List<MessageItem>> GetMessageList(CancellationToken canceletiontoken = default)
@@ -51,14 +51,14 @@ namespace DraveTo.Core.Services
         {
             try
             {
-                string MessageContents = null;
+                string messageTitle = null;
                 MessageInfo DBMessage = await Database.GetConnection(canceletiontoken).Table<MessageInfo>().Where(x => x.MESSAGE_ID == MessageId).FirstOrDefaultAsync();
                 if (DBMessage!=null)
                 {
-                    MessageContents = DBMessage.MESSAGE_TITLE;
+                    messageTitle = DBMessage.MESSAGE_TITLE;
                 }
 
-                return MessageContents;
+                return messageTitle;
             }
             catch (Exception ex)
             {
@@ -71,8 +71,7 @@ namespace DraveTo.Core.Services
             try
             {
                 var result = new TResult();
-                var response = new JMessageResponse();
-                response = await _draveToService.GetBroadcastMessageAsync(Param);
+                var response = await _draveToService.GetBroadcastMessageAsync(Param);
 
                 if (response == null) throw new BrareMexException(ExceptionType.NoData);
                 if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS ||response.BroadcastMessagesList==null)
@@ -184,7 +183,7 @@ namespace DraveTo.Core.Services
                 dm.Title = param.Title;
                 dm.MESSAGE_CONTENTS = param.MESSAGE_CONTENTS;
                 dm.MSG_ADDED_ON = DateTime.Now.ToString();
-                dm.MESSAGE_TYPE = 3;
+                dm.MESSAGE_TYPE = (int)EnumMessageType.DraftMessage;
                 dm.MSG_ADDED_BY = Settings.Current.USER_FULL_NAME;
                 if (isNew)
                     await _db.InsertAsync(dm);
@@ -206,9 +205,9 @@ namespace DraveTo.Core.Services
             try
             {
                 List<MessageItem> MessageListItems = null;
-                List<DraftMessage1> db = await _db.Table<DraftMessage1>().ToListAsync();
-                if (db != null)
-                    MessageListItems = db.Select(
+                List<DraftMessage1> drafts = await _db.Table<DraftMessage1>().ToListAsync();
+                if (drafts != null)
+                    MessageListItems = drafts.Select(
                         s => new MessageItem
                         {
                             MESSAGE_INDEX = s.ID,
@@ -229,16 +228,16 @@ namespace DraveTo.Core.Services
 
         public async Task<MessageItem> GetDraftMessageDetails(int msgid)
         {
-            var db = await _db.Table<DraftMessage1>().Where(x => x.ID == msgid).FirstOrDefaultAsync();
+            var draft = await _db.Table<DraftMessage1>().Where(x => x.ID == msgid).FirstOrDefaultAsync();
             var msgitem = new MessageItem
             {
-                MESSAGE_INDEX = db.ID,
-                MESSAGE_ID = db.ID,
-                MESSAGE_TITLE = db.Title,
-                MESSAGE_CONTENTS = db.MESSAGE_CONTENTS,
-                MESSAGE_TYPE = db.MESSAGE_TYPE,
-                MESSAGE_ADDED_BY = db.MSG_ADDED_BY,
-                MESSAGE_ADDED_ON = db.MSG_ADDED_ON
+                MESSAGE_INDEX = draft.ID,
+                MESSAGE_ID = draft.ID,
+                MESSAGE_TITLE = draft.Title,
+                MESSAGE_CONTENTS = draft.MESSAGE_CONTENTS,
+                MESSAGE_TYPE = draft.MESSAGE_TYPE,
+                MESSAGE_ADDED_BY = draft.MSG_ADDED_BY,
+                MESSAGE_ADDED_ON = draft.MSG_ADDED_ON
             };
             return msgitem;
         }
@@ -247,9 +246,9 @@ namespace DraveTo.Core.Services
         {
             try
             {
-                var db = await _db.Table<DraftMessage1>().Where(x => x.ID == msgid).FirstOrDefaultAsync();
-                if (db != null)
-                    await _db.DeleteAsync(db);
+                var draft = await _db.Table<DraftMessage1>().Where(x => x.ID == msgid).FirstOrDefaultAsync();
+                if (draft != null)
+                    await _db.DeleteAsync(draft);
                 return true;
             }
             catch (Exception)

@@ -17,9 +17,9 @@ namespace DraveTo.Core.Services
     {
         private readonly IDraveToService _draveToService = null;
         #region Constructor
-        public ScheduleService(IDraveToService calrarelMobileService)
+        public ScheduleService(IDraveToService draveToService)
         {
-            _draveToService = calrarelMobileService;
+            _draveToService = draveToService;
         }
         #endregion
 
@@ -295,13 +295,13 @@ namespace DraveTo.Core.Services
                 var ClientAdres = await _db.Table<BL.BusinessEntities.ClientAddress>().Where(x => x.CLIENT_NO == s.CLIENT_NO).ToListAsync();
                 if (ClientAdres != null)
                 {
-                    var ss = ClientAdres.Select(t => new ClientAdditionalAdddres()
+                    var additionalAddresses = ClientAdres.Select(t => new ClientAdditionalAdddres()
                     {
                         CLIENT_LATITUDE = t.CLIENT_LATUTUDE,
                         CLIENT_LONGITUDE = t.CLIENT_LONGITUDE,
                         CLIENT_NO = t.CLIENT_NO
                     }).ToList();
-                    schedule.ClientAddress = ss;
+                    schedule.ClientAddress = additionalAddresses;
                 }
                 return schedule;
             }
@@ -341,7 +341,6 @@ namespace DraveTo.Core.Services
 
         public async Task<List<SchedueleItem>> GetTodaysScheduleAsync(CancellationToken cancellationToken = default)
         {
-            var DBClients = await _db.Table<ClientsInfo>().ToListAsync();
             var DBSchedules = await _db.Table<ScheduleInfo>().ToListAsync();
             var schedules = DBSchedules.Select(s => new SchedueleItem()
             {
@@ -360,10 +359,7 @@ namespace DraveTo.Core.Services
 
         public async Task<List<SchedueleItem>> GetPreviousScheduleAsync(CancellationToken cancellationToken = default)
         {
-            List<ScheduleInfo> DBSchedules = new List<ScheduleInfo>();
-            var DBClients = await _db.Table<ClientsInfo>().ToListAsync();
-
-            DBSchedules = await _db.Table<ScheduleInfo>().ToListAsync();
+            var DBSchedules = await _db.Table<ScheduleInfo>().ToListAsync();
 
             var schedules = DBSchedules.Select(s => new SchedueleItem()
             {
@@ -382,7 +378,6 @@ namespace DraveTo.Core.Services
 
         public async Task<List<SchedueleItem>> GetUpcomingScheduleAsync(CancellationToken cancellationToken = default)
         {
-            var DBClients = await _db.Table<ClientsInfo>().ToListAsync();
             var DBSchedules = await _db.Table<ScheduleInfo>().ToListAsync();
             var schedules = DBSchedules.Select(s => new SchedueleItem()
             {
@@ -457,8 +452,6 @@ namespace DraveTo.Core.Services
                 {
                     result.Code = response.Error.ResponseCode;
                     result.Message = response.Error.Message;
-                    AideTaskItem Dailytask = new AideTaskItem();
-
                     if (response.AideTask.Count > 0)
                     {
                         BL.BusinessEntities.ScheduleAideTask DailyTaskDb = await _db.Table<BL.BusinessEntities.ScheduleAideTask>().FirstOrDefaultAsync();
@@ -741,7 +734,7 @@ namespace DraveTo.Core.Services
             try
             {
                 var result = new Models.DataModels.TResult();
-                SignatureItems signatureParam = null;
+                SignatureItems signature = null;
                 var response = await _draveToService.GetSignatureAsync(Param);
 
                 if (response == null)
@@ -750,14 +743,14 @@ namespace DraveTo.Core.Services
                 result.Message = response.Error.Message;
                 if (response.Error.ResponseCode == (int)BrareMexResonseCode.SUCCESS)
                 {
-                    signatureParam = new Models.DataModels.SignatureItems();
-                    signatureParam.SIGNATURE_BASE64 = response.Signature;
-                    signatureParam.SIGNATURE_TIME = response.SignatureDateTime;
-                    signatureParam.IS_CAREGIVER_SIGN_ACK = response.IsCaregiverAck;
+                    signature = new Models.DataModels.SignatureItems();
+                    signature.SIGNATURE_BASE64 = response.Signature;
+                    signature.SIGNATURE_TIME = response.SignatureDateTime;
+                    signature.IS_CAREGIVER_SIGN_ACK = response.IsCaregiverAck;
                 }
                 result.IsSucess = true;
 
-                return signatureParam;
+                return signature;
             }
             catch (Exception ex)
             {
@@ -845,10 +838,9 @@ namespace DraveTo.Core.Services
         {
             try
             {
-                var response = new JBreakTimeResponse();
                 var ret = new Models.DataModels.TResult();
 
-                response = await _draveToService.GetBreakTime(Param);
+                var response = await _draveToService.GetBreakTime(Param);
                 if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     throw new BrareMexException(ApplicationExceptionTypes.UnKnownException);
 
@@ -1205,7 +1197,6 @@ namespace DraveTo.Core.Services
             try
             {
                 List<SurveyQuestionItem> SurevyQuestionList = null;
-                var xx = await _db.Table<BL.BusinessEntities.DmasSurveyQuestion>().ToListAsync();
                 var SurveyQuestion = await _db.Table<BL.BusinessEntities.DmasSurveyQuestion>().Where(x =>
                 x.SCHEDULE_ID == ScheduleNo).ToListAsync();
 
@@ -1434,11 +1425,11 @@ namespace DraveTo.Core.Services
         {
             try
             {
-                var COVIDQuestionUnexpectedInputlist = await _db.Table<BL.BusinessEntities.COVIDScreeningQuestion>().Where(x =>
+                var covidQuestions = await _db.Table<BL.BusinessEntities.COVIDScreeningQuestion>().Where(x =>
                   x.SCHEDULE_ID == scheduleNo).ToListAsync();
 
-                var xx = COVIDQuestionUnexpectedInputlist.FindAll(x => string.IsNullOrWhiteSpace(x.Answer) || x.ActualInput != x.ExpectedInput).ToList();
-                if (xx.Count > 0)
+                var unansweredOrUnexpected = covidQuestions.FindAll(x => string.IsNullOrWhiteSpace(x.Answer) || x.ActualInput != x.ExpectedInput).ToList();
+                if (unansweredOrUnexpected.Count > 0)
                     return true;
 
             }

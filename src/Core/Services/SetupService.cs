@@ -34,7 +34,7 @@ namespace DraveTo.Core.Services
 
         #region //--------------------- Public Methods ------------------------//
 
-        public async Task<DeviceStatus> GetDeviceStatusAsync1(CancellationToken cancellationToken = default(CancellationToken))
+        public async Task<DeviceStatus> MigrateOldUserAndGetDeviceStatusAsync(CancellationToken cancellationToken = default(CancellationToken))
         {
            
             DeviceStatus deviceStatus = DeviceStatus.NOT_REGISTERED;
@@ -109,7 +109,7 @@ namespace DraveTo.Core.Services
 
                 bool isNew = false;
                 var careGiverid = Convert.ToInt32(response.UserID);
-                var referenceId = Convert.ToInt32(response.CompanyId);
+                var referenceId = response.CompanyId;
 
                 var usermaster = await _Masterdb.Table<UserAccount>().Where(x => (x.CaregiveId == careGiverid && x.ReferenceId == referenceId)).FirstOrDefaultAsync();
                 if (usermaster == null)
@@ -424,7 +424,7 @@ namespace DraveTo.Core.Services
             }
         }
 
-        public async Task<JDeviceRegisterResponse> RegisterDeviceAsync1(JDeviceRegistrationRequestParams Params)
+        public async Task<JDeviceRegisterResponse> RegisterDeviceOnServerAsync(JDeviceRegistrationRequestParams Params)
         {
             try
             {
@@ -454,7 +454,7 @@ namespace DraveTo.Core.Services
 
                 bool isNew = false;
                 var careGiverid = Convert.ToInt32(response.UserID);
-                var referenceId = Convert.ToInt32(response.CompanyId);
+                var referenceId = response.CompanyId;
 
                 var usermaster = await _Masterdb.Table<UserAccount>().Where(x => (x.CaregiveId == careGiverid && x.ReferenceId == referenceId)).FirstOrDefaultAsync();
                 if (usermaster == null)

@@ -14,19 +14,18 @@ namespace DraveTo.Core.Services
     public class VitalService : SqliteService, IVitalService
     {
         private readonly IDraveToService _draveToService = null;
-        public VitalService(IDraveToService calrarelMobileService)
+        public VitalService(IDraveToService draveToService)
         {
-            _draveToService = calrarelMobileService;
+            _draveToService = draveToService;
         }
 
         public async Task<List<VitalsModel>> GetScheduleVitals(JGetVitalParam param)
         {
             try
             {
-                JGetVitalResponse response = new JGetVitalResponse();
                 TResult ret = new TResult();
                 List<VitalsModel> vitalList = new List<VitalsModel>();
-                response = await _draveToService.GetVitalSign(param);
+                JGetVitalResponse response = await _draveToService.GetVitalSign(param);
                 if (response.Error.ResponseCode != (int)BrareMexResonseCode.SUCCESS)
                     throw new BrareMexException((int)BrareMexResonseCode.NULLRESPONSE);
                 response.ScheduleNo = param.ScheduleNo;
@@ -128,8 +127,8 @@ namespace DraveTo.Core.Services
                         await _db.InsertAsync(vitalsO2Sat);
                     }
 
-                    VitalO2Sat pulse = await _db.Table<VitalO2Sat>().Where(x => x.ID == param.ScheduleNo).FirstOrDefaultAsync();
-                    VitalsModel v = new VitalsModel() { VitalValue = pulse.O2SAT_VALUE, VitalType = VITAL_MENUITEM.PULSE_OXIMETRY, ReadingDate = pulse.ADDED_ON };
+                    VitalO2Sat o2Sat = await _db.Table<VitalO2Sat>().Where(x => x.ID == param.ScheduleNo).FirstOrDefaultAsync();
+                    VitalsModel v = new VitalsModel() { VitalValue = o2Sat.O2SAT_VALUE, VitalType = VITAL_MENUITEM.PULSE_OXIMETRY, ReadingDate = o2Sat.ADDED_ON };
                     vitalList.Add(v);
 
                 }
@@ -198,8 +197,8 @@ namespace DraveTo.Core.Services
                         await _db.InsertAsync(vitalsBloodGulcose);
                     }
 
-                    VitalBloodGulcose weight = await _db.Table<VitalBloodGulcose>().Where(x => x.ID == param.ScheduleNo).FirstOrDefaultAsync();
-                    VitalsModel v = new VitalsModel() { VitalValue = weight.BLOOD_GULCOSE_VALUE, VitalType = VITAL_MENUITEM.GULCOSE, ReadingDate = weight.ADDED_ON };
+                    VitalBloodGulcose glucose = await _db.Table<VitalBloodGulcose>().Where(x => x.ID == param.ScheduleNo).FirstOrDefaultAsync();
+                    VitalsModel v = new VitalsModel() { VitalValue = glucose.BLOOD_GULCOSE_VALUE, VitalType = VITAL_MENUITEM.GULCOSE, ReadingDate = glucose.ADDED_ON };
                     vitalList.Add(v);
 
                 }
@@ -293,9 +292,9 @@ namespace DraveTo.Core.Services
             try
             {
                 VitalsModel v = null;
-                VitalO2Sat pulse = await _db.Table<VitalO2Sat>().Where(x => x.ID == scheduleId).FirstOrDefaultAsync();
-                if (pulse != null)
-                    v = new VitalsModel() { VitalValue = pulse.O2SAT_VALUE, VitalType = VITAL_MENUITEM.PULSE_OXIMETRY, ReadingDate = pulse.ADDED_ON };
+                VitalO2Sat o2Sat = await _db.Table<VitalO2Sat>().Where(x => x.ID == scheduleId).FirstOrDefaultAsync();
+                if (o2Sat != null)
+                    v = new VitalsModel() { VitalValue = o2Sat.O2SAT_VALUE, VitalType = VITAL_MENUITEM.PULSE_OXIMETRY, ReadingDate = o2Sat.ADDED_ON };
                 return v;
             }
             catch (Exception)
@@ -325,9 +324,9 @@ namespace DraveTo.Core.Services
             try
             {
                 VitalsModel v = null;
-                VitalBloodGulcose weight = await _db.Table<VitalBloodGulcose>().Where(x => x.ID == scheduleId).FirstOrDefaultAsync();
-                if (weight != null)
-                    v = new VitalsModel() { VitalValue = weight.BLOOD_GULCOSE_VALUE, VitalType = VITAL_MENUITEM.GULCOSE, ReadingDate = weight.ADDED_ON };
+                VitalBloodGulcose glucose = await _db.Table<VitalBloodGulcose>().Where(x => x.ID == scheduleId).FirstOrDefaultAsync();
+                if (glucose != null)
+                    v = new VitalsModel() { VitalValue = glucose.BLOOD_GULCOSE_VALUE, VitalType = VITAL_MENUITEM.GULCOSE, ReadingDate = glucose.ADDED_ON };
                 return v;
             }
             catch (Exception)

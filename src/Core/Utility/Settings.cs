@@ -39,7 +39,7 @@ namespace DraveTo.Core.Utility
             }
         }
 
-        // where the agency's web API is (nothing in the first commit names it)
+        // where the agency's web API is
         public string SERVICE_URL { get => Get("http://127.0.0.1:5080/api/"); set => Set(value); }
 
         // session

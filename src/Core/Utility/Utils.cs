@@ -134,13 +134,13 @@ namespace DraveTo.Core.Utility
 
         #region Get Latitude and Longitude for Visit Auditing 
 
-        public static double CheckIfInRange(double lat1, double lon1, double lat2, double lon2)
+        public static double GetDistanceInMiles(double lat1, double lon1, double lat2, double lon2)
         {
-            double theDistance = (Math.Sin(deg2rad(Convert.ToDouble(lat2))) *
+            double theDistance = (Math.Sin(deg2rad(lat2)) *
                                   Math.Sin(deg2rad(lat1)) +
-                                  Math.Cos(deg2rad(Convert.ToDouble(lat1))) *
+                                  Math.Cos(deg2rad(lat1)) *
                                   Math.Cos(deg2rad(lat2)) *
-                                  Math.Cos(deg2rad(Convert.ToDouble(lon2) - Convert.ToDouble(lon1))));
+                                  Math.Cos(deg2rad(lon2 - lon1)));
             theDistance = Math.Acos(theDistance);
             theDistance = rad2deg(theDistance);
             theDistance = theDistance * 60 * 1.1515;
@@ -204,7 +204,7 @@ namespace DraveTo.Core.Utility
             string[] lat = val.Split('|');
             Latret = lat[0];
             Longret = lat[1];
-            return Convert.ToDouble(mDistance);
+            return mDistance;
 
 
 
@@ -258,7 +258,7 @@ namespace DraveTo.Core.Utility
             bool isDBExist = false;
             string dbPath;
             string basePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            dbPath = Path.Combine(basePath);
+            dbPath = basePath;
             // Create the db path folder if it doesn't exist
             if (!Directory.Exists(dbPath))
             {

@@ -368,8 +368,8 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.CompanyId = user.CompanyId;
                 param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ? Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 param.ClientId= ClientNo;
-                param.PlannedStartDate = START_DATE.ToStringFormat1("M/d/yyyy");
-                param.PlannedEndDate = END_DATE.ToStringFormat1("M/d/yyyy");
+                param.PlannedStartDate = START_DATE.ToMonthDayYearFormat("M/d/yyyy");
+                param.PlannedEndDate = END_DATE.ToMonthDayYearFormat("M/d/yyyy");
                 param.PlannedStartTime = Start_Time.ToStringFormat();
                 param.PlannedEndTime = End_Time.ToStringFormat();
                 param.JobType = JobType;
@@ -410,8 +410,8 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.CompanyId = user.CompanyId;
                 param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ? Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 param.ClientId = ClientNo;
-                param.PlannedStartDate = START_DATE.ToStringFormat1("M/d/yyyy");
-                param.PlannedEndDate = END_DATE.ToStringFormat1("M/d/yyyy");
+                param.PlannedStartDate = START_DATE.ToMonthDayYearFormat("M/d/yyyy");
+                param.PlannedEndDate = END_DATE.ToMonthDayYearFormat("M/d/yyyy");
                 param.PlannedStartTime = Start_Time.ToStringFormat();
                 param.PlannedEndTime = End_Time.ToStringFormat();
                 param.JobType = JobType;

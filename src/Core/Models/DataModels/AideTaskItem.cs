@@ -1,3 +1,5 @@
+using DraveTo.Core.Utility;
+
 namespace DraveTo.Core.Models.DataModels
 {
     /// <summary>
@@ -45,11 +47,11 @@ namespace DraveTo.Core.Models.DataModels
  
                 switch (TASK_STATUS)
                 {
-                    case 0:
+                    case (int)EnumTaskStatus.NotStarted:
                         return "NOT DONE";
-                    case 1:
+                    case (int)EnumTaskStatus.Yes:
                         return "DONE";
-                    case 2:
+                    case (int)EnumTaskStatus.No:
                         return "DECLINED";
                     default:
                         return "NOT DONE";
@@ -82,7 +84,7 @@ namespace DraveTo.Core.Models.DataModels
         public bool IsNotDoneReasonVisble
         {
             get {
-                if (TASK_STATUS == 0 && IS_NOTDONE_REASON_INCLUDE)
+                if (TASK_STATUS == (int)EnumTaskStatus.NotStarted && IS_NOTDONE_REASON_INCLUDE)
                     return true;
                 else
                     return false;
@@ -97,7 +99,7 @@ namespace DraveTo.Core.Models.DataModels
         {
             get
             {
-                if (TASK_STATUS == 2 && IS_DECLINED_REASON_INCLUDE)
+                if (TASK_STATUS == (int)EnumTaskStatus.No && IS_DECLINED_REASON_INCLUDE)
                     return true;
                 else
                     return false;

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using DraveTo.Core.Utility;
 
 namespace DraveTo.Core.Models.DataModels
 {
@@ -87,7 +88,7 @@ namespace DraveTo.Core.Models.DataModels
         {
             get
             {
-                if (MESSAGE_TYPE == 1)
+                if (MESSAGE_TYPE == (int)EnumMessageType.InboxMessage)
                 {
                     if (!IS_READ)
                         return true;

@@ -80,7 +80,7 @@ namespace DraveTo.Core.ViewModels
             try
             {
                 int caregiverId = Convert.ToInt32(UserName), companyId = Convert.ToInt32(ReferenceNo);
-                var response = await _setupService.RegisterDeviceAsync1(new JDeviceRegistrationRequestParams
+                var response = await _setupService.RegisterDeviceOnServerAsync(new JDeviceRegistrationRequestParams
                 {
                     CompanyId = companyId,
                     LoginID = UserName.Trim(),

@@ -111,7 +111,7 @@ namespace DraveTo.Views.Schedules
                 var lblStartDate = new CalrarelLabel(NamedSize.Small, "Start Date:") { WidthRequest = 80, HorizontalTextAlignment = TextAlignment.End, HorizontalOptions = LayoutOptions.Start };
                 pkrstartDate = new CalrarelDatePicker("START_DATE", minDate: null, MaxDate: null)
                 {
-                    DisplayValue = DateTime.Now.Date.ToStringFormat2("M/d/yyyy"),
+                    DisplayValue = DateTime.Now.Date.ToMonthDayYearFormat("M/d/yyyy"),
                     IsEnabled = false,
                     TextColor = Color.Gray,
                     HorizontalOptions = LayoutOptions.FillAndExpand
