@@ -60,7 +60,7 @@ namespace DraveTo.Views.App
 
 
                         var swtchinterest = new CalrarelImage();
-                        swtchinterest.SetBinding(Image.SourceProperty, (BroadcastSchedule vm) => vm.IsInterested, mode: BindingMode.OneWay, converter: new ScheduleInterestColorConverter());
+                        swtchinterest.SetBinding(Image.SourceProperty, (BroadcastSchedule vm) => vm.IsInterested, mode: BindingMode.OneWay, converter: new ScheduleInterestImageConverter());
                         swtchinterest.Aspect = Aspect.AspectFit;
                         swtchinterest.HorizontalOptions = LayoutOptions.End;
                         swtchinterest.Margin = new Thickness(5, 5, 5, 20);

@@ -140,7 +140,7 @@ namespace DraveTo.Forms.Views.Schedules
 
                     CalrarelLabel lbl2 = new CalrarelLabel(NamedSize.Micro) { HorizontalOptions = LayoutOptions.StartAndExpand };
                     lbl2.SetBinding<AideTaskItem>(CalrarelLabel.TextProperty, vm => vm.DAILY_TASK_STATUS);
-                    lbl2.SetBinding<AideTaskItem>(CalrarelLabel.TextColorProperty, vm => vm.TASK_STATUS, BindingMode.OneWay, new BorderColor());
+                    lbl2.SetBinding<AideTaskItem>(CalrarelLabel.TextColorProperty, vm => vm.TASK_STATUS, BindingMode.OneWay, new TaskStatusColorConverter());
 
                     CalrarelImage imgStatusIcon = new CalrarelImage("")
                     {
@@ -149,7 +149,7 @@ namespace DraveTo.Forms.Views.Schedules
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.StartAndExpand
                     };
-                    imgStatusIcon.SetBinding<AideTaskItem>(CalrarelImage.SourceProperty, vm => vm.TASK_STATUS, BindingMode.OneWay, new StatusImageConveter());
+                    imgStatusIcon.SetBinding<AideTaskItem>(CalrarelImage.SourceProperty, vm => vm.TASK_STATUS, BindingMode.OneWay, new TaskStatusImageConverter());
 
                     CalrarelHorizontalStackContent stkStatusIcon = new CalrarelHorizontalStackContent(imgStatusIcon, lbl2)
                     {

@@ -86,7 +86,7 @@ namespace DraveTo.Views.Schedules
                         HorizontalOptions = LayoutOptions.Start,
                         Source = ImageSource.FromFile("_ic_task_done.png")
                     };
-                    SelectedQuestionImg.SetBinding<ADLIADLItems>(Image.SourceProperty, (vm => vm.ADL_IADL_VALUES), BindingMode.OneWay, new ADlIadlTaskDoneVisiblity());
+                    SelectedQuestionImg.SetBinding<ADLIADLItems>(Image.SourceProperty, (vm => vm.ADL_IADL_VALUES), BindingMode.OneWay, new AdlIadlTaskDoneImageConverter());
                     CalrarelHorizontalStackContent Imagestack = new CalrarelHorizontalStackContent(SelectedQuestionImg)
                     {
                         HorizontalOptions = LayoutOptions.StartAndExpand,
