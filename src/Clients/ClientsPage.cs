@@ -47,7 +47,7 @@ namespace DraveTo.Forms.Views.Clients
                     RowHeight = 65,
                     IsPullToRefreshEnabled = true,
                     IsRefreshing = true,
-                    RefreshCommand = ViewModel.LoadTweetsCommand,
+                    RefreshCommand = ViewModel.RefreshCommand,
                     SeparatorVisibility = SeparatorVisibility.None,
                     SelectedItem = false
 

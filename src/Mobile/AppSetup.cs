@@ -51,7 +51,7 @@ namespace DraveTo.Forms
             cb.RegisterType<SettingsViewModel>();
             cb.RegisterType<LogReportViewModel>();
             cb.RegisterType<ClientImagesViewerViewModel>();
-            cb.RegisterType<ClientPocTypeViewModel>();
+            cb.RegisterType<ClientPictureViewModel>();
             cb.RegisterType<BroadcastScheduleViewModel>();
             cb.RegisterType<UserAccountViewModel>();
             cb.RegisterType<VitalsViewModel>();

@@ -68,16 +68,16 @@ namespace DraveTo.Core.ViewModels
                 List<JAdlIadl> jadlData = new List<JAdlIadl>();
                 foreach(ADLIADLItems item in AdlIadlList)
                 {
-                    JAdlIadl ss = new JAdlIadl();
-                    ss.SectionID = item.SECTION_ID;
-                    ss.AdlIadlIndexId = item.ADL_IADL_INDEX_ID;
-                    ss.QuestionDesc = item.QUSETION_DESC;
-                    ss.AdlIadlValue = item.ADL_IADL_VALUES;
-                    ss.Comments = item.COMMENTS;
+                    JAdlIadl adlIadl = new JAdlIadl();
+                    adlIadl.SectionID = item.SECTION_ID;
+                    adlIadl.AdlIadlIndexId = item.ADL_IADL_INDEX_ID;
+                    adlIadl.QuestionDesc = item.QUSETION_DESC;
+                    adlIadl.AdlIadlValue = item.ADL_IADL_VALUES;
+                    adlIadl.Comments = item.COMMENTS;
 
-                    ss.Score = item.ADL_IADL_VALUES == 1 ? item.SCORE : 0;
+                    adlIadl.Score = item.ADL_IADL_VALUES == 1 ? item.SCORE : 0;
 
-                    jadlData.Add(ss);
+                    jadlData.Add(adlIadl);
                     
                 }
                
@@ -93,7 +93,7 @@ namespace DraveTo.Core.ViewModels
 
                 JBaseResponse result = await _scheduleService.SaveAdlIadltems(param);
 
-                return result.Error.ResponseCode == 1;
+                return result.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS;
             }
             catch (Exception ex)
             {
@@ -106,11 +106,10 @@ namespace DraveTo.Core.ViewModels
         public void GetAdlSection()
         {
             if (_AdlIadlitems == null) return;
-            var promoCodeList = _AdlIadlitems.GroupBy(item => item.SECTION_ID)
-                                   .Select(grp => grp.OrderByDescending(i => (int)i.ADL_IADL_VALUES).OrderBy(item => item.SECTION_NAME)
+            AdlSectionlist = _AdlIadlitems.GroupBy(item => item.SECTION_ID)
+                                   .Select(grp => grp.OrderByDescending(i => i.ADL_IADL_VALUES).OrderBy(item => item.SECTION_NAME)
                                         .FirstOrDefault())
                                         .ToList();
-            AdlSectionlist = promoCodeList;
             OnPropertyChanged("AdlSectionlist");
         }
 

@@ -44,9 +44,9 @@ namespace DraveTo.Core.ViewModels
             return true;
         }
 
-        Command loadTweetsCommand;
-        public Command LoadTweetsCommand => loadTweetsCommand ??
-                (loadTweetsCommand = new Command(async () => await FetchAideTaskList(), () => !IsProcessing));
+        Command refreshCommand;
+        public Command RefreshCommand => refreshCommand ??
+                (refreshCommand = new Command(async () => await FetchAideTaskList(), () => !IsProcessing));
         public async Task<TResult> FetchAideTaskList()
         {
             try
@@ -62,8 +62,8 @@ namespace DraveTo.Core.ViewModels
                 TResult result = await _scheduleservice.GetAideTaskAsync(Params);
                 IsProcessing = false;
                 await GetAideTask();
-                int TaskContent = AideTaskList.Count();
-                IsTaskEmpty = TaskContent>0?false:true;
+                int taskCount = AideTaskList.Count();
+                IsTaskEmpty = taskCount>0?false:true;
                 return result;
 
             }
@@ -86,7 +86,6 @@ namespace DraveTo.Core.ViewModels
             LoadingMessage = "Saving task list";
             try
             {
-                TResult result = new TResult();
                 JUserParams user = await GetUserParameters();
                 JSaveAideTaskParam Params = new JSaveAideTaskParam();
                 List<JAideTask> JaidetaskList = new List<JAideTask>();
@@ -112,11 +111,11 @@ namespace DraveTo.Core.ViewModels
                     if (AideTaskList != null && AideTaskList.Count == Taskdonecount)
                         Params.IsTaskCompleted = true;
                 }
-                result = await _scheduleservice.UpdateAideTask(Params);
+                TResult result = await _scheduleservice.UpdateAideTask(Params);
                 SaveMessage = result.Message;
 
                 // if sucess then delete in database
-                if (result.Code == 1)
+                if (result.Code == (int)ServiceResponseCode.SUCCESS)
                 {
                     IsSucess = true;
                     Settings.Current.IS_REFRESH_REQUIRED = true;

@@ -127,7 +127,7 @@ namespace DraveTo.Core.ViewModels
                 }
 
                 TResult result = await _scheduleService.GetBreakTime(param);
-                if(result.Code ==1)
+                if(result.Code == (int)ServiceResponseCode.SUCCESS)
                 {
                     await GetBreakTime();
                     if (BreakTimeList != null) {
@@ -185,7 +185,7 @@ namespace DraveTo.Core.ViewModels
                     param.BreakTimeType = BREAK_TIME_TYPE;
                 }
                 JBaseResponse result = await _scheduleService.UpdateBreakTime(param);
-                if(result.Error.ResponseCode == 1)
+                if(result.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     Settings.Current.IS_REFRESH_REQUIRED = true;
                     await fetchBreakTime();
@@ -217,13 +217,13 @@ namespace DraveTo.Core.ViewModels
                 }
                 JBaseResponse result = await _scheduleService.DeleteBreakTime(param);
             
-                if (result.Error.ResponseCode == 1)
+                if (result.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     Settings.Current.IS_REFRESH_REQUIRED = true;
                     await fetchBreakTime();
                 }
 
-                return result.Error.ResponseCode == 1;
+                return result.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS;
             }
             catch (Exception ex)
             {

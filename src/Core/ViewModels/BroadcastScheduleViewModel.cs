@@ -17,17 +17,17 @@ namespace DraveTo.Core.ViewModels
         }
         public List<BroadcastSchedule> BroadcastSchedulelist { get; set; }
 
-        bool _IsTaskEmpty;
-        public bool IsTaskEmpty
+        bool _IsScheduleListEmpty;
+        public bool IsScheduleListEmpty
         {
             get
             {
-                return _IsTaskEmpty;
+                return _IsScheduleListEmpty;
             }
             set
             {
-                _IsTaskEmpty = value;
-                OnPropertyChanged("IsTaskEmpty");
+                _IsScheduleListEmpty = value;
+                OnPropertyChanged("IsScheduleListEmpty");
             }
         }
         public async Task<bool> GetBroadcastschedule()
@@ -35,23 +35,23 @@ namespace DraveTo.Core.ViewModels
             IsProcessing = true;
             var param = await GetUserParameters();
 
-            var ss = new JUserParams();
-            ss.CompanyId = param.CompanyId;
-            ss.UserNo = param.UserNo;
+            var userParams = new JUserParams();
+            userParams.CompanyId = param.CompanyId;
+            userParams.UserNo = param.UserNo;
 
-            BroadcastSchedulelist = await _BroadcastScheduleervice.GetBroadcastScheduleList(ss);
+            BroadcastSchedulelist = await _BroadcastScheduleervice.GetBroadcastScheduleList(userParams);
 
-            IsTaskEmpty = BroadcastSchedulelist.Count > 0 ? false : true;
+            IsScheduleListEmpty = BroadcastSchedulelist.Count > 0 ? false : true;
             OnPropertyChanged("BroadcastSchedulelist");
             IsProcessing = false;
             return true;
         }
-        Command loadTweetsCommand;
-        public Command LoadTweetsCommand
+        Command refreshCommand;
+        public Command RefreshCommand
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await GetBroadcastschedule(); } catch (Exception) { IsProcessing = false; } }, () =>
+                return refreshCommand ?? (refreshCommand = new Command(async () => { try { await GetBroadcastschedule(); } catch (Exception) { IsProcessing = false; } }, () =>
                 {
                     return !IsProcessing;
                 }));

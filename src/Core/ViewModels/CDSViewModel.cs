@@ -24,7 +24,7 @@ namespace DraveTo.Core.ViewModels
         private string _ClientName;
         private string _JobCode = "";
         private List<string> _ClientNameList;
-        private bool _enableJobCode = false;
+        private bool _enableJobType = false;
         public bool IsClientSchdlPage { get; set; } = false;
 
         #endregion
@@ -169,11 +169,11 @@ namespace DraveTo.Core.ViewModels
         {
             get
             {
-                return _enableJobCode;
+                return _enableJobType;
             }
             set
             {
-                _enableJobCode = value;
+                _enableJobType = value;
                 OnPropertyChanged("EnableJObType");
             }
         }
@@ -253,7 +253,7 @@ namespace DraveTo.Core.ViewModels
                     CDSJobTypeList = response.CDSJobTypeList;
                     OnPropertyChanged("CDSJobTypeList");
 
-                    PayerList = CDSJobTypeList.Select(xx => xx.PayerName).Distinct();
+                    PayerList = CDSJobTypeList.Select(x => x.PayerName).Distinct();
 
                     JobTypeList = new List<string>();
                     ClientJobTypeList = new List<JObTypeItem>();
@@ -263,8 +263,8 @@ namespace DraveTo.Core.ViewModels
                             ClientJobTypeList = new List<JObTypeItem>();
 
                         // found header
-                        var xx = ClientJobTypeList.Find(x => x.HeaderName == item.PayerName);
-                        if (xx != null)
+                        var header = ClientJobTypeList.Find(x => x.HeaderName == item.PayerName);
+                        if (header != null)
                         {
                             // only add current child
                             ClientJobTypeList.Add(new JObTypeItem
@@ -350,7 +350,7 @@ namespace DraveTo.Core.ViewModels
 
             }
 
-            return SaveAlertMsg.ToString(); ;
+            return SaveAlertMsg.ToString();
         }
 
         public async Task<string> CreateNewCDSSchedule()

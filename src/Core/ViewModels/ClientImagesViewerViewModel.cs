@@ -38,9 +38,9 @@ namespace DraveTo.Core.ViewModels
         public GalleryImage ClientImageGallry { get { return _ClientImageGallry; } set { SetProperty(ref _ClientImageGallry, value); } }
         public ImageSource PreviewImage { get { return _PreviewImage; } set { SetProperty(ref _PreviewImage, value); } }
         public ObservableCollection<GalleryImage> Images { get { return _Images; } set { SetProperty(ref _Images, value); } }
-        // both true while a newly taken photo waits to be sent (the page tests IsImageLstEmpty before saving)
+        // both true while a newly taken photo waits to be sent (the page tests HasUnsavedPhoto before saving)
         public bool IsTaskSaveAlert { get; set; }
-        public bool IsImageLstEmpty { get; set; }
+        public bool HasUnsavedPhoto { get; set; }
 
         public ICommand PreviewImageCommand
         {
@@ -98,7 +98,7 @@ namespace DraveTo.Core.ViewModels
                 };
                 file.Dispose();
                 ShowImage(image);
-                IsTaskSaveAlert = IsImageLstEmpty = true;
+                IsTaskSaveAlert = HasUnsavedPhoto = true;
             }
             catch (Exception ex)
             {
@@ -157,10 +157,10 @@ namespace DraveTo.Core.ViewModels
                 if (Settings.Current.IS_CLIENT_CENTRIC())
                     param.UserParams.UserNo = Settings.Current.REG_CLIENT_CG_ID;
                 var response = await _scheduleService.SaveClientPhoto(param);
-                bool saved = response.Error.ResponseCode == 1;
+                bool saved = response.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS;
                 if (saved)
                 {
-                    IsTaskSaveAlert = IsImageLstEmpty = false;
+                    IsTaskSaveAlert = HasUnsavedPhoto = false;
                     Settings.Current.IS_REFRESH_REQUIRED = true;
                 }
                 return saved;

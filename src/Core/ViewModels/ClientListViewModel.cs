@@ -68,12 +68,12 @@ namespace DraveTo.Core.ViewModels
             }
         }
 
-        Command loadTweetsCommand;
-        public Command LoadTweetsCommand
+        Command refreshCommand;
+        public Command RefreshCommand
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await FetchClients(); } catch (Exception) { } }, () =>
+                return refreshCommand ?? (refreshCommand = new Command(async () => { try { await FetchClients(); } catch (Exception) { } }, () =>
                 {
                     return !IsProcessing;
                 }));

@@ -111,15 +111,15 @@ namespace DraveTo.Core.ViewModels
 
         #region Command
 
-        Command loadTweetsCommand;
+        Command refreshCommand;
         /// <summary>
         /// Gets the command that loads the client's shift notes.
         /// </summary>
-        public Command LoadTweetsCommand
+        public Command RefreshCommand
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await GetClientShiftNotes(); } catch (Exception) { } }, () =>
+                return refreshCommand ?? (refreshCommand = new Command(async () => { try { await GetClientShiftNotes(); } catch (Exception) { } }, () =>
                 {
                     return !IsProcessing;
                 }));
@@ -215,7 +215,7 @@ namespace DraveTo.Core.ViewModels
                 }
 
                 JClientProfilePicResponse response = await _draveToService.GetClientProfilePic(param);
-                if (response != null && response.Error.ResponseCode == 1)
+                if (response != null && response.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     ClientProfielPic = response.ClientProfilePic;
                     OnPropertyChanged("ClientProfielPic");

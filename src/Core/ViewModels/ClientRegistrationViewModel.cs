@@ -53,7 +53,7 @@ namespace DraveTo.Core.ViewModels
                     NotificationToken = Settings.Current.GCM_TOKEN
                 });
                 var result = new TResult { Code = response.Error.ResponseCode, Message = response.Error.Message };
-                if (result.Code != 1)
+                if (result.Code != (int)ServiceResponseCode.SUCCESS)
                     return result;
 
                 // the device now belongs to this client: its own database is named after the client and company

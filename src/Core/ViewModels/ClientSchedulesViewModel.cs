@@ -20,7 +20,7 @@ namespace DraveTo.Core.ViewModels
         private string _ClientProfilePic;
         private List<SchedueleItem> _ClientScheduleList;
         private bool _IsCdsEnable;
-        Command loadTweetsCommand;
+        Command refreshCommand;
 
         public ClientSchedulesViewModel(IClientService clientService, IDraveToService draveToService, IScheduleService scheduleService, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
         {
@@ -37,11 +37,11 @@ namespace DraveTo.Core.ViewModels
         public List<SchedueleItem> ClientScheduleList { get { return _ClientScheduleList; } set { SetProperty(ref _ClientScheduleList, value); } }
         public bool IsCdsEnable { get { return _IsCdsEnable; } set { SetProperty(ref _IsCdsEnable, value); } }
 
-        public Command LoadTweetsCommand
+        public Command RefreshCommand
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await FetchSchedules(); } catch (Exception) { } }, () => !IsProcessing));
+                return refreshCommand ?? (refreshCommand = new Command(async () => { try { await FetchSchedules(); } catch (Exception) { } }, () => !IsProcessing));
             }
         }
 
@@ -116,7 +116,7 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.CompanyId = param.CompanyId;
                 var response = await _draveToService.GetClientProfilePic(param);
                 // the page calls this inside Task.Run: notify on the main thread
-                if (response != null && response.Error.ResponseCode == 1)
+                if (response != null && response.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                     Device.BeginInvokeOnMainThread(() => ClientProfilePic = response.ClientProfilePic);
             }
             catch (Exception ex)

@@ -56,7 +56,7 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.CompanyId = user.CompanyId;
                 param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ? Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 param.ScheduleNo = SCHEDULE_NO;
-                var data = await _scheduleservice.GetSurevyQuestionAsync(param);
+                await _scheduleservice.GetSurevyQuestionAsync(param);
 
                 LoadingMessage = "";
                 IsBusy = false;
@@ -116,7 +116,7 @@ namespace DraveTo.Core.ViewModels
                 }
                 param.FormData = data;
                 JUpdateSurevyQuestionResponse response = await _DraveToService.UpdateSurveyQuestion(param);
-                if (response != null && response.Error.ResponseCode == 1)
+                if (response != null && response.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     return true;
                 }
@@ -196,7 +196,7 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.CompanyId = user.CompanyId;
                 param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ? Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 param.ScheduleNo = SCHEDULE_NO;
-                var data = await _scheduleservice.GetCOVIDQuestionAsync(param);
+                await _scheduleservice.GetCOVIDQuestionAsync(param);
 
                 LoadingMessage = "";
                 IsBusy = false;
@@ -279,7 +279,7 @@ namespace DraveTo.Core.ViewModels
                 }
                 param.FormData = data;
                 resp = await _DraveToService.UpdateCOIVDQuestion(param);
-                if (resp != null && resp.Error.ResponseCode == 1)
+                if (resp != null && resp.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     await GetCOIVDQuestionAsync();
                     return resp;
@@ -319,8 +319,7 @@ namespace DraveTo.Core.ViewModels
         {
             try
             {
-                bool retresult = false;
-                return retresult;
+                return false;
             }
             catch (Exception ex)
             {

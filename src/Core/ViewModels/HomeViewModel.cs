@@ -147,8 +147,7 @@ namespace DraveTo.Core.ViewModels
             try
             {
 
-                var uuu = await _userAccountService.GetUsersList();
-                return uuu;
+                return await _userAccountService.GetUsersList();
             }
             catch (Exception ex)
             {
@@ -212,7 +211,7 @@ namespace DraveTo.Core.ViewModels
                 var response = await _draveToService.GetCompanyLogo(param);
                 if (response != null)
                 {
-                    if (response.Error.ResponseCode == 1)
+                    if (response.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                     {
                         this.CompanyLogo = response.CompanyLogo;
                         OnPropertyChanged(nameof(CompanyLogo));

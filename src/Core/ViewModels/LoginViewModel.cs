@@ -14,7 +14,7 @@ namespace DraveTo.Core.ViewModels
         private readonly ISetupService _setupService;
         private readonly IUserAccountService _userAccountService;
         private string _CGLoginId, _Password, _UserName, _CompanyName, _CompanyLogoImage;
-        private bool _OtherUserloginVisible;
+        private bool _OtherUserLoginHidden;
 
         public LoginViewModel(ISetupService setupService, IUserAccountService userAccountService, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
         {
@@ -31,7 +31,7 @@ namespace DraveTo.Core.ViewModels
         public string CompanyName { get { return _CompanyName; } set { SetProperty(ref _CompanyName, value); } }
         public string CompanyLogoImage { get { return _CompanyLogoImage; } set { SetProperty(ref _CompanyLogoImage, value); } }
         // true hides the "Login with other Account" link
-        public bool OtherUserloginVisible { get { return _OtherUserloginVisible; } set { SetProperty(ref _OtherUserloginVisible, value); } }
+        public bool OtherUserLoginHidden { get { return _OtherUserLoginHidden; } set { SetProperty(ref _OtherUserLoginHidden, value); } }
 
         #region Local
         public async Task<bool> GetUserDetails(int caregiverId, int referenceId)
@@ -60,7 +60,7 @@ namespace DraveTo.Core.ViewModels
             try
             {
                 var list = await _userAccountService.GetUsersList();
-                OtherUserloginVisible = Settings.Current.IS_CLIENT_CENTRIC() || list == null || list.Count <= 1;
+                OtherUserLoginHidden = Settings.Current.IS_CLIENT_CENTRIC() || list == null || list.Count <= 1;
                 return list;
             }
             catch (Exception ex)

@@ -18,7 +18,7 @@ namespace DraveTo.Core.ViewModels
         private bool _IS_FILTER_ENABLE;
         private DateTime? _FROM_DATE, _TO_DATE;
         private MessageItem _SelectedMessage;
-        Command loadTweetsCommand;
+        Command refreshCommand;
 
         public MessageViewModel(IMessageServcie messageService, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
         {
@@ -33,11 +33,11 @@ namespace DraveTo.Core.ViewModels
         public DateTime? TO_DATE { get { return _TO_DATE; } set { SetProperty(ref _TO_DATE, value); } }
         public MessageItem SelectedMessage { get { return _SelectedMessage; } set { SetProperty(ref _SelectedMessage, value); } }
 
-        public Command LoadTweetsCommand
+        public Command RefreshCommand
         {
             get
             {
-                return loadTweetsCommand ?? (loadTweetsCommand = new Command(async () => { try { await FetchMessageList(); } catch (Exception) { } }, () => !IsProcessing));
+                return refreshCommand ?? (refreshCommand = new Command(async () => { try { await FetchMessageList(); } catch (Exception) { } }, () => !IsProcessing));
             }
         }
 

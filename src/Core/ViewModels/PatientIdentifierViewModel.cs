@@ -150,7 +150,7 @@ namespace DraveTo.Core.ViewModels
             var resp = await _draveToService.UpdatePatientIdentifierList(param);
             LoadingMessage = "";
             IsBusy = false;
-            if (resp.Error.ResponseCode == 1)
+            if (resp.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
             {
                 return true;
 

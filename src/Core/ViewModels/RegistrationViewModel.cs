@@ -75,7 +75,7 @@ namespace DraveTo.Core.ViewModels
         #endregion
 
         #region API
-        public async Task<TResult> RegisterUserAsync1()
+        public async Task<TResult> RegisterUserAsync()
         {
             try
             {
@@ -89,7 +89,7 @@ namespace DraveTo.Core.ViewModels
                     NotificationToken = Settings.Current.GCM_TOKEN
                 });
                 var result = new TResult { Code = response.Error.ResponseCode, Message = response.Error.Message };
-                if (result.Code != 1)
+                if (result.Code != (int)ServiceResponseCode.SUCCESS)
                     return result;
 
                 // the master account row names this caregiver's own database, where UpdateUserDetails writes

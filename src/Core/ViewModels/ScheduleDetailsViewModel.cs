@@ -294,7 +294,7 @@ namespace DraveTo.Core.ViewModels
                 var result = await _scheduleService.GetScheduleDetailsInfoAsync(par);
                 CompanyConfig = await configurationService.GetCompanyConfig();
                 await GetScheduleDetails();
-                GetNotify();
+                NotifyScheduleStateChanged();
                 await Task.Delay(500);
                 LoadingMessage = string.Empty;
                 return result;
@@ -417,7 +417,7 @@ namespace DraveTo.Core.ViewModels
                 param.IsMileageReimbursed = IsMileageReimburse;
             }
             var result = await _scheduleService.UpdateMileageDestination(param);
-            if (result.Code == 1)
+            if (result.Code == (int)ServiceResponseCode.SUCCESS)
             {
                 await _scheduleService.UpdateMileageAsync(SCHEDULE_NO, Convert.ToInt32(MileageValue), DestinationVal);
                 await FetchScheduleDetails();
@@ -442,7 +442,7 @@ namespace DraveTo.Core.ViewModels
                 {
                     if (string.IsNullOrEmpty(ScheduleDetails.CLIENT_LATITUDE) || string.IsNullOrEmpty(ScheduleDetails.CLIENT_LONGITUDE))
                     {
-                        return message = "";
+                        return "";
                     }
                     else
                     {
@@ -496,7 +496,7 @@ namespace DraveTo.Core.ViewModels
         }
 
 
-        private void GetNotify()
+        private void NotifyScheduleStateChanged()
         {
             OnPropertyChanged("EnableCheckIn");
             OnPropertyChanged("EnableCheckOut");
@@ -737,7 +737,7 @@ namespace DraveTo.Core.ViewModels
                     ScheduleDetails.IS_CAREGIVER_SIGN_ACK = IsAck;
                 }
                 var result = await _scheduleService.SaveCaregiverAcknowledgement(param);
-                if (result.Code == 1)
+                if (result.Code == (int)ServiceResponseCode.SUCCESS)
                 {
                     await FetchScheduleDetails();
                     if (MenuItems.Where(x => x.schedulemenuitems == ScheduleMenuItem.ACK).FirstOrDefault() != null)
@@ -911,12 +911,12 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ? Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 param.ScheduleNo = SCHEDULE_NO;
 
-                var xx = await draveToService.GetPocAckDetailsAsync(param);
-                Ack_Msg = xx.PocAckMessage;
-                IS_Poc_Acknowledged = xx.IsPocAcknowledged;
-                IsNewStack = xx.IsNewStack;
-                Poc_Version = xx.PocVersion;
-                IsPocAckChecked = xx.IsPocAcknowledged;
+                var ackDetails = await draveToService.GetPocAckDetailsAsync(param);
+                Ack_Msg = ackDetails.PocAckMessage;
+                IS_Poc_Acknowledged = ackDetails.IsPocAcknowledged;
+                IsNewStack = ackDetails.IsNewStack;
+                Poc_Version = ackDetails.PocVersion;
+                IsPocAckChecked = ackDetails.IsPocAcknowledged;
                 OnPropertyChanged("Ack_Msg");
                 OnPropertyChanged("IS_Poc_Acknowledged");
 
@@ -933,7 +933,7 @@ namespace DraveTo.Core.ViewModels
         }
         #endregion
 
-        #region DMASS 90
+        #region Screening questions
 
         public bool isAllScreeningQuestionNotAnswred { get; set; }
         public async Task<bool> IsAllScreeningQuestionNotAnswered()
@@ -944,7 +944,7 @@ namespace DraveTo.Core.ViewModels
             return res;
         }
 
-        public async Task<bool> GetSurveyQuestionAsync()
+        public async Task<bool> GetScreeningQuestionsAsync()
         {
             try
             {
@@ -958,7 +958,7 @@ namespace DraveTo.Core.ViewModels
                 param.ScheduleNo = SCHEDULE_NO;
 
 
-                var xx = await _scheduleService.GetCOVIDQuestionAsync(param);
+                await _scheduleService.GetCOVIDQuestionAsync(param);
 
                 LoadingMessage = "";
                 IsBusy = false;

@@ -55,10 +55,7 @@ namespace DraveTo.Core.ViewModels
                     par.UserParams.CompanyId = user.CompanyId;
                 }
                 var result = await _scheduleService.GetShiftNote(par);
-                {
-                    SHIFT_NOTE_DESC = result;
-
-                }
+                SHIFT_NOTE_DESC = result;
                 await Task.Delay(500);
                 IsBusy = false;
             }
@@ -81,7 +78,7 @@ namespace DraveTo.Core.ViewModels
             }
            
             var result = await _scheduleService.UpdateShiftNoteAsync(param);
-            if (result.Code == 1)
+            if (result.Code == (int)ServiceResponseCode.SUCCESS)
             {
                 Settings.Current.IS_REFRESH_REQUIRED = true;
             }

@@ -129,7 +129,7 @@ namespace DraveTo.Core.ViewModels
                     param.IsClientSign = IS_CLIENT_SIGNATURE;
                 }
                 var result = await _scheduleService.SaveSignatureAsync(param);
-                if (result.Code == 1)
+                if (result.Code == (int)ServiceResponseCode.SUCCESS)
                 {
                     return true;
                 }
@@ -158,7 +158,7 @@ namespace DraveTo.Core.ViewModels
                     param.IsCaregiverSignACK = SignatureData.IS_CAREGIVER_SIGN_ACK;
                 }
                 var result = await _scheduleService.SaveCaregiverAcknowledgement(param);
-                if (result.Code == 1)
+                if (result.Code == (int)ServiceResponseCode.SUCCESS)
                 {
                     return true;
                 }
@@ -221,7 +221,7 @@ namespace DraveTo.Core.ViewModels
                     param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ? Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 }
                 var res = await _draveToService.SavePocAckDetailsAsync(param);
-                if (res.Error.ResponseCode == 1)
+                if (res.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     return true;
                 }

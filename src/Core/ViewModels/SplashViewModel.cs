@@ -94,9 +94,7 @@ namespace DraveTo.Core.ViewModels
         {
             try
             {
-                bool res = false;
-                res = await _userAccountService.IsUserAlreadyExist(Settings.Current.NOTI_CAREGIVER_ID, Settings.Current.NOTI_COMPANY_ID);
-                return res;
+                return await _userAccountService.IsUserAlreadyExist(Settings.Current.NOTI_CAREGIVER_ID, Settings.Current.NOTI_COMPANY_ID);
             }
             catch (Exception ex)
             {

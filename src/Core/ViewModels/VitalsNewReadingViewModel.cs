@@ -138,7 +138,7 @@ namespace DraveTo.Core.ViewModels
                 if (Settings.Current.IS_CLIENT_CENTRIC())
                     param.UserParams.UserNo = Settings.Current.REG_CLIENT_CG_ID;
                 var response = await _draveToService.SaveVitals(param);
-                return response != null && response.Error.ResponseCode == 1;
+                return response != null && response.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS;
             }
             catch (Exception ex)
             {

@@ -46,7 +46,7 @@ namespace DraveTo.Core.ViewModels
                 Utils.WriteException(ex);
             }
         }
-        public async Task SetFormTabs()
+        public async Task SetVitalItems()
         {
             try
             {

@@ -35,7 +35,7 @@ namespace DraveTo.Core.ViewModels
 
         public string LocalAudioPath { get; set; }
 
-        public byte[] AudioByteArrayString { get; set; }
+        public byte[] AudioBytes { get; set; }
 
 
         public bool IsRecoridngStarted
@@ -107,8 +107,8 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ?  Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 param.ScheduleNO = SCHEDULE_NO;
                 var data = await _scheduleservice.GetRecordedAudioAsync(param);
-                AudioByteArrayString = data.AudioFile;
-                IsVoiceRecorded = (AudioByteArrayString != null) ?  true : false;
+                AudioBytes = data.AudioFile;
+                IsVoiceRecorded = (AudioBytes != null) ?  true : false;
                 TimerText = "";
                 OnPropertyChanged("IsVoiceRecorded");
                 LoadingMessage = "";
@@ -142,10 +142,10 @@ namespace DraveTo.Core.ViewModels
                 param.UserParams.UserNo = Settings.Current.IS_CLIENT_CENTRIC() ? Settings.Current.REG_CLIENT_CG_ID : user.UserNo;
                 param.ScheduleId = SCHEDULE_NO;
                 param.VoiceRecordingPath = LocalAudioPath;
-                param.AudioFile = Convert.ToBase64String(AudioByteArrayString);
+                param.AudioFile = Convert.ToBase64String(AudioBytes);
 
                 JUpdateVoiceRecordingresponse data= await _DraveToService.SaveVoiceRecording(param);
-                if (data.Error.ResponseCode == 1)
+                if (data.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     IsSaveEnabled = false;
                     OnPropertyChanged("IsSaveEnabled");
@@ -155,11 +155,11 @@ namespace DraveTo.Core.ViewModels
                     Settings.Current.IS_REFRESH_REQUIRED = true;               
                     await _scheduleservice.SaveAudioFilePath(SCHEDULE_NO, audiodetails);
                 }
-                IsVoiceRecorded = (AudioByteArrayString != null) ? true : false;
+                IsVoiceRecorded = (AudioBytes != null) ? true : false;
                 OnPropertyChanged("IsVoiceRecorded");
                 LoadingMessage = "";
                 IsBusy = false;
-                return data.Error.ResponseCode == 1;
+                return data.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS;
             }
             catch (Exception ex)
             {

@@ -258,7 +258,7 @@ namespace DraveTo.Views
                         GalleryImage imageModel = ViewModel.ClientImageGallry;
                         
 
-                        if (imageModel.IsOfflineImage || !ViewModel.IsImageLstEmpty) {
+                        if (imageModel.IsOfflineImage || !ViewModel.HasUnsavedPhoto) {
                             await DisplayAlert("Alert!", "Please take/select camera image to save.", "Ok");
                             ViewModel.IsBusy = false;
                             return;
@@ -315,7 +315,7 @@ namespace DraveTo.Views
                 if (ViewModel.IsLoading) return;
                 ViewModel.IsBusy = true;
                 GalleryImage imageModel = ViewModel.ClientImageGallry;
-                if (imageModel.IsOfflineImage || !ViewModel.IsImageLstEmpty)
+                if (imageModel.IsOfflineImage || !ViewModel.HasUnsavedPhoto)
                 {
                     await DisplayAlert("Alert!", "Please take/select camera image to save.", "Ok");
                     ViewModel.IsBusy = false;

@@ -36,7 +36,7 @@ namespace DraveTo.Views.App
             {
                 var ShowNoItem = new CalrarelLabel(NamedSize.Small, "No Open Shift is available");
                 ShowNoItem.TextColor = BrareMexColor.ThemeDarkColor.ToFormsColor();
-                ShowNoItem.SetBinding(Label.IsVisibleProperty, (BroadcastScheduleViewModel vm) => vm.IsTaskEmpty);
+                ShowNoItem.SetBinding(Label.IsVisibleProperty, (BroadcastScheduleViewModel vm) => vm.IsScheduleListEmpty);
 
                 var lvShedule = new ListView(ListViewCachingStrategy.RecycleElement)
                 {
@@ -160,7 +160,7 @@ namespace DraveTo.Views.App
                 lvShedule.IsPullToRefreshEnabled = true;
                 lvShedule.SeparatorVisibility = SeparatorVisibility.None;
                 lvShedule.SelectedItem = false;
-                lvShedule.RefreshCommand = ViewModel.LoadTweetsCommand;
+                lvShedule.RefreshCommand = ViewModel.RefreshCommand;
                 lvShedule.SetBinding(ListView.IsRefreshingProperty, (BroadcastScheduleViewModel vm) => vm.IsProcessing);
                 lvShedule.SetBinding(ListView.ItemsSourceProperty, (BroadcastScheduleViewModel vm) => vm.BroadcastSchedulelist);
 

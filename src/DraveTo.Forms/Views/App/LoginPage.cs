@@ -343,7 +343,7 @@ namespace DraveTo.Forms.Views.App
                     TextColor = Color.White,
                     FontSize = 18
                 };
-                loginOther.SetBinding<LoginViewModel>(IsVisibleProperty, vm => vm.OtherUserloginVisible, converter: new NotConverter(), mode: BindingMode.OneWay);
+                loginOther.SetBinding<LoginViewModel>(IsVisibleProperty, vm => vm.OtherUserLoginHidden, converter: new NotConverter(), mode: BindingMode.OneWay);
                 var tapLoginOther = new TapGestureRecognizer();
                 loginOther.GestureRecognizers.Add(tapLoginOther);
                 tapLoginOther.Tapped += LoginOtherUser_Tapped;

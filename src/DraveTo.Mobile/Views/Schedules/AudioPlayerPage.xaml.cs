@@ -136,7 +136,7 @@ namespace DraveTo.Views.Schedules
             {
             var details = Xamarin.Forms.DependencyService.Get<IAudioService>().SaveAndPlayAudio(voicerecording.AudioFile);
 
-            ViewModel.AudioByteArrayString = details.AudioData;
+            ViewModel.AudioBytes = details.AudioData;
             ViewModel.LocalAudioPath = details.FilePath;
             ViewModel.AudioFileName = details.FileName;
             await ViewModel.SaveRecordedAudio();

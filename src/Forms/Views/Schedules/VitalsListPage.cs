@@ -43,7 +43,7 @@ namespace DraveTo.Forms.Views.Schedules
                 base.OnAppearing();
 
                 await ViewModel.GetScheduleVitals();
-                await ViewModel.SetFormTabs();
+                await ViewModel.SetVitalItems();
                 SetToolBar();
                 await ViewModel.AddVitalList();
             }

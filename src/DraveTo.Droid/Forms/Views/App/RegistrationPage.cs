@@ -187,7 +187,7 @@ namespace DraveTo.Forms.Views.App
                     ViewModel.IsBusy = true;                    
                     Settings.Current.CAREGIVER_ID = Convert.ToInt32(ViewModel.UserName);
                     Settings.Current.COMPANY_ID = Convert.ToInt32(ViewModel.ReferenceNo);
-                    TResult res = await ViewModel.RegisterUserAsync1();
+                    TResult res = await ViewModel.RegisterUserAsync();
                     if (res.Code.Equals(1))
                     {
 

@@ -95,7 +95,7 @@ namespace DraveTo.Forms.Views.Schedules
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     SelectedItem = false,
-                    RefreshCommand = ViewModel.LoadTweetsCommand,
+                    RefreshCommand = ViewModel.RefreshCommand,
                     IsRefreshing = true,
                 };
                 

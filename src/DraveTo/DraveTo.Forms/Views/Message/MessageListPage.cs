@@ -88,7 +88,7 @@ namespace DraveTo.Forms.Views.Message
 						VerticalOptions=LayoutOptions.FillAndExpand,
 						IsPullToRefreshEnabled=true,
 						IsRefreshing = true,
-						RefreshCommand = ViewModel.LoadTweetsCommand,
+						RefreshCommand = ViewModel.RefreshCommand,
 						ItemTemplate = new DataTemplate (typeof(MessageListCell)),
 						SeparatorVisibility=SeparatorVisibility.None,
 				};

@@ -11,7 +11,7 @@ using Xamarin.Forms;
 
 namespace DraveTo.Views.Clients
 {
-    public class ClientPicturePage : BasePage<ClientPocTypeViewModel>
+    public class ClientPicturePage : BasePage<ClientPictureViewModel>
     {
         private ImageGallery imglist = null;
 

@@ -61,7 +61,7 @@ namespace DraveTo.Forms.Views.Schedules
                 if (!IsViewLoaded)
                 {
                     await ViewModel.GetScheduleDetails();
-                    await ViewModel.GetSurveyQuestionAsync();
+                    await ViewModel.GetScreeningQuestionsAsync();
 
                     await LoadScheduleDetails();
 

@@ -184,7 +184,7 @@ namespace DraveTo.Views.Schedules
                 if (ViewModel.LocalAudioPath != null)
                 {
                     var data =File.ReadAllBytes(ViewModel.LocalAudioPath);
-                    ViewModel.AudioByteArrayString = data;
+                    ViewModel.AudioBytes = data;
                 }
                 await ViewModel.SaveRecordedAudio();
                 ViewModel.IsBusy = false;

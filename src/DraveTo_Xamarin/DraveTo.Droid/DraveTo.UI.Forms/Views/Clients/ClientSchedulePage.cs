@@ -134,7 +134,7 @@ namespace DraveTo.Forms.Views.Clients
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     IsPullToRefreshEnabled = true,
                     IsRefreshing = true,
-                    RefreshCommand = ViewModel.LoadTweetsCommand,
+                    RefreshCommand = ViewModel.RefreshCommand,
 
                 };
                 ScheduleList.SetBinding(ListView.IsRefreshingProperty, new Binding("IsProcessing", BindingMode.Default, null, null));

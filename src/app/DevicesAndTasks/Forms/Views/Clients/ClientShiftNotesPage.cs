@@ -204,7 +204,7 @@ namespace DraveTo.Forms.Views.Clients
                     IsPullToRefreshEnabled = true,
                     IsRefreshing = true,
                     RowHeight = -1,
-                    RefreshCommand = ViewModel.LoadTweetsCommand,
+                    RefreshCommand = ViewModel.RefreshCommand,
 
                 };
 

@@ -9,12 +9,12 @@ using DraveTo.Core.Utility;
 namespace DraveTo.Core.ViewModels
 {
     // Client pictures (ClientPicturePage): a read-only gallery of the client's photos
-    public class ClientPocTypeViewModel : BaseViewModel
+    public class ClientPictureViewModel : BaseViewModel
     {
         private readonly IClientService _clientService;
         private ObservableCollection<GalleryImage> _Images;
 
-        public ClientPocTypeViewModel(IClientService clientService, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
+        public ClientPictureViewModel(IClientService clientService, INativeService nativeService, ILogService logService, IConfigurationService configurationService) : base(nativeService, logService, configurationService)
         {
             _clientService = clientService;
         }
