@@ -120,27 +120,26 @@ namespace DraveTo.Forms.Views.Schedules
                         HeightRequest = 7,
                     };
 
-                    CalrarelLabel lbl1 = new CalrarelLabel(NamedSize.Small, "", false, false, true, Align.Left)
+                    CalrarelLabel lblTaskName = new CalrarelLabel(NamedSize.Small, "", false, false, true, Align.Left)
                     {
                         LineBreakMode = LineBreakMode.WordWrap,
                         VerticalOptions = LayoutOptions.StartAndExpand,
                         HorizontalOptions = LayoutOptions.StartAndExpand
                     };
-                    lbl1.SetBinding<AideTaskItem>(CalrarelLabel.TextProperty, vm => vm.TASK_NAME_DESC);
-                    CalrarelVerticalStackContent stk1 = new CalrarelVerticalStackContent()
+                    lblTaskName.SetBinding<AideTaskItem>(CalrarelLabel.TextProperty, vm => vm.TASK_NAME_DESC);
+                    CalrarelVerticalStackContent stkTaskName = new CalrarelVerticalStackContent()
                     {
                         Padding = new Thickness(5,3,5,1),
                         Spacing = 2,
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         VerticalOptions = LayoutOptions.CenterAndExpand,
                         BackgroundColor = Color.White,
-                        Children = { lbl1 }
+                        Children = { lblTaskName }
                     };
-                    CalrarelVerticalStackContent stkLayout1 = stk1;
 
-                    CalrarelLabel lbl2 = new CalrarelLabel(NamedSize.Micro) { HorizontalOptions = LayoutOptions.StartAndExpand };
-                    lbl2.SetBinding<AideTaskItem>(CalrarelLabel.TextProperty, vm => vm.DAILY_TASK_STATUS);
-                    lbl2.SetBinding<AideTaskItem>(CalrarelLabel.TextColorProperty, vm => vm.TASK_STATUS, BindingMode.OneWay, new TaskStatusColorConverter());
+                    CalrarelLabel lblTaskStatus = new CalrarelLabel(NamedSize.Micro) { HorizontalOptions = LayoutOptions.StartAndExpand };
+                    lblTaskStatus.SetBinding<AideTaskItem>(CalrarelLabel.TextProperty, vm => vm.DAILY_TASK_STATUS);
+                    lblTaskStatus.SetBinding<AideTaskItem>(CalrarelLabel.TextColorProperty, vm => vm.TASK_STATUS, BindingMode.OneWay, new TaskStatusColorConverter());
 
                     CalrarelImage imgStatusIcon = new CalrarelImage("")
                     {
@@ -151,7 +150,7 @@ namespace DraveTo.Forms.Views.Schedules
                     };
                     imgStatusIcon.SetBinding<AideTaskItem>(CalrarelImage.SourceProperty, vm => vm.TASK_STATUS, BindingMode.OneWay, new TaskStatusImageConverter());
 
-                    CalrarelHorizontalStackContent stkStatusIcon = new CalrarelHorizontalStackContent(imgStatusIcon, lbl2)
+                    CalrarelHorizontalStackContent stkStatusIcon = new CalrarelHorizontalStackContent(imgStatusIcon, lblTaskStatus)
                     {
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -159,17 +158,17 @@ namespace DraveTo.Forms.Views.Schedules
                         Spacing = 5
                     };
 
-                    CalrarelButtonTransparent btnres = new CalrarelButtonTransparent("Reason>>")
+                    CalrarelButtonTransparent btnReason = new CalrarelButtonTransparent("Reason>>")
                     {
                         HorizontalOptions = LayoutOptions.End,
                         TextColor=BrareMexColor.ThemeDarkColor.ToFormsColor()
                     };
-                    btnres.SetBinding<AideTaskItem>(VisualElement.IsVisibleProperty, vm => vm.IS_RES_ENABLE);
-                    btnres.Clicked += btnreason_Clicked;
-                    btnres.HeightRequest = 40;
-                    btnres.WidthRequest = 100;
+                    btnReason.SetBinding<AideTaskItem>(VisualElement.IsVisibleProperty, vm => vm.IS_RES_ENABLE);
+                    btnReason.Clicked += btnreason_Clicked;
+                    btnReason.HeightRequest = 40;
+                    btnReason.WidthRequest = 100;
 
-                    CalrarelHorizontalStackContent stktap = new CalrarelHorizontalStackContent(stkStatusIcon, btnres)
+                    CalrarelHorizontalStackContent stkStatusRow = new CalrarelHorizontalStackContent(stkStatusIcon, btnReason)
                     {
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         VerticalOptions = LayoutOptions.StartAndExpand,
@@ -177,14 +176,14 @@ namespace DraveTo.Forms.Views.Schedules
 
                     };   
 
-                    CalrarelHorizontalStackContent stkLayout2 = new CalrarelHorizontalStackContent(stkMandatory,stkLayout1)
+                    CalrarelHorizontalStackContent stkTaskRow = new CalrarelHorizontalStackContent(stkMandatory,stkTaskName)
                     {
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.StartAndExpand,                        
                         Padding = new Thickness(0, 0, 0, 0),
                         Spacing=5
                     };
-                    CalrarelVerticalStackContent stk2 = new CalrarelVerticalStackContent(stkLayout2, stktap)
+                    CalrarelVerticalStackContent stkCellContent = new CalrarelVerticalStackContent(stkTaskRow, stkStatusRow)
                     {
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         VerticalOptions = LayoutOptions.FillAndExpand,
@@ -193,7 +192,7 @@ namespace DraveTo.Forms.Views.Schedules
                         BackgroundColor = Color.White
                     };
 
-                    CalrarelHorizontalStackContent stk3 = new CalrarelHorizontalStackContent(stk2)
+                    CalrarelHorizontalStackContent stkCell = new CalrarelHorizontalStackContent(stkCellContent)
                     {
                         Spacing = 0,
                         Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3)),
@@ -201,16 +200,16 @@ namespace DraveTo.Forms.Views.Schedules
                         VerticalOptions = LayoutOptions.FillAndExpand,
                         BackgroundColor = Color.FromHex("#F5F5F5")
                     };
-                    return new ViewCell { View = stk3 };
+                    return new ViewCell { View = stkCell };
                 });
 
                 CalrarelActivityIndicator loadIndicator = new CalrarelActivityIndicator(true) { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = BrareMexColor.ThemeDarkColor.ToFormsColor() };
-                loadIndicator.SetBinding<ScheduleDetailsViewModel>(CalrarelActivityIndicator.IsVisibleProperty, vm => vm.IsLoading);
-                loadIndicator.SetBinding<ScheduleDetailsViewModel>(ActivityIndicator.IsRunningProperty, vm => vm.IsLoading);
+                loadIndicator.SetBinding<AideTaskViewModel>(CalrarelActivityIndicator.IsVisibleProperty, vm => vm.IsLoading);
+                loadIndicator.SetBinding<AideTaskViewModel>(ActivityIndicator.IsRunningProperty, vm => vm.IsLoading);
 
                 CalrarelLabel loadText = new CalrarelLabel(NamedSize.Small) { };
-                loadText.SetBinding<ScheduleDetailsViewModel>(CalrarelLabel.IsVisibleProperty, vm => vm.IsLoading);
-                loadText.SetBinding<ScheduleDetailsViewModel>(CalrarelLabel.TextProperty, vm => vm.LoadingMessage);
+                loadText.SetBinding<AideTaskViewModel>(CalrarelLabel.IsVisibleProperty, vm => vm.IsLoading);
+                loadText.SetBinding<AideTaskViewModel>(CalrarelLabel.TextProperty, vm => vm.LoadingMessage);
                 loadText.TextColor = BrareMexColor.ThemeBlue.ToFormsColor();
                
                 loadIndicator.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -302,10 +301,10 @@ namespace DraveTo.Forms.Views.Schedules
                 var item = (((Button)sender).BindingContext) as AideTaskItem;
                 if (item == null) return;
                 ViewModel.AideTaskSelected = item;
-                bool IsNotDone = item.TASK_STATUS == 0 ? true : false;
-                AideTaskReasonPage AgencyReasonPage = new AideTaskReasonPage(IsNotDone);
-                AgencyReasonPage.BindingContext = ViewModel;
-                await PushAsync(AgencyReasonPage,false);
+                bool IsNotDone = item.TASK_STATUS == (int)EnumTaskStatus.NotStarted ? true : false;
+                AideTaskReasonPage reasonPage = new AideTaskReasonPage(IsNotDone);
+                reasonPage.BindingContext = ViewModel;
+                await PushAsync(reasonPage,false);
                 ViewModel.IsTaskSaveAlert = true;
                 ViewModel.IsBusy = false;
             }
@@ -363,15 +362,15 @@ namespace DraveTo.Forms.Views.Schedules
                 switch (choice)
                 {
                     case "Not Done":
-                        (e.Item as AideTaskItem).TASK_STATUS = 0;
-                        (e.Item as AideTaskItem).TASK_DECLINE_REASON = string.Empty;
+                        item.TASK_STATUS = (int)EnumTaskStatus.NotStarted;
+                        item.TASK_DECLINE_REASON = string.Empty;
                         break;
                     case "Done":                        
-                        (e.Item as AideTaskItem).TASK_STATUS = 1;
-                        (e.Item as AideTaskItem).TASK_DECLINE_REASON = string.Empty;
+                        item.TASK_STATUS = (int)EnumTaskStatus.Yes;
+                        item.TASK_DECLINE_REASON = string.Empty;
                         break;
                     case "Declined":
-                        (e.Item as AideTaskItem).TASK_STATUS = 2;
+                        item.TASK_STATUS = (int)EnumTaskStatus.No;
                         break;
                     default:
                         (sender as ListView).SelectedItem = null;
@@ -407,8 +406,8 @@ namespace DraveTo.Forms.Views.Schedules
                     {
                         if (!string.IsNullOrEmpty(ViewModel.CheckOutTime))
                         {
-                            bool IsDeclined = ViewModel.GetMandatotyTaskNotDone();
-                            if (IsDeclined)
+                            bool isMandatoryTaskNotDone = ViewModel.GetMandatotyTaskNotDone();
+                            if (isMandatoryTaskNotDone)
                             {
                                 await DisplayAlert("Alert!", "Mandatory tasks must be performed.", "Ok");
                                 ViewModel.IsBusy = false;
@@ -466,10 +465,10 @@ namespace DraveTo.Forms.Views.Schedules
                     return;
                 }
 
-                bool IsDeclined = ViewModel.GetMandatotyTaskNotDone();
+                bool isMandatoryTaskNotDone = ViewModel.GetMandatotyTaskNotDone();
                 if (!string.IsNullOrEmpty(ViewModel.CheckOutTime))
                 {
-                    if(IsDeclined)
+                    if(isMandatoryTaskNotDone)
                     {
                         await DisplayAlert("Alert!", "Mandatory tasks must be performed.", "Ok");
                         ViewModel.IsBusy = false;

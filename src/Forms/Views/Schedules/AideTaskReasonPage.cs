@@ -13,14 +13,13 @@ namespace DraveTo.Forms.Views.Schedules
         {
             get { return BindingContext as AideTaskViewModel; }
         }
-        string IsNotDoneReason = "";
+        string reasonCaption = "";
         public AideTaskReasonPage(bool notDone = false)
         {
             try
             {
                 Title = "Reason";
-                IsNotDoneReason = notDone ? "Not Done reason" : "Declined reason";
-                ToolbarItems.Clear();
+                reasonCaption = notDone ? "Not Done reason" : "Declined reason";
                 ToolbarItems.Clear();
                 ToolbarItem btnDone = new ToolbarItem("Done", Device.OnPlatform<string>("", "", ""), async () =>
                 {
@@ -88,7 +87,7 @@ namespace DraveTo.Forms.Views.Schedules
         {
             try
             {
-                CalrarelLabel title = new CalrarelLabel(NamedSize.Small, IsNotDoneReason, false, false, true, Align.Left);
+                CalrarelLabel title = new CalrarelLabel(NamedSize.Small, reasonCaption, false, false, true, Align.Left);
 
                 entryComment = new CalrarelEditor("", 200, 100);
                 entryComment.BackgroundColor = Color.FromHex("#F6F6F6");

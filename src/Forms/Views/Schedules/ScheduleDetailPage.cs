@@ -363,29 +363,12 @@ namespace DraveTo.Forms.Views.Schedules
                                                 source: this.ViewModel)
                                     );
 
-                CalrarelButtonTransparent _btnCheckIn = new CalrarelButtonTransparent("CHECK-IN")
+                CalrarelButtonTransparent _btnCheckInAndroid = new CalrarelButtonTransparent("CHECK-IN")
                 {
                     BackgroundColor= Color.Green,
                     TextColor = Color.White,
                     HorizontalOptions = LayoutOptions.CenterAndExpand
                 };
-                _btnCheckIn.SetBinding(CalrarelButtonTransparent.IsVisibleProperty,
-                                    new Binding(path: "VisibleCheckIn",
-                                                mode: BindingMode.OneWay,
-                                                converter: new NotConverter(),
-                                                source: this.ViewModel)
-                                    );
-                _btnCheckIn.SetBinding(Button.IsEnabledProperty,
-                                    new Binding(path: "EnableCheckIn",
-                                                mode: BindingMode.OneWay,
-                                                source: this.ViewModel)
-                                    );
-                _btnCheckIn.CommandParameter = "Check-in";
-                _btnCheckIn.Clicked += btnCheckInOut_Clicked;
-
-
-
-                CalrarelButtonTransparent _btnCheckInAndroid = new CalrarelButtonTransparent("CHECK-IN");
                 _btnCheckInAndroid.SetBinding(CalrarelButtonTransparent.IsVisibleProperty,
                                     new Binding(path: "VisibleCheckIn",
                                                 mode: BindingMode.OneWay,
@@ -397,10 +380,27 @@ namespace DraveTo.Forms.Views.Schedules
                                                 mode: BindingMode.OneWay,
                                                 source: this.ViewModel)
                                     );
-
-                _btnCheckInAndroid.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 _btnCheckInAndroid.CommandParameter = "Check-in";
                 _btnCheckInAndroid.Clicked += btnCheckInOut_Clicked;
+
+
+
+                CalrarelButtonTransparent _btnCheckIn = new CalrarelButtonTransparent("CHECK-IN");
+                _btnCheckIn.SetBinding(CalrarelButtonTransparent.IsVisibleProperty,
+                                    new Binding(path: "VisibleCheckIn",
+                                                mode: BindingMode.OneWay,
+                                                converter: new NotConverter(),
+                                                source: this.ViewModel)
+                                    );
+                _btnCheckIn.SetBinding(Button.IsEnabledProperty,
+                                    new Binding(path: "EnableCheckIn",
+                                                mode: BindingMode.OneWay,
+                                                source: this.ViewModel)
+                                    );
+
+                _btnCheckIn.HorizontalOptions = LayoutOptions.CenterAndExpand;
+                _btnCheckIn.CommandParameter = "Check-in";
+                _btnCheckIn.Clicked += btnCheckInOut_Clicked;
 
 
                 CalrarelButtonTransparent _btnCheckOut = new CalrarelButtonTransparent("CHECK-OUT");
@@ -457,7 +457,7 @@ namespace DraveTo.Forms.Views.Schedules
                                         mode: BindingMode.OneWay,
                                         source: this.ViewModel)
                                         );
-                CalrarelHorizontalStackContent stkcheckInTime = new CalrarelHorizontalStackContent(Device.OnPlatform(_btnCheckInAndroid, _btnCheckIn, _btnCheckIn), lblCheckinTime, imgin)
+                CalrarelHorizontalStackContent stkcheckInTime = new CalrarelHorizontalStackContent(Device.OnPlatform(_btnCheckIn, _btnCheckInAndroid, _btnCheckInAndroid), lblCheckinTime, imgin)
                 {
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     WidthRequest = 130,
@@ -550,7 +550,7 @@ namespace DraveTo.Forms.Views.Schedules
                 CalrarelCardView cvCheckOut = new CalrarelCardView(stkcheckOutTimeAndLabel);
 
 
-                CalrarelHorizontalStackContent stkContentCheckBox = new CalrarelHorizontalStackContent(cvCheckIn, cvCheckOut)
+                CalrarelHorizontalStackContent stkCheckInOut = new CalrarelHorizontalStackContent(cvCheckIn, cvCheckOut)
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Padding = 0,
@@ -587,7 +587,7 @@ namespace DraveTo.Forms.Views.Schedules
                     BackgroundColor = Color.FromHex("#F5F5F5")
                 };
 
-                CalrarelVerticalStackContent grdContent = new CalrarelVerticalStackContent(cvScheduleBasic, stkContentCheckBox)
+                CalrarelVerticalStackContent grdContent = new CalrarelVerticalStackContent(cvScheduleBasic, stkCheckInOut)
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(0),
@@ -608,7 +608,7 @@ namespace DraveTo.Forms.Views.Schedules
                     BackgroundColor = Color.FromHex("#F5F5F5")
                 };
 
-                CalrarelVerticalStackContent f = new CalrarelVerticalStackContent(stkcontent)
+                CalrarelVerticalStackContent stkOuter = new CalrarelVerticalStackContent(stkcontent)
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
@@ -617,28 +617,28 @@ namespace DraveTo.Forms.Views.Schedules
                     BackgroundColor = Color.FromHex("#F5F5F5")
                 };
 
-                AbsoluteLayout ES = new AbsoluteLayout
+                AbsoluteLayout mainLayout = new AbsoluteLayout
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand
                 };
 
-                ES.Children.Add(f, new Rectangle(
+                mainLayout.Children.Add(stkOuter, new Rectangle(
                        x: 0, y: 0,
                        width: 1, height: 1), AbsoluteLayoutFlags.All);
 
-                ES.Children.Add(ind, new Rectangle(
+                mainLayout.Children.Add(ind, new Rectangle(
                                     x: 0.5, y: 0.5,
                                     width: -1, height: -1),
                                     AbsoluteLayoutFlags.PositionProportional);
 
-                ES.Children.Add(lblProcessing, new Rectangle(
+                mainLayout.Children.Add(lblProcessing, new Rectangle(
                                 x: 0.5, y: 0.6,
                                 width: -1, height: -1),
                                 AbsoluteLayoutFlags.PositionProportional);
 
 
-                Content =  ES;
+                Content =  mainLayout;
             }
             catch (Exception ed)
             {
@@ -654,10 +654,10 @@ namespace DraveTo.Forms.Views.Schedules
                 return;
             this.ViewModel.IsBusy = true;
             TappedEventArgs tapp = (TappedEventArgs)e;
-            string Cmditems = tapp.Parameter.ToString();
+            string command = tapp.Parameter.ToString();
             try
             {
-                if (Cmditems != null)
+                if (command != null)
                 {
                     Page newPage = new ScheduleNotePage();
                     newPage.BindingContext = this.ViewModel;
@@ -687,17 +687,17 @@ namespace DraveTo.Forms.Views.Schedules
                     return;
                 this.ViewModel.IsBusy = true;
                 Button button = sender as Button;
-                var Cmditems = button.CommandParameter.ToString();
+                var command = button.CommandParameter.ToString();
                 bool confirm = await DisplayAlert("Confirmation",
-                                    $"Do you want to {Cmditems}?",
-                                    Cmditems, "Cancel");
+                                    $"Do you want to {command}?",
+                                    command, "Cancel");
 
                 if (confirm)
                 {
                     await stkcontent.FadeTo(0.2);
-                    if (Cmditems != null)
+                    if (command != null)
                     {
-                        switch (Cmditems)
+                        switch (command)
                         {
                             case "Check-in":
 
@@ -1125,7 +1125,7 @@ namespace DraveTo.Forms.Views.Schedules
 
                 TResult Response = await this.ViewModel.FetchScheduleDetails();
 
-                if (Response.Code.Equals(1))
+                if (Response.Code.Equals((int)ServiceResponseCode.SUCCESS))
                 {
                     this.ViewModel.IsLoading = true;
                     this.ViewModel.IsBusy = false;
@@ -1317,9 +1317,9 @@ namespace DraveTo.Forms.Views.Schedules
             try
             {
 
-                bool checkinerror = await this.ViewModel.ValidateCheckInOut(isCheckin);
+                bool isValid = await this.ViewModel.ValidateCheckInOut(isCheckin);
 
-                if (!checkinerror)
+                if (!isValid)
                 {
                     await DisplayAlert("Error!", this.ViewModel.MESSAGE_DESC, "Ok");
                     return;
@@ -1370,7 +1370,6 @@ namespace DraveTo.Forms.Views.Schedules
                 {
                     double distance = 0d;
 
-                    locLogs = $"{(isCheckin ? "Checkin" : "Checkout")} Location found";
                     locLogs = this.ViewModel.ValidateGeoFencing(isCheckin, locResult.Latitude, locResult.Longitude, out distance);
 
                     if (!String.IsNullOrEmpty(locLogs))
@@ -1399,9 +1398,9 @@ namespace DraveTo.Forms.Views.Schedules
 
                 this.ViewModel.IsBusy = true;
 
-                var xx = await DisplayActionSheet("Were you injured during the shift?", "Cancel", null, "Yes", "No");
+                var answer = await DisplayActionSheet("Were you injured during the shift?", "Cancel", null, "Yes", "No");
                 
-                switch (xx)
+                switch (answer)
                 {
                     case "Yes":
                         await ViewModel.SaveCaregiverAck(false);
@@ -1431,9 +1430,9 @@ namespace DraveTo.Forms.Views.Schedules
 
                 this.ViewModel.IsBusy = true;
 
-                var xx = await DisplayActionSheet("Do you have any reimbursable mileage for today?", "Cancel", null, "Yes", "No");
+                var answer = await DisplayActionSheet("Do you have any reimbursable mileage for today?", "Cancel", null, "Yes", "No");
 
-                switch (xx)
+                switch (answer)
                 {
                     case "Yes":
                         UpdateMileage_Destination();

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using DraveTo.Core.Models.DataModels;
+using DraveTo.Core.Utility;
 using DraveTo.Core.ViewModels;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
@@ -71,17 +72,17 @@ namespace DraveTo.Forms.Views.Schedules
         {
             try
             {
-                var btn = new BrareMexSegmentControl
+                var segmentDay = new BrareMexSegmentControl
                 {
                     SegmentNames = new string[] { "Previous", "Today", "Upcoming" },
                     VerticalOptions = LayoutOptions.Center,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                 };
 
-                btn.SetBinding<SchedulesViewModel>(BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.DaySpan, BindingMode.TwoWay, null, null);
-                btn.OnSegmentClick += SegmentDay_OnSegmentClick;
+                segmentDay.SetBinding<SchedulesViewModel>(BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.DaySpan, BindingMode.TwoWay, null, null);
+                segmentDay.OnSegmentClick += SegmentDay_OnSegmentClick;
 
-                var cntr = new ContentView { Content = btn, Padding = new Thickness(5, 5), HorizontalOptions = LayoutOptions.FillAndExpand };
+                var cntr = new ContentView { Content = segmentDay, Padding = new Thickness(5, 5), HorizontalOptions = LayoutOptions.FillAndExpand };
                 var dataGrid = new CalrarelHorizontalStackContent(cntr) { Spacing = 1, VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.White };
                 var dataGridScheduleType = new CalrarelCardView(dataGrid);
 
@@ -95,31 +96,31 @@ namespace DraveTo.Forms.Views.Schedules
                 btnPrevious.SetBinding(Button.TextColorProperty, new Binding("DaySpan"
                 , BindingMode.TwoWay, new Helpers.DaySpanForegroundColorConverter(), "0"));
 
-                btnPrevious.Clicked += new EventHandler(BtnScheduleDay_Clicked);
+                btnPrevious.Clicked += BtnScheduleDay_Clicked;
                 btnPrevious.CommandParameter = 0;
 
 
-                var btnDay = new Button { Text = "Today", HorizontalOptions = LayoutOptions.FillAndExpand };
-                btnDay.SetBinding(Button.BackgroundColorProperty, new Binding("DaySpan"
+                var btnToday = new Button { Text = "Today", HorizontalOptions = LayoutOptions.FillAndExpand };
+                btnToday.SetBinding(Button.BackgroundColorProperty, new Binding("DaySpan"
                 , BindingMode.TwoWay, new Helpers.DaySpanBackgroundColorConverter(), "1"));
 
-                btnDay.SetBinding(Button.TextColorProperty, new Binding("DaySpan"
+                btnToday.SetBinding(Button.TextColorProperty, new Binding("DaySpan"
                 , BindingMode.TwoWay, new Helpers.DaySpanForegroundColorConverter(), "1"));
 
-                btnDay.Clicked += new EventHandler(BtnScheduleDay_Clicked);
-                btnDay.CommandParameter = 1;
+                btnToday.Clicked += BtnScheduleDay_Clicked;
+                btnToday.CommandParameter = 1;
 
-                var btnWeek = new Button { Text = "Upcoming", HorizontalOptions = LayoutOptions.FillAndExpand };
-                btnWeek.SetBinding(Button.BackgroundColorProperty, new Binding("DaySpan"
+                var btnUpcoming = new Button { Text = "Upcoming", HorizontalOptions = LayoutOptions.FillAndExpand };
+                btnUpcoming.SetBinding(Button.BackgroundColorProperty, new Binding("DaySpan"
                 , BindingMode.TwoWay, new Helpers.DaySpanBackgroundColorConverter(), "2"));
 
-                btnWeek.SetBinding(Button.TextColorProperty, new Binding("DaySpan"
+                btnUpcoming.SetBinding(Button.TextColorProperty, new Binding("DaySpan"
                 , BindingMode.TwoWay, new Helpers.DaySpanForegroundColorConverter(), "2"));
 
-                btnWeek.Clicked += new EventHandler(BtnScheduleDay_Clicked);
-                btnWeek.CommandParameter = 2;
+                btnUpcoming.Clicked += BtnScheduleDay_Clicked;
+                btnUpcoming.CommandParameter = 2;
 
-                var bttonlist = new CalrarelHorizontalStackContent(btnPrevious, btnDay, btnWeek) { Spacing = 1, VerticalOptions = LayoutOptions.Start, BackgroundColor = Color.White };
+                var bttonlist = new CalrarelHorizontalStackContent(btnPrevious, btnToday, btnUpcoming) { Spacing = 1, VerticalOptions = LayoutOptions.Start, BackgroundColor = Color.White };
 
                 ScheduleList = new ListView(ListViewCachingStrategy.RecycleElement)
                 {
@@ -240,7 +241,7 @@ namespace DraveTo.Forms.Views.Schedules
 
                 var Response = await ViewModel.FetchSchedules();
 
-                if (!Response.Code.Equals(1))
+                if (!Response.Code.Equals((int)ServiceResponseCode.SUCCESS))
                 {
                     await ProcessErrorCode(Response);
                 }

@@ -1,5 +1,6 @@
 using System;
 using DraveTo.Core.ViewModels;
+using DraveTo.Core.Utility;
 using DraveTo.Forms.CustomControls;
 using DraveTo.Forms.Helpers;
 using Xamarin.Forms;
@@ -87,7 +88,7 @@ namespace DraveTo.Forms.Views.Schedules
                 btncancel.VerticalOptions = LayoutOptions.End;
                 btncancel.Clicked += btnCancel_Clicked;
 
-                var dataGridButton = new CalrarelHorizontalStackContent(btnsave, btncancel)
+                var stkButtons = new CalrarelHorizontalStackContent(btnsave, btncancel)
                 {
                     VerticalOptions = LayoutOptions.End,
                     Padding = new Thickness(5),
@@ -117,7 +118,7 @@ namespace DraveTo.Forms.Views.Schedules
                             {
                                 BackgroundColor = Color.White
                             }),
-                            new CalrarelCardView(dataGridButton)
+                            new CalrarelCardView(stkButtons)
                             {
                                 VerticalOptions = LayoutOptions.End,
                             }
@@ -130,7 +131,7 @@ namespace DraveTo.Forms.Views.Schedules
                 };
 
 
-                dataStackShiftNoteFinal.SetBinding<SchedulesViewModel>(IsEnabledProperty
+                dataStackShiftNoteFinal.SetBinding<ShiftNoteViewModel>(IsEnabledProperty
                       , vm => vm.IsBusy
                       , BindingMode.TwoWay
                       ,new NotConverter());
@@ -140,8 +141,8 @@ namespace DraveTo.Forms.Views.Schedules
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     Color = BrareMexColor.ThemeDarkColor.ToFormsColor(),
                 };
-                activityIndicator.SetBinding<SchedulesViewModel>(IsVisibleProperty, vm => vm.IsBusy, BindingMode.Default);
-                activityIndicator.SetBinding<SchedulesViewModel>(ActivityIndicator.IsRunningProperty, vm => vm.IsBusy);
+                activityIndicator.SetBinding<ShiftNoteViewModel>(IsVisibleProperty, vm => vm.IsBusy, BindingMode.Default);
+                activityIndicator.SetBinding<ShiftNoteViewModel>(ActivityIndicator.IsRunningProperty, vm => vm.IsBusy);
 
                 activityIndicator.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 activityIndicator.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -201,7 +202,7 @@ namespace DraveTo.Forms.Views.Schedules
                 ViewModel.IsBusy = true;
 
                 var result = await ViewModel.UpdateShiftNote();
-                if (result.Code == 1) await PopAsync(false);
+                if (result.Code == (int)ServiceResponseCode.SUCCESS) await PopAsync(false);
                 else await DisplayAlert("Alert!", result.Message, "Ok");
                 ViewModel.IsBusy = false;
             }
@@ -227,7 +228,7 @@ namespace DraveTo.Forms.Views.Schedules
                     if (confirm)
                     {
                         var result = await ViewModel.UpdateShiftNote();
-                        if (result.Code != 1)
+                        if (result.Code != (int)ServiceResponseCode.SUCCESS)
                         {
                             await DisplayAlert("Alert!", result.Message, "Ok");
                             ViewModel.IsBusy = false;

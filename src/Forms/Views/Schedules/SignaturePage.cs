@@ -48,7 +48,7 @@ namespace DraveTo.Forms.Views.Schedules
                 if(string.IsNullOrEmpty(sign)) return;
                 if(ViewModel.IS_POC_ACK_SIGNATURE)
                 {
-                    var res = await ViewModel.SavePocSignature(sign);
+                    await ViewModel.SavePocSignature(sign);
                     Settings.Current.IS_REFRESH_REQUIRED = true;
                     await PopAsync(false);
                 }
@@ -187,8 +187,8 @@ namespace DraveTo.Forms.Views.Schedules
             loader.HorizontalOptions = LayoutOptions.CenterAndExpand;
             loader.VerticalOptions = LayoutOptions.CenterAndExpand;
             CalrarelLabel lblLoading = new CalrarelLabel(NamedSize.Small,"",false,false); 
-            lblLoading.SetBinding<ScheduleDetailsViewModel>(VisualElement.IsVisibleProperty,vm=>vm.IsBusy);
-            lblLoading.SetBinding<ScheduleDetailsViewModel>(Label.TextProperty,vm=>vm.LoadingMessage);
+            lblLoading.SetBinding<SignatureViewModel>(VisualElement.IsVisibleProperty,vm=>vm.IsBusy);
+            lblLoading.SetBinding<SignatureViewModel>(Label.TextProperty,vm=>vm.LoadingMessage);
             lblLoading.TextColor = BrareMexColor.ThemeBlue.ToFormsColor();
             CalrarelVerticalStackContent calrarelSignContent = new CalrarelVerticalStackContent(lblSignDate,stkSignViewContent,lblClientDesc);
             calrarelSignContent.HorizontalOptions = LayoutOptions.FillAndExpand;
@@ -248,7 +248,7 @@ namespace DraveTo.Forms.Views.Schedules
                 }
                 else
                 {
-                    var Response = await ViewModel.GetSignature();
+                    await ViewModel.GetSignature();
                 }
                 ViewModel.IsBusy = false;
                 ViewModel.IsProcessing = false;

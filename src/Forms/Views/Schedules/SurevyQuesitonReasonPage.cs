@@ -15,17 +15,17 @@ namespace DraveTo.Forms.Views.Schedules
         {
             get { return (BindingContext as DmasSurveyQuestionViewModel); }
         }
-        string IsNotDoneReason = "";
+        string reasonCaption = "";
         public SurevyQuesitonReasonPage(bool isScreeningQuestion = false)
         {
             try
             {
                 this.Title = "Reason";
-                IsNotDoneReason = "Unexpected input reason";
+                reasonCaption = "Unexpected input reason";
                 ToolbarItems.Clear();
                 IsScreeningQuestion = isScreeningQuestion;
               
-                ToolbarItem cancel = new ToolbarItem("Done", Device.OnPlatform("", "", ""), async () =>
+                ToolbarItem btnDone = new ToolbarItem("Done", Device.OnPlatform("", "", ""), async () =>
                 {
                     try
                     {
@@ -44,7 +44,7 @@ namespace DraveTo.Forms.Views.Schedules
                     }
                 });
 
-                ToolbarItems.Add(cancel);
+                ToolbarItems.Add(btnDone);
                 NavigationPage.SetHasBackButton(this, false);
                 Initialize();
             }
@@ -90,7 +90,7 @@ namespace DraveTo.Forms.Views.Schedules
         {
             try
             {
-                CalrarelLabel lblGuideline = new CalrarelLabel(NamedSize.Small, IsNotDoneReason, align: Align.Left);
+                CalrarelLabel lblGuideline = new CalrarelLabel(NamedSize.Small, reasonCaption, align: Align.Left);
                 entryComment = new CalrarelEditor("", 200, 100);
                 entryComment.BackgroundColor = Color.FromHex("#F6F6F6");
                 if(!IsScreeningQuestion)

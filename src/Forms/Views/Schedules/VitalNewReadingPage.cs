@@ -177,17 +177,17 @@ namespace DraveTo.Forms.Views.Schedules
                     IsVisible = false
                 };
 
-                CalrarelLabel o2caHead = new CalrarelLabel(NamedSize.Small, "O2 Sat (%) :", false, false, true, Align.Left);
-                o2caHead.LineBreakMode = LineBreakMode.WordWrap;
-                o2caHead.VerticalOptions = LayoutOptions.Start;
-                o2caHead.HorizontalOptions = LayoutOptions.Start;
+                CalrarelLabel o2SatHead = new CalrarelLabel(NamedSize.Small, "O2 Sat (%) :", false, false, true, Align.Left);
+                o2SatHead.LineBreakMode = LineBreakMode.WordWrap;
+                o2SatHead.VerticalOptions = LayoutOptions.Start;
+                o2SatHead.HorizontalOptions = LayoutOptions.Start;
 
                 CalrarelEntry o2SatText = new CalrarelEntry("O2Sat", 150, "");
                 o2SatText.BackgroundColor = Color.FromHex("#F6F6F6");
                 o2SatText.HorizontalOptions = LayoutOptions.End;
                 o2SatText.VerticalOptions = LayoutOptions.StartAndExpand;
                 o2SatText.IsEnabled = true;
-                o2SatLayout = new CalrarelHorizontalStackContent(o2caHead, o2SatText)
+                o2SatLayout = new CalrarelHorizontalStackContent(o2SatHead, o2SatText)
                 {
                     Spacing = 8,
                     Padding = new Thickness(15, 10, 10, 5),

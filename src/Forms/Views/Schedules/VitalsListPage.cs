@@ -5,6 +5,7 @@ using DraveTo.Forms.ListCells;
 
 using System.Collections.Generic;
 using System.Linq;
+using DraveTo.Core.Infras;
 using DraveTo.Core.ViewModels;
 
 namespace DraveTo.Forms.Views.Schedules
@@ -73,35 +74,35 @@ namespace DraveTo.Forms.Views.Schedules
             {
 
                 ToolbarItems.Clear();
-                List<string> toolbaritemlist = new List<string>();
+                List<string> missingVitalNames = new List<string>();
                 if (!string.IsNullOrWhiteSpace(clientVitalSign))
                 {
-                    List<string> xx = clientVitalSign.TrimStart(',').TrimEnd(',').Split(',').ToList();
-                    foreach (string item in xx)
+                    List<string> vitalSignCodes = clientVitalSign.TrimStart(',').TrimEnd(',').Split(',').ToList();
+                    foreach (string item in vitalSignCodes)
                     {
                         switch (item)
                         {
                             case "1":  //1 - Pulse Rate  
-                                toolbaritemlist.Add("Pulse");
+                                missingVitalNames.Add("Pulse");
 
                                 break;
                             case "2":  //2 - Blood Pressure 
-                                toolbaritemlist.Add("Blood Pressure");
+                                missingVitalNames.Add("Blood Pressure");
 
                                 break;
                             case "3":  //3 - Temperature
-                                toolbaritemlist.Add("Temperature");
+                                missingVitalNames.Add("Temperature");
 
                                 break;
 
                             case "4":  //4 - Blood Glucose
-                                toolbaritemlist.Add("Blood Gulcose");
+                                missingVitalNames.Add("Blood Gulcose");
                                 break;
                             case "5":  //5 - Weight
-                                toolbaritemlist.Add("Weight");
+                                missingVitalNames.Add("Weight");
                                 break;
                             case "6":  //6 - Pulse Oximetry
-                                toolbaritemlist.Add("Pulse Oximetry");
+                                missingVitalNames.Add("Pulse Oximetry");
                                 break;
 
                         }
@@ -111,33 +112,32 @@ namespace DraveTo.Forms.Views.Schedules
                 {
                     foreach (var item in ViewModel.VitalItems)
                     {
-                        int selectedvitalTempltateItems = (int)item.Vitalmenuitems;
-                        switch (selectedvitalTempltateItems)
+                        switch (item.Vitalmenuitems)
                         {
-                            case 1:
+                            case VITAL_MENUITEM.PULSE:
 
-                                if (toolbaritemlist.Contains("Pulse"))
-                                    toolbaritemlist.Remove("Pulse");
+                                if (missingVitalNames.Contains("Pulse"))
+                                    missingVitalNames.Remove("Pulse");
                                 break;
-                            case 2:
-                                if (toolbaritemlist.Contains("Blood Pressure"))
-                                    toolbaritemlist.Remove("Blood Pressure");
+                            case VITAL_MENUITEM.BP:
+                                if (missingVitalNames.Contains("Blood Pressure"))
+                                    missingVitalNames.Remove("Blood Pressure");
                                 break;
-                            case 3:
-                                if (toolbaritemlist.Contains("Temperature"))
-                                    toolbaritemlist.Remove("Temperature");
+                            case VITAL_MENUITEM.TEMP:
+                                if (missingVitalNames.Contains("Temperature"))
+                                    missingVitalNames.Remove("Temperature");
                                 break;
-                            case 4:
-                                if (toolbaritemlist.Contains("Blood Gulcose"))
-                                    toolbaritemlist.Remove("Blood Gulcose");
+                            case VITAL_MENUITEM.GULCOSE:
+                                if (missingVitalNames.Contains("Blood Gulcose"))
+                                    missingVitalNames.Remove("Blood Gulcose");
                                 break;
-                            case 5:
-                                if (toolbaritemlist.Contains("Weight"))
-                                    toolbaritemlist.Remove("Weight");
+                            case VITAL_MENUITEM.WEIGHT:
+                                if (missingVitalNames.Contains("Weight"))
+                                    missingVitalNames.Remove("Weight");
                                 break;
-                            case 6:
-                                if (toolbaritemlist.Contains("Pulse Oximetry"))
-                                    toolbaritemlist.Remove("Pulse Oximetry");
+                            case VITAL_MENUITEM.PULSE_OXIMETRY:
+                                if (missingVitalNames.Contains("Pulse Oximetry"))
+                                    missingVitalNames.Remove("Pulse Oximetry");
                                 break;
 
 
@@ -145,7 +145,7 @@ namespace DraveTo.Forms.Views.Schedules
 
                     }
                 }
-                ViewModel.ClientVitalSign = toolbaritemlist;
+                ViewModel.ClientVitalSign = missingVitalNames;
             }
             catch (Exception ex)
             {
