@@ -68,17 +68,17 @@ namespace DraveTo.Views.Schedules
         {
             try
             {
-                CalrarelLabel watitaskdone = new CalrarelLabel(NamedSize.Small, "Please select one observation", false, false, true, Align.Left) { VerticalOptions = LayoutOptions.StartAndExpand, LineBreakMode = LineBreakMode.WordWrap, TextColor = Color.FromHex("#FF4500") };
-                CalrarelHorizontalStackContent watitaskdonestack = new CalrarelHorizontalStackContent(watitaskdone) { VerticalOptions = LayoutOptions.Start, BackgroundColor = Color.White, Padding = new Thickness(5) };
+                CalrarelLabel lblSelectObservation = new CalrarelLabel(NamedSize.Small, "Please select one observation", false, false, true, Align.Left) { VerticalOptions = LayoutOptions.StartAndExpand, LineBreakMode = LineBreakMode.WordWrap, TextColor = Color.FromHex("#FF4500") };
+                CalrarelHorizontalStackContent selectObservationStack = new CalrarelHorizontalStackContent(lblSelectObservation) { VerticalOptions = LayoutOptions.Start, BackgroundColor = Color.White, Padding = new Thickness(5) };
                 ListView Lstadliadl = new ListView(ListViewCachingStrategy.RecycleElement) { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, HasUnevenRows = true };
                 Lstadliadl.ItemTemplate = new DataTemplate(() =>
                 {
 
-                    CalrarelLabel ticksValueLabel = new CalrarelLabel(NamedSize.Small, "", false, false, true, Align.Left);
-                    ticksValueLabel.LineBreakMode = LineBreakMode.WordWrap;
-                    ticksValueLabel.SetBinding<ADLIADLItems>(Label.TextProperty, vm => vm.QUSETION_DESC);
-                    ticksValueLabel.VerticalOptions = LayoutOptions.StartAndExpand;
-                    ticksValueLabel.HorizontalOptions = LayoutOptions.Start;
+                    CalrarelLabel lblQuestionDesc = new CalrarelLabel(NamedSize.Small, "", false, false, true, Align.Left);
+                    lblQuestionDesc.LineBreakMode = LineBreakMode.WordWrap;
+                    lblQuestionDesc.SetBinding<ADLIADLItems>(Label.TextProperty, vm => vm.QUSETION_DESC);
+                    lblQuestionDesc.VerticalOptions = LayoutOptions.StartAndExpand;
+                    lblQuestionDesc.HorizontalOptions = LayoutOptions.Start;
 
                     Image SelectedQuestionImg = new Image()
                     {
@@ -112,7 +112,7 @@ namespace DraveTo.Views.Schedules
                         Height = GridLength.Auto
                     });
                     grid.Children.Add(SelectedQuestionImg, 0, 0);
-                    grid.Children.Add(ticksValueLabel, 1, 0);
+                    grid.Children.Add(lblQuestionDesc, 1, 0);
 
 
                     CalrarelVerticalStackContent stackContent = new CalrarelVerticalStackContent(grid)
@@ -142,7 +142,7 @@ namespace DraveTo.Views.Schedules
                 Lstadliadl.ItemTapped += Evnt_Lstadliadl_ItemTapped;
                 var CardLstadliadl = new CalrarelCardView(Lstadliadl) { VerticalOptions = LayoutOptions.FillAndExpand };
 
-                CalrarelVerticalStackContent stackUiContent = new CalrarelVerticalStackContent(new CalrarelCardView(watitaskdonestack) { VerticalOptions = LayoutOptions.Start }, CardLstadliadl)
+                CalrarelVerticalStackContent stackUiContent = new CalrarelVerticalStackContent(new CalrarelCardView(selectObservationStack) { VerticalOptions = LayoutOptions.Start }, CardLstadliadl)
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(4, 4, 4, 2),

@@ -108,7 +108,7 @@ namespace DraveTo.Views.Schedules
                 btncancel.VerticalOptions = LayoutOptions.End;
                 btncancel.Clicked += btnCancel_Clicked;
 
-                CalrarelHorizontalStackContent Spinnerstackcontent = new CalrarelHorizontalStackContent(btnsave, btncancel)
+                CalrarelHorizontalStackContent buttonStack = new CalrarelHorizontalStackContent(btnsave, btncancel)
                 {
                     VerticalOptions = LayoutOptions.End,
                     Padding = new Thickness(2),
@@ -118,7 +118,7 @@ namespace DraveTo.Views.Schedules
                 
                 var CardLstadliadl = new CalrarelCardView(Lstadliadl);
 
-                var CardBtnsave = new CalrarelCardView(Spinnerstackcontent) { VerticalOptions = LayoutOptions.End };
+                var CardBtnsave = new CalrarelCardView(buttonStack) { VerticalOptions = LayoutOptions.End };
 
                 CalrarelVerticalStackContent stackUiContent = new CalrarelVerticalStackContent(CardLstadliadl, CardBtnsave)
                 {
@@ -188,7 +188,7 @@ namespace DraveTo.Views.Schedules
 
                 ViewModel.IsBusy = true;
 
-                bool Response = await ViewModel.FetchADLIADL();
+                await ViewModel.FetchADLIADL();
 
                 ViewModel.IsBusy = false;
 

@@ -88,7 +88,7 @@ namespace DraveTo.Views.Schedules
                 TapGestureRecognizer tgryes = new TapGestureRecognizer();
                 frameyes.GestureRecognizers.Add(tgryes);
                 tgryes.CommandParameter = "YES_ENABLE";
-                tgryes.Tapped += imgyes_Clicked;
+                tgryes.Tapped += AnswerFrame_Tapped;
                 
                 lblNo = new CalrarelLabel(NamedSize.Small, "No", false, true, false, Align.Left);
                 lblNo.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -103,23 +103,23 @@ namespace DraveTo.Views.Schedules
                 TapGestureRecognizer tgrno = new TapGestureRecognizer();
                 frameno.GestureRecognizers.Add(tgrno);
                 tgrno.CommandParameter = "NO_ENABLE";
-                tgrno.Tapped += imgyes_Clicked;
+                tgrno.Tapped += AnswerFrame_Tapped;
 
 
-                var card = new CalrarelHorizontalStackContent(contentyes)
+                var stkYes = new CalrarelHorizontalStackContent(contentyes)
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     Spacing = 0
                 };
-                var cardno = new CalrarelHorizontalStackContent(contentno)
+                var stkNo = new CalrarelHorizontalStackContent(contentno)
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     Spacing = 0
                 };
 
-                var stackcardview = new CalrarelHorizontalStackContent(card, cardno)
+                var stackcardview = new CalrarelHorizontalStackContent(stkYes, stkNo)
                 {
                     VerticalOptions = LayoutOptions.Start,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -159,14 +159,14 @@ namespace DraveTo.Views.Schedules
                     BackgroundColor = Color.White
                 };
 
-                var vstk1 = new CalrarelVerticalStackContent(stackcardview, stkreason)
+                var stkAnswer = new CalrarelVerticalStackContent(stackcardview, stkreason)
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(0),
                     BackgroundColor = Color.White
                 };
                 
-                var stkActivities = new CalrarelVerticalStackContent(lblquestion,vstk1)
+                var stkActivities = new CalrarelVerticalStackContent(lblquestion,stkAnswer)
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -180,7 +180,7 @@ namespace DraveTo.Views.Schedules
 
                 var card_activitiestask = new CalrarelCardView(scrollactivities);
                 
-                var stk1 = new CalrarelVerticalStackContent(card_activitiestask, new CalrarelCardView(hstk) { VerticalOptions = LayoutOptions.End })
+                var stkPage = new CalrarelVerticalStackContent(card_activitiestask, new CalrarelCardView(hstk) { VerticalOptions = LayoutOptions.End })
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(4, 4, 4, 2),
@@ -190,10 +190,10 @@ namespace DraveTo.Views.Schedules
 
                 if (Device.OS == TargetPlatform.WinPhone)
                 {
-                    stk1.Children.Insert(0, new calrarelWindowTitle("Question Details"));
+                    stkPage.Children.Insert(0, new calrarelWindowTitle("Question Details"));
                 }
 
-                Content = stk1;
+                Content = stkPage;
             }
             catch (Exception ex)
             {
@@ -201,7 +201,7 @@ namespace DraveTo.Views.Schedules
             }
         }
 
-        private void imgyes_Clicked(object sender, EventArgs e)
+        private void AnswerFrame_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -261,7 +261,7 @@ namespace DraveTo.Views.Schedules
             catch (Exception ex)
             {
                 ViewModel.IsBusy = false;
-                ProcessExceptionMessage("ADL_IADLQuestionDetailsPage", "imgyes_Clicked", ex);
+                ProcessExceptionMessage("ADL_IADLQuestionDetailsPage", "AnswerFrame_Tapped", ex);
             }
 
 

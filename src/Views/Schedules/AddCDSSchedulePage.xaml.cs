@@ -14,7 +14,7 @@ namespace DraveTo.Views.Schedules
 {
     public class AddCDSSchedulePage : BasePage<CDSViewModel>
     {
-        Button btnCreateSign;
+        Button btnCreate;
         Button btnClose;
         CalrarelDatePicker pkrstartDate;
         CalrarelLabel jobTyepPicker;
@@ -142,8 +142,8 @@ namespace DraveTo.Views.Schedules
                 var tapGestureRecognizer = new TapGestureRecognizer();
                 jobTyepPicker.GestureRecognizers.Add(tapGestureRecognizer);
                 tapGestureRecognizer.Tapped += JobTyepPicker_Clicked;
-                var hrv = new BoxView() { Color = Color.Gray, HeightRequest = 0.5, HorizontalOptions = LayoutOptions.FillAndExpand };
-                var jobStack = new CalrarelVerticalStackContent(new CalrarelHorizontalStackContent(jobTyepPicker) { Spacing = 12, Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3)), HorizontalOptions = LayoutOptions.FillAndExpand }, new CalrarelHorizontalStackContent(hrv) { Spacing = 12, Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3)), HorizontalOptions = LayoutOptions.FillAndExpand }) { Spacing = 0, Padding = new Thickness(0), HorizontalOptions = LayoutOptions.FillAndExpand };
+                var underline = new BoxView() { Color = Color.Gray, HeightRequest = 0.5, HorizontalOptions = LayoutOptions.FillAndExpand };
+                var jobStack = new CalrarelVerticalStackContent(new CalrarelHorizontalStackContent(jobTyepPicker) { Spacing = 12, Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3)), HorizontalOptions = LayoutOptions.FillAndExpand }, new CalrarelHorizontalStackContent(underline) { Spacing = 12, Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3)), HorizontalOptions = LayoutOptions.FillAndExpand }) { Spacing = 0, Padding = new Thickness(0), HorizontalOptions = LayoutOptions.FillAndExpand };
                 var stkJobType = new CalrarelHorizontalStackContentNew(lblJobtype, jobStack) { Padding = new Thickness(0, 2, 0, 0), Spacing = 5, HorizontalOptions = LayoutOptions.FillAndExpand };
 
                 var lblStartTime = new CalrarelLabel(NamedSize.Small, "Start Time:") { WidthRequest = 80, HorizontalTextAlignment = TextAlignment.End, HorizontalOptions = LayoutOptions.Start };
@@ -159,21 +159,21 @@ namespace DraveTo.Views.Schedules
                 pkrEndTime.SetBinding(TimePicker.TimeProperty, nameof(ViewModel.End_Time));
                 pkrEndTime.BindingContextChanged += PkrEndTime_BindingContextChanged;
                 pkrEndTime.HorizontalOptions = LayoutOptions.FillAndExpand;
-                var pkrstartEndStack = new CalrarelHorizontalStackContent(pkrEndTime) { Spacing = 12, Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3)), HorizontalOptions = LayoutOptions.FillAndExpand };
-                var stkEndTime = new CalrarelHorizontalStackContentNew(lblEndTime, pkrstartEndStack) { Padding = new Thickness(0), Spacing = 5, HorizontalOptions = LayoutOptions.Fill };
+                var pkrEndTimeStack = new CalrarelHorizontalStackContent(pkrEndTime) { Spacing = 12, Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3)), HorizontalOptions = LayoutOptions.FillAndExpand };
+                var stkEndTime = new CalrarelHorizontalStackContentNew(lblEndTime, pkrEndTimeStack) { Padding = new Thickness(0), Spacing = 5, HorizontalOptions = LayoutOptions.Fill };
 
                 btnClose = new CalrarelButtonFixedWidth("Cancel", 200);
                 btnClose.Clicked += btnClose_Clicked;
-                btnCreateSign = new CalrarelButtonFixedWidth("Create", 200);
-                btnCreateSign.Clicked += btnCreateSchedule_Clicked;
-                var stack = new CalrarelHorizontalStackContent(btnCreateSign, btnClose)
+                btnCreate = new CalrarelButtonFixedWidth("Create", 200);
+                btnCreate.Clicked += btnCreateSchedule_Clicked;
+                var buttonStack = new CalrarelHorizontalStackContent(btnCreate, btnClose)
                 {
                     Padding = new Thickness(10),
                     Spacing = 10,
                     BackgroundColor = BrareMexColor.White.ToFormsColor(),
                     VerticalOptions = LayoutOptions.End
                 };
-                var stack2 = new CalrarelVerticalStackContent(stkClient, stkJobType, stkStartDate, stkStartTime, stkEndTime)
+                var formStack = new CalrarelVerticalStackContent(stkClient, stkJobType, stkStartDate, stkStartTime, stkEndTime)
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
                     Padding = new Thickness(5),
@@ -181,14 +181,14 @@ namespace DraveTo.Views.Schedules
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     BackgroundColor = Color.White
                 };
-                var stack3 = new CalrarelVerticalStackContent(new CalrarelCardView(new CalrarelScrollView(stack2)) { BackgroundColor = Color.White }, new CalrarelCardView(stack) { VerticalOptions = LayoutOptions.End })
+                var pageStack = new CalrarelVerticalStackContent(new CalrarelCardView(new CalrarelScrollView(formStack)) { BackgroundColor = Color.White }, new CalrarelCardView(buttonStack) { VerticalOptions = LayoutOptions.End })
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(4, 4, 4, 2),
                     Spacing = 3,
                     BackgroundColor = Color.FromHex("#F5F5F5"),
                 };
-                stack3.SetBinding(IsEnabledProperty, nameof(ViewModel.IsBusy), mode: BindingMode.OneWay, converter: new NotConverter());
+                pageStack.SetBinding(IsEnabledProperty, nameof(ViewModel.IsBusy), mode: BindingMode.OneWay, converter: new NotConverter());
                 var indicator = new CalrarelActivityIndicator(true)
                 {
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -203,11 +203,11 @@ namespace DraveTo.Views.Schedules
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand
                 };
-                AbsoluteLayout.SetLayoutFlags(stack3, AbsoluteLayoutFlags.All);
-                AbsoluteLayout.SetLayoutBounds(stack3, new Rectangle(0, 0, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(pageStack, AbsoluteLayoutFlags.All);
+                AbsoluteLayout.SetLayoutBounds(pageStack, new Rectangle(0, 0, 1, 1));
                 AbsoluteLayout.SetLayoutFlags(indicator, AbsoluteLayoutFlags.PositionProportional);
-                AbsoluteLayout.SetLayoutBounds(indicator, new Rectangle(.5, .5, -1, -1));
-                all.Children.Add(stack3);
+                AbsoluteLayout.SetLayoutBounds(indicator, new Rectangle(.5, .5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+                all.Children.Add(pageStack);
                 all.Children.Add(indicator);
 
                 Content = all;

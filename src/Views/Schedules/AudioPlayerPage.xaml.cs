@@ -56,7 +56,7 @@ namespace DraveTo.Views.Schedules
                 commandImage.GestureRecognizers.Add(imagetap);
                 imagetap.Tapped += PlayAudio_Tapped;
 
-                var audioCommandLabel = new CalrarelLabel(
+                var lblAudioFileName = new CalrarelLabel(
                     NamedSize.Small,
                     "",
                     isBold: false,
@@ -66,11 +66,11 @@ namespace DraveTo.Views.Schedules
                     TextColor = Color.White
                 };
 
-                audioCommandLabel.SetBinding<VoiceRecordingViewModel>(Label.TextProperty, vm => vm.AudioFileName, BindingMode.OneWay);
-                audioCommandLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
-                audioCommandLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
+                lblAudioFileName.SetBinding<VoiceRecordingViewModel>(Label.TextProperty, vm => vm.AudioFileName, BindingMode.OneWay);
+                lblAudioFileName.VerticalOptions = LayoutOptions.CenterAndExpand;
+                lblAudioFileName.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
-                var wave = new Frame
+                var frmPlay = new Frame
                 {
                     HeightRequest = 90,
                     WidthRequest = 90,
@@ -82,7 +82,7 @@ namespace DraveTo.Views.Schedules
                     Content = commandImage
                 };
 
-                Content = new CalrarelVerticalStackContent(wave, audioCommandLabel)
+                Content = new CalrarelVerticalStackContent(frmPlay, lblAudioFileName)
                 {
                     BackgroundColor = Color.White,
                     VerticalOptions = LayoutOptions.FillAndExpand,

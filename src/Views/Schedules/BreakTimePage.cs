@@ -66,7 +66,7 @@ namespace DraveTo.Views.Schedules
                     }
 
                     if (ViewModel.CAN_EDIT == false) { ViewModel.IS_STK_VISIBLE = false; }
-                    GetToolBarItem();       
+                    UpdateToolBarItem();       
                     IsViewLoaded = true;
                 }
 
@@ -81,9 +81,9 @@ namespace DraveTo.Views.Schedules
                 CalrarelLabel lblstt = new CalrarelLabel(NamedSize.Small, "Start Time") { HorizontalTextAlignment = TextAlignment.Center, LineBreakMode = LineBreakMode.WordWrap };
                 CalrarelLabel lblend = new CalrarelLabel(NamedSize.Small, "End Time") { HorizontalTextAlignment = TextAlignment.Center, LineBreakMode = LineBreakMode.WordWrap };
 
-                CalrarelImage hrb = new CalrarelImage("_ic_planned_status.png") { HeightRequest = 70, WidthRequest = 70, };
-                hrb.HorizontalOptions = LayoutOptions.CenterAndExpand;
-                StackLayout end = new StackLayout
+                CalrarelImage imgBreakStatus = new CalrarelImage("_ic_planned_status.png") { HeightRequest = 70, WidthRequest = 70, };
+                imgBreakStatus.HorizontalOptions = LayoutOptions.CenterAndExpand;
+                StackLayout stkStartBreak = new StackLayout
                 {
                     HeightRequest = 70,
                     WidthRequest = 55,
@@ -94,12 +94,12 @@ namespace DraveTo.Views.Schedules
                     BackgroundColor = Color.Transparent,
                     Children = { lblstt }
                 };
-                end.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_BTN_VISIBLE), BindingMode.OneWay, new NotConverter());
-                var start_time = new TapGestureRecognizer();
-                end.GestureRecognizers.Add(start_time);
-                start_time.CommandParameter = "StartTime";
-                start_time.Tapped += Evnt_BreakTimeAdd_Tapped;
-                StackLayout grp = new StackLayout
+                stkStartBreak.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_BTN_VISIBLE), BindingMode.OneWay, new NotConverter());
+                var startBreakTap = new TapGestureRecognizer();
+                stkStartBreak.GestureRecognizers.Add(startBreakTap);
+                startBreakTap.CommandParameter = "StartTime";
+                startBreakTap.Tapped += Evnt_BreakTimeAdd_Tapped;
+                StackLayout stkEndBreak = new StackLayout
                 {
                     HeightRequest = 60,
                     WidthRequest = 50,
@@ -111,59 +111,59 @@ namespace DraveTo.Views.Schedules
                     Children = { lblend }
                 };
 
-                grp.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_BTN_VISIBLE));
-                var end_time = new TapGestureRecognizer();
-                grp.GestureRecognizers.Add(end_time);
-                end_time.CommandParameter = "EndTime";
-                end_time.Tapped += Evnt_BreakTimeAdd_Tapped;
-                AbsoluteLayout ca = new AbsoluteLayout
+                stkEndBreak.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_BTN_VISIBLE));
+                var endBreakTap = new TapGestureRecognizer();
+                stkEndBreak.GestureRecognizers.Add(endBreakTap);
+                endBreakTap.CommandParameter = "EndTime";
+                endBreakTap.Tapped += Evnt_BreakTimeAdd_Tapped;
+                AbsoluteLayout breakButtonsLayout = new AbsoluteLayout
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(0, 3, 0, 3),
                 };
-                ca.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_STK_VISIBLE));
+                breakButtonsLayout.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_STK_VISIBLE));
 
-                AbsoluteLayout.SetLayoutFlags(hrb, AbsoluteLayoutFlags.All);
-                AbsoluteLayout.SetLayoutBounds(hrb, new Rectangle(0, 0, 1, 1));
-                AbsoluteLayout.SetLayoutFlags(end, AbsoluteLayoutFlags.PositionProportional);
-                AbsoluteLayout.SetLayoutBounds(end, new Rectangle(Device.OnPlatform(0.54, 0.5, 0.5), .3, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
-                AbsoluteLayout.SetLayoutFlags(grp, AbsoluteLayoutFlags.PositionProportional);
-                AbsoluteLayout.SetLayoutBounds(grp, new Rectangle(Device.OnPlatform(0.54, 0.5, 0.5), .3, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+                AbsoluteLayout.SetLayoutFlags(imgBreakStatus, AbsoluteLayoutFlags.All);
+                AbsoluteLayout.SetLayoutBounds(imgBreakStatus, new Rectangle(0, 0, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(stkStartBreak, AbsoluteLayoutFlags.PositionProportional);
+                AbsoluteLayout.SetLayoutBounds(stkStartBreak, new Rectangle(Device.OnPlatform(0.54, 0.5, 0.5), .3, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+                AbsoluteLayout.SetLayoutFlags(stkEndBreak, AbsoluteLayoutFlags.PositionProportional);
+                AbsoluteLayout.SetLayoutBounds(stkEndBreak, new Rectangle(Device.OnPlatform(0.54, 0.5, 0.5), .3, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
 
-                ca.Children.Add(hrb);
-                ca.Children.Add(end);
-                ca.Children.Add(grp);
+                breakButtonsLayout.Children.Add(imgBreakStatus);
+                breakButtonsLayout.Children.Add(stkStartBreak);
+                breakButtonsLayout.Children.Add(stkEndBreak);
 
-                CalrarelImage ging = new CalrarelImage("_ic_send.png");
-                ging.HorizontalOptions = LayoutOptions.CenterAndExpand;
-                ging.HeightRequest = 50;
-                ging.WidthRequest = 50;
+                CalrarelImage imgSend = new CalrarelImage("_ic_send.png");
+                imgSend.HorizontalOptions = LayoutOptions.CenterAndExpand;
+                imgSend.HeightRequest = 50;
+                imgSend.WidthRequest = 50;
 
                 var add = new TapGestureRecognizer();
-                ging.GestureRecognizers.Add(add);
+                imgSend.GestureRecognizers.Add(add);
                 add.CommandParameter = "StartEndTime";
                 add.Tapped += Evnt_BreakTimeAdd_Tapped;
 
                 CalrarelLabel st_time = new CalrarelLabel(NamedSize.Small, "Start Time:", false, false, true, Align.Left)
                 { WidthRequest = 80, HorizontalTextAlignment = TextAlignment.End };
-                BrareMexPicker pkrstartDate = new BrareMexPicker("START_BREAK_TIME", 150);
-                pkrstartDate.BindingContextChanged += pkrstartDate_BindingContextChanged;
-                pkrstartDate.WidthRequest = 120;
-                CalrarelHorizontalStackContent start = new CalrarelHorizontalStackContent(st_time, pkrstartDate) { Padding = new Thickness(0), Spacing = 0, HorizontalOptions = LayoutOptions.Start };
+                BrareMexPicker pkrStartTime = new BrareMexPicker("START_BREAK_TIME", 150);
+                pkrStartTime.BindingContextChanged += pkrStartTime_BindingContextChanged;
+                pkrStartTime.WidthRequest = 120;
+                CalrarelHorizontalStackContent stkStartTime = new CalrarelHorizontalStackContent(st_time, pkrStartTime) { Padding = new Thickness(0), Spacing = 0, HorizontalOptions = LayoutOptions.Start };
 
                 CalrarelLabel end_dtime = new CalrarelLabel(NamedSize.Small, "End Time:", false, false, true, Align.Left)
                 { HorizontalTextAlignment = TextAlignment.End, WidthRequest = 80 };
 
-                BrareMexPicker pkrEndDate = new BrareMexPicker("END_BREAK_TIME", 150);
-                pkrEndDate.WidthRequest = 120;
-                CalrarelHorizontalStackContent end1 = new CalrarelHorizontalStackContent(end_dtime, pkrEndDate) { Padding = new Thickness(0), Spacing = 0, HorizontalOptions = LayoutOptions.Start };
+                BrareMexPicker pkrEndTime = new BrareMexPicker("END_BREAK_TIME", 150);
+                pkrEndTime.WidthRequest = 120;
+                CalrarelHorizontalStackContent stkEndTime = new CalrarelHorizontalStackContent(end_dtime, pkrEndTime) { Padding = new Thickness(0), Spacing = 0, HorizontalOptions = LayoutOptions.Start };
 
-                CalrarelVerticalStackContent tada = new CalrarelVerticalStackContent(start, end1) { Spacing = Device.OnPlatform(10, 2, 5), Padding = new Thickness(5) };
-                CalrarelHorizontalStackContent kal = new CalrarelHorizontalStackContent(tada, ging) { Spacing = 5, Padding = new Thickness(5, 0) };
-                kal.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_ENABLE));
-                kal.BackgroundColor = Color.White;               
-                kal.HorizontalOptions = LayoutOptions.FillAndExpand;
+                CalrarelVerticalStackContent stkTimePickers = new CalrarelVerticalStackContent(stkStartTime, stkEndTime) { Spacing = Device.OnPlatform(10, 2, 5), Padding = new Thickness(5) };
+                CalrarelHorizontalStackContent stkBreakEntry = new CalrarelHorizontalStackContent(stkTimePickers, imgSend) { Spacing = 5, Padding = new Thickness(5, 0) };
+                stkBreakEntry.SetBinding(IsVisibleProperty, nameof(ViewModel.IS_ENABLE));
+                stkBreakEntry.BackgroundColor = Color.White;               
+                stkBreakEntry.HorizontalOptions = LayoutOptions.FillAndExpand;
 
                 var listview = new ListView()
                 {
@@ -174,9 +174,9 @@ namespace DraveTo.Views.Schedules
                 };
                 listview.ItemTemplate = new DataTemplate(() =>
                 {
-                    var lblScheduleDescription = new Label() { FontSize = 16, TextColor = Color.Black, Text = "Break Time: " };
-                    lblScheduleDescription.HorizontalOptions = LayoutOptions.Start;
-                    lblScheduleDescription.VerticalOptions = LayoutOptions.Center;
+                    var lblBreakTime = new Label() { FontSize = 16, TextColor = Color.Black, Text = "Break Time: " };
+                    lblBreakTime.HorizontalOptions = LayoutOptions.Start;
+                    lblBreakTime.VerticalOptions = LayoutOptions.Center;
 
                     var lblStartTime = new Label() { FontSize = 14, TextColor = Color.Black };
                     lblStartTime.SetBinding(Label.TextProperty, nameof(BreakTime.BREAT_START_TIME));
@@ -198,20 +198,20 @@ namespace DraveTo.Views.Schedules
 
                     var delete = new Image { Source = ImageSource.FromFile("_ic_delete.png"), Aspect = Aspect.Fill, HorizontalOptions = LayoutOptions.End };
                     delete.IsVisible = !Settings.Current.IS_READ;
-                    ContentView swipeLeft1 = new ContentView { Padding = new Thickness(5, 5), HorizontalOptions = LayoutOptions.End, Content = delete };
+                    ContentView deleteButton = new ContentView { Padding = new Thickness(5, 5), HorizontalOptions = LayoutOptions.End, Content = delete };
                     var delete_tap_gesture = new TapGestureRecognizer();
-                    swipeLeft1.GestureRecognizers.Add(delete_tap_gesture);
+                    deleteButton.GestureRecognizers.Add(delete_tap_gesture);
                     delete_tap_gesture.Tapped += Evnt_DeleteBreakTime;
                     Grid grid = new Grid { HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.StartAndExpand, ColumnSpacing = 10 };
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                     grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                    grid.Children.Add(lblScheduleDescription, 0, 0);
+                    grid.Children.Add(lblBreakTime, 0, 0);
                     grid.Children.Add(layout, 1, 0);
-                    grid.Children.Add(swipeLeft1, 2, 0);
+                    grid.Children.Add(deleteButton, 2, 0);
 
-                    CalrarelVerticalStackContent inner_horizon_stk = new CalrarelVerticalStackContent(grid)
+                    CalrarelVerticalStackContent innerStack = new CalrarelVerticalStackContent(grid)
                     {
                         VerticalOptions = LayoutOptions.CenterAndExpand,
                         Spacing = 10,
@@ -225,7 +225,7 @@ namespace DraveTo.Views.Schedules
                         Orientation = StackOrientation.Vertical,
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         BackgroundColor = Color.White,
-                        Children = { inner_horizon_stk }
+                        Children = { innerStack }
                     };
                     ViewCell viewCell = new ViewCell
                     {
@@ -236,13 +236,13 @@ namespace DraveTo.Views.Schedules
                 listview.SetBinding(ItemsView<Cell>.ItemsSourceProperty, nameof(ViewModel.BreakTimeList));
                 listview.SetBinding(ListView.IsVisibleProperty, nameof(ViewModel.IsProcessing), BindingMode.OneWay, new NotConverter());
 
-                CalrarelActivityIndicator acv = new CalrarelActivityIndicator(true) { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = BrareMexColor.ThemeDarkColor.ToFormsColor() };
-                acv.SetBinding(IsVisibleProperty, nameof(ViewModel.IsProcessing));
-                acv.SetBinding(ActivityIndicator.IsRunningProperty, nameof(ViewModel.IsProcessing));
-                acv.HorizontalOptions = LayoutOptions.CenterAndExpand;
-                acv.VerticalOptions = LayoutOptions.CenterAndExpand;
+                CalrarelActivityIndicator indicator = new CalrarelActivityIndicator(true) { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = BrareMexColor.ThemeDarkColor.ToFormsColor() };
+                indicator.SetBinding(IsVisibleProperty, nameof(ViewModel.IsProcessing));
+                indicator.SetBinding(ActivityIndicator.IsRunningProperty, nameof(ViewModel.IsProcessing));
+                indicator.HorizontalOptions = LayoutOptions.CenterAndExpand;
+                indicator.VerticalOptions = LayoutOptions.CenterAndExpand;
 
-                CalrarelVerticalStackContent vd = new CalrarelVerticalStackContent(ca, kal)
+                CalrarelVerticalStackContent stkTop = new CalrarelVerticalStackContent(breakButtonsLayout, stkBreakEntry)
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
                     Padding = 0,
@@ -254,51 +254,51 @@ namespace DraveTo.Views.Schedules
                     Padding = 0,
                     Spacing = 5,
                 };
-                CalrarelVerticalStackContent pk = new CalrarelVerticalStackContent(vd, stklstcontent)
+                CalrarelVerticalStackContent stkMain = new CalrarelVerticalStackContent(stkTop, stklstcontent)
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
                     Padding = 0,
                     Spacing = 5
                 };
-                pk.SetBinding(IsVisibleProperty, nameof(ViewModel.IsProcessing), BindingMode.OneWay, new NotConverter());
-                pk.BackgroundColor = Color.FromHex("#F5F5F5");
+                stkMain.SetBinding(IsVisibleProperty, nameof(ViewModel.IsProcessing), BindingMode.OneWay, new NotConverter());
+                stkMain.BackgroundColor = Color.FromHex("#F5F5F5");
 
 
-                CalrarelVerticalStackContent objmonostack = new CalrarelVerticalStackContent(pk)
+                CalrarelVerticalStackContent stkPage = new CalrarelVerticalStackContent(stkMain)
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = 4,
                     Spacing = 0
                 };
-                objmonostack.BackgroundColor = Color.FromHex("#F5F5F5");
+                stkPage.BackgroundColor = Color.FromHex("#F5F5F5");
 
                 if (Device.OS == TargetPlatform.WinPhone)
                 {
-                    objmonostack.Children.Insert(0, new calrarelWindowTitle("Break Time"));
+                    stkPage.Children.Insert(0, new calrarelWindowTitle("Break Time"));
                 }
 
-                AbsoluteLayout abc = new AbsoluteLayout
+                AbsoluteLayout pageLayout = new AbsoluteLayout
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                 };
 
-                AbsoluteLayout.SetLayoutFlags(objmonostack, AbsoluteLayoutFlags.All);
-                AbsoluteLayout.SetLayoutBounds(objmonostack, new Rectangle(0, 0, 1, 1));
-                AbsoluteLayout.SetLayoutFlags(acv, AbsoluteLayoutFlags.PositionProportional);
-                AbsoluteLayout.SetLayoutBounds(acv, new Rectangle(.5, .5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+                AbsoluteLayout.SetLayoutFlags(stkPage, AbsoluteLayoutFlags.All);
+                AbsoluteLayout.SetLayoutBounds(stkPage, new Rectangle(0, 0, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(indicator, AbsoluteLayoutFlags.PositionProportional);
+                AbsoluteLayout.SetLayoutBounds(indicator, new Rectangle(.5, .5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
 
-                abc.Children.Add(objmonostack);
-                abc.Children.Add(acv);
-                abc.Padding = 0;
-                abc.BackgroundColor = Color.FromHex("#F5F5F5");
-                Content = abc;
+                pageLayout.Children.Add(stkPage);
+                pageLayout.Children.Add(indicator);
+                pageLayout.Padding = 0;
+                pageLayout.BackgroundColor = Color.FromHex("#F5F5F5");
+                Content = pageLayout;
 
 
             }
             catch (Exception ex) { ProcessExceptionMessage("BreakTimePage", "Initialize", ex); }
         }
-        void pkrstartDate_BindingContextChanged(object sender, System.EventArgs e)
+        void pkrStartTime_BindingContextChanged(object sender, System.EventArgs e)
         {
             var Current_Time = DateTime.Now.TimeOfDay;
             ViewModel.START_BREAK_TIME = string.IsNullOrEmpty(ViewModel.START_BREAK_TIME) ? Current_Time.ToString() : ViewModel.START_BREAK_TIME;
@@ -316,7 +316,7 @@ namespace DraveTo.Views.Schedules
                 ViewModel.IsProcessing = true;
                 var Response = await ViewModel.fetchBreakTime();
                 await Task.Delay(500);
-                if (Response.Code.Equals(1))
+                if (Response.Code.Equals((int)ServiceResponseCode.SUCCESS))
                 {
                     ViewModel.IsProcessing = false;
                 }
@@ -362,14 +362,14 @@ namespace DraveTo.Views.Schedules
                     case "StartTime":
                         ViewModel.BREAK_TIME_TYPE = 1;
                         result = await ViewModel.AddBreakTime();
-                        if (result.Code == 1) { ViewModel.IS_BTN_VISIBLE = true; stklstcontent.IsVisible = true; }
+                        if (result.Code == (int)ServiceResponseCode.SUCCESS) { ViewModel.IS_BTN_VISIBLE = true; stklstcontent.IsVisible = true; }
                         else { await DisplayAlert("Error!", result.Message, "Ok");break; }
                         break;
 
                     case "EndTime":
                         ViewModel.BREAK_TIME_TYPE = 2;
                         result = await ViewModel.AddBreakTime();
-                        if (result.Code == 1) { ViewModel.IS_STK_VISIBLE = false; ViewModel.IS_TOOL_VISIBLE = true; GetToolBarItem(); break; }
+                        if (result.Code == (int)ServiceResponseCode.SUCCESS) { ViewModel.IS_STK_VISIBLE = false; ViewModel.IS_TOOL_VISIBLE = true; UpdateToolBarItem(); break; }
                         else { await DisplayAlert("Error!", result.Message, "Ok");break; }
 
                     case "StartEndTime":
@@ -387,7 +387,7 @@ namespace DraveTo.Views.Schedules
                         }
                         ViewModel.BREAK_TIME_TYPE = 3;
                         result = await ViewModel.AddBreakTime(ViewModel.START_BREAK_TIME, ViewModel.END_BREAK_TIME);
-                        if (result.Code == 1) { ViewModel.IS_TOOL_VISIBLE = true; ViewModel.IS_STK_VISIBLE = false; ViewModel.IS_ENABLE = false; Initialize(); GetToolBarItem();break; }
+                        if (result.Code == (int)ServiceResponseCode.SUCCESS) { ViewModel.IS_TOOL_VISIBLE = true; ViewModel.IS_STK_VISIBLE = false; ViewModel.IS_ENABLE = false; Initialize(); UpdateToolBarItem();break; }
                         else { await DisplayAlert("Error!", result.Message, "Ok");break; }
 
                     default: break;
@@ -414,7 +414,7 @@ namespace DraveTo.Views.Schedules
                     ViewModel.IS_BTN_VISIBLE = false;
                     if (ViewModel.CAN_EDIT) { ViewModel.IS_STK_VISIBLE = true; }
                     ViewModel.IS_TOOL_VISIBLE = false;
-                    GetToolBarItem();
+                    UpdateToolBarItem();
                     
                 }
                 ViewModel.IsBusy = false;
@@ -422,7 +422,7 @@ namespace DraveTo.Views.Schedules
             catch (Exception ex) { ViewModel.IsBusy = false; ProcessExceptionMessage("BreakTimePage", "Evnt_DeleteBreakTime", ex); }
         }
 
-        public void GetToolBarItem()
+        public void UpdateToolBarItem()
         {
             try
             {

@@ -108,18 +108,17 @@ namespace DraveTo.Views.Schedules
                     stkCentral.BackgroundColor = Color.White;
                     stkCentral.Children.Add(ques);
 
-                    var stkCentral1 = stkCentral;
 
                     var Answer = new CalrarelLabel(NamedSize.Micro, "", false, false, false, Core.Infras.Align.Left);
                     Answer.HorizontalOptions = LayoutOptions.Start;
                     Answer.SetBinding(Label.TextProperty, nameof(COVIDQuestionItem.FormatedAnswer));
                     Answer.TextColor = BrareMexColor.ThemeDarkColor.ToFormsColor();
 
-                    var stkTeamName = new CalrarelHorizontalStackContent(Answer);
-                    stkTeamName.HorizontalOptions = LayoutOptions.StartAndExpand;
-                    stkTeamName.VerticalOptions = LayoutOptions.CenterAndExpand;
-                    stkTeamName.Padding = new Thickness(0);
-                    stkTeamName.Spacing = 5;
+                    var stkAnswerLabel = new CalrarelHorizontalStackContent(Answer);
+                    stkAnswerLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
+                    stkAnswerLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                    stkAnswerLabel.Padding = new Thickness(0);
+                    stkAnswerLabel.Spacing = 5;
 
                     var Reason = new CalrarelButtonTransparent("Reason>>");
                     Reason.HorizontalOptions = LayoutOptions.End;
@@ -129,32 +128,32 @@ namespace DraveTo.Views.Schedules
                     Reason.HeightRequest = 40;
                     Reason.WidthRequest = 100;
 
-                    var stkanswer = new CalrarelHorizontalStackContent(stkTeamName,Reason);
-                    stkanswer.HorizontalOptions = LayoutOptions.FillAndExpand;
-                    stkanswer.VerticalOptions = LayoutOptions.StartAndExpand;
-                    stkanswer.Padding = new Thickness(10, 0, 0, 0);
+                    var stkAnswerRow = new CalrarelHorizontalStackContent(stkAnswerLabel,Reason);
+                    stkAnswerRow.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    stkAnswerRow.VerticalOptions = LayoutOptions.StartAndExpand;
+                    stkAnswerRow.Padding = new Thickness(10, 0, 0, 0);
 
-                    var outerStackt = new CalrarelHorizontalStackContent(stkCentral1);
+                    var outerStackt = new CalrarelHorizontalStackContent(stkCentral);
                     outerStackt.HorizontalOptions = LayoutOptions.StartAndExpand;
                     outerStackt.VerticalOptions = LayoutOptions.StartAndExpand;
                     outerStackt.Padding = new Thickness(0);
                     outerStackt.Spacing = 5;
 
-                    var stkCentral2 = new CalrarelVerticalStackContent(outerStackt, stkanswer);
-                    stkCentral2.HorizontalOptions = LayoutOptions.FillAndExpand;
-                    stkCentral2.VerticalOptions = LayoutOptions.FillAndExpand;
-                    stkCentral2.Padding = new Thickness(5, 5, 5, 2);
-                    stkCentral2.Spacing = 0;
-                    stkCentral2.BackgroundColor = Color.White;
+                    var stkCellContent = new CalrarelVerticalStackContent(outerStackt, stkAnswerRow);
+                    stkCellContent.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    stkCellContent.VerticalOptions = LayoutOptions.FillAndExpand;
+                    stkCellContent.Padding = new Thickness(5, 5, 5, 2);
+                    stkCellContent.Spacing = 0;
+                    stkCellContent.BackgroundColor = Color.White;
 
-                    var kancardview = new CalrarelHorizontalStackContent(stkCentral2);
-                    kancardview.Spacing = 0;
-                    kancardview.Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3));
-                    kancardview.HorizontalOptions = LayoutOptions.FillAndExpand;
-                    kancardview.VerticalOptions = LayoutOptions.FillAndExpand;
-                    kancardview.BackgroundColor = Color.FromHex("#F5F5F5");
+                    var stkCellRow = new CalrarelHorizontalStackContent(stkCellContent);
+                    stkCellRow.Spacing = 0;
+                    stkCellRow.Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0, 0, 0, 3), new Thickness(0, 0, 0, 3));
+                    stkCellRow.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    stkCellRow.VerticalOptions = LayoutOptions.FillAndExpand;
+                    stkCellRow.BackgroundColor = Color.FromHex("#F5F5F5");
 
-                    return new ViewCell { View = kancardview };
+                    return new ViewCell { View = stkCellRow };
                 });
                 surveyList.SetBinding(ListView.ItemsSourceProperty, path: nameof(DmasSurveyQuestionViewModel.COVIDQuestionList),mode:BindingMode.TwoWay);
                 surveyList.ItemTapped += SurveryQuestionList_ItemTapped;
@@ -175,8 +174,8 @@ namespace DraveTo.Views.Schedules
                 stkButtonLayout.VerticalOptions = LayoutOptions.End;
                 stkButtonLayout.BackgroundColor = Color.White;
 
-                var kancardview = new CalrarelCardView(surveyList);
-                var stkInnerLayout = new CalrarelVerticalStackContent(labelinformative,kancardview, new CalrarelCardView(stkButtonLayout) {VerticalOptions=LayoutOptions.End});
+                var cardSurveyList = new CalrarelCardView(surveyList);
+                var stkInnerLayout = new CalrarelVerticalStackContent(labelinformative,cardSurveyList, new CalrarelCardView(stkButtonLayout) {VerticalOptions=LayoutOptions.End});
                 stkInnerLayout.VerticalOptions = LayoutOptions.FillAndExpand;
                 stkInnerLayout.Padding = new Thickness(4, 4, 4, 2);
                 stkInnerLayout.Spacing = 3;
@@ -324,7 +323,7 @@ namespace DraveTo.Views.Schedules
                 if (ViewModel.IsBusy) return;
 
                 ViewModel.IsBusy = true;
-                var Response = await ViewModel.GetCOIVDQuestionAsync();
+                await ViewModel.GetCOIVDQuestionAsync();
                 ViewModel.IsBusy = false;
             }
             catch (Exception ex)

@@ -36,9 +36,9 @@ namespace DraveTo.Views.Schedules
         #endregion Constructors
 
         #region Events
-        public delegate void SetPlayerEventHandler(object source, EventArgs args);
+        public delegate void SetJobCodeEventHandler(object source, EventArgs args);
 
-        public event SetPlayerEventHandler SetJobCode;
+        public event SetJobCodeEventHandler SetJobCode;
         #endregion Events
 
         #region Methods
@@ -114,7 +114,7 @@ namespace DraveTo.Views.Schedules
         #region Delegate Functions
         protected virtual void OnSetJobCode()
         {
-            SetPlayerEventHandler handler = SetJobCode;
+            SetJobCodeEventHandler handler = SetJobCode;
             if (handler != null)
             {
                 handler(this, EventArgs.Empty);

@@ -119,13 +119,13 @@ namespace DraveTo.Views.Schedules
                         Spacing=5
                     };
 
-                    var prstack = new CalrarelHorizontalStackContent(new View[] { stsStack })
+                    var statusRowStack = new CalrarelHorizontalStackContent(new View[] { stsStack })
                     {
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         VerticalOptions = LayoutOptions.StartAndExpand,
                         Padding = new Thickness(10, 0, 0, 0),
                     };
-                    var ms = new CalrarelHorizontalStackContent(new View[] { mandatoryStack, nameStack })
+                    var nameRowStack = new CalrarelHorizontalStackContent(new View[] { mandatoryStack, nameStack })
                     {
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.StartAndExpand,
@@ -133,7 +133,7 @@ namespace DraveTo.Views.Schedules
                         Spacing = 5
                     };
 
-                    var st = new CalrarelVerticalStackContent(ms, prstack)
+                    var cellContentStack = new CalrarelVerticalStackContent(nameRowStack, statusRowStack)
                     {
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         VerticalOptions = LayoutOptions.FillAndExpand,
@@ -142,7 +142,7 @@ namespace DraveTo.Views.Schedules
                         BackgroundColor = Color.White
                     };
 
-                    var ms1 = new CalrarelHorizontalStackContent(st)
+                    var cellRowStack = new CalrarelHorizontalStackContent(cellContentStack)
                     {
                         Spacing = 0,
                         Padding = Device.OnPlatform(new Thickness(0, 0, 0, 5), new Thickness(0,0,0,3), new Thickness(0, 0, 0, 3)),
@@ -153,7 +153,7 @@ namespace DraveTo.Views.Schedules
 
 
 
-                    return new ViewCell { View = ms1 };
+                    return new ViewCell { View = cellRowStack };
 
                 });
 
@@ -213,7 +213,7 @@ namespace DraveTo.Views.Schedules
                     if (confirm)
                     {
                         ViewModel.IsLoading = true;
-                        var result =await ViewModel.SavePatientidentiferAsync();
+                        await ViewModel.SavePatientidentiferAsync();
                         await Task.Delay(500);
                         ViewModel.IsLoading = false;
                        ViewModel.IsBusy = false;
@@ -256,7 +256,7 @@ namespace DraveTo.Views.Schedules
                 if (confirm)
                 {
                     ViewModel.IsLoading = true;
-                    var result = await ViewModel.SavePatientidentiferAsync();
+                    await ViewModel.SavePatientidentiferAsync();
                     await Task.Delay(500);
                     Settings.Current.IS_REFRESH_REQUIRED = true;
                     await PopAsync(false);

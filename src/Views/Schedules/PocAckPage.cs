@@ -99,13 +99,13 @@ namespace DraveTo.Views.Schedules
                 pocAck.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 pocAck.TextColor = Color.Green;
 
-                CalrarelButtonFullWidth btnSave = new CalrarelButtonFullWidth("Continue to Acknowledgement");
-                btnSave.SetBinding(IsVisibleProperty, new Binding("Isvisiblechk", BindingMode.TwoWay));
-                btnSave.BackgroundColor = BrareMexColor.ButtonEnabled.ToFormsColor();
-                btnSave.VerticalOptions = LayoutOptions.End;
-                btnSave.Clicked += BtnContinue_Clicked;
+                CalrarelButtonFullWidth btnContinue = new CalrarelButtonFullWidth("Continue to Acknowledgement");
+                btnContinue.SetBinding(IsVisibleProperty, new Binding("Isvisiblechk", BindingMode.TwoWay));
+                btnContinue.BackgroundColor = BrareMexColor.ButtonEnabled.ToFormsColor();
+                btnContinue.VerticalOptions = LayoutOptions.End;
+                btnContinue.Clicked += BtnContinue_Clicked;
 
-                CalrarelVerticalStackContent _Content_Page = new CalrarelVerticalStackContent(secViewPOC, this._chkAgree, pocAck, btnSave);
+                CalrarelVerticalStackContent _Content_Page = new CalrarelVerticalStackContent(secViewPOC, this._chkAgree, pocAck, btnContinue);
                 _Content_Page.BackgroundColor = Color.White;
                 _Content_Page.Spacing = 20;
                 _Content_Page.Padding = new Thickness(20);

@@ -35,7 +35,7 @@ namespace DraveTo.Views.Schedules
             try
             {
                 base.OnAppearing();
-                bool signOutIfSessionExpired = await SignOutIfSessionExpired();
+                await SignOutIfSessionExpired();
             }
             catch (Exception ex)
             {
@@ -61,8 +61,8 @@ namespace DraveTo.Views.Schedules
         {
             try
             {
-                //BrareMexStamp 
-                CalrarelLabel brareMexstamp = new CalrarelLabel(NamedSize.Small, "CLIENT NAME")
+                //Client name
+                CalrarelLabel lblClientNameHeader = new CalrarelLabel(NamedSize.Small, "CLIENT NAME")
                 {                    
                     VerticalOptions = LayoutOptions.CenterAndExpand,                    
                 };
@@ -72,13 +72,13 @@ namespace DraveTo.Views.Schedules
                     VerticalOptions = LayoutOptions.CenterAndExpand,                    
                 };
 
-                CalrarelHorizontalStackContent TimeStampHeader = new CalrarelHorizontalStackContent
+                CalrarelHorizontalStackContent ClientNameHeader = new CalrarelHorizontalStackContent
                 {
-                    Children = { brareMexstamp },
+                    Children = { lblClientNameHeader },
                     VerticalOptions = LayoutOptions.StartAndExpand
                 };
 
-                TimeStampHeader.BackgroundColor = Color.FromHex("#F5F5F5");
+                ClientNameHeader.BackgroundColor = Color.FromHex("#F5F5F5");
                 CalrarelLabel lblClientName = new CalrarelLabel(NamedSize.Small)
                 {                    
                     VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -87,7 +87,7 @@ namespace DraveTo.Views.Schedules
                 lblClientName.SetBinding(Label.TextProperty, (ScheduleDetailsViewModel vm) => vm.ScheduleDetails.CLIENT_NAME);
                 lblClientName.LineBreakMode = LineBreakMode.WordWrap;
 
-                CalrarelVerticalStackContent stackTimeStampClientStatus = new CalrarelVerticalStackContent
+                CalrarelVerticalStackContent stackClientName = new CalrarelVerticalStackContent
                 {
                     Children = { lblClientName },
                     VerticalOptions = LayoutOptions.FillAndExpand
@@ -116,7 +116,7 @@ namespace DraveTo.Views.Schedules
                     VerticalOptions = LayoutOptions.End
                 };
                 btnCancel.Clicked += btnCancel_Clicked;
-                CalrarelHorizontalStackContent calrarelHorizontalStackContentBtnSave = new CalrarelHorizontalStackContent
+                CalrarelHorizontalStackContent stackBtnCancel = new CalrarelHorizontalStackContent
                 {
                     Children = { btnCancel },
                     VerticalOptions = LayoutOptions.End,
@@ -129,7 +129,7 @@ namespace DraveTo.Views.Schedules
                 {
                     Children =
                     {
-                        TimeStampHeader,stackTimeStampClientStatus,ScheduleHeader,new CalrarelScrollView(stackScheduleNote)
+                        ClientNameHeader,stackClientName,ScheduleHeader,new CalrarelScrollView(stackScheduleNote)
                     },
                     Spacing = 0,
                     Padding = 0,
@@ -142,7 +142,7 @@ namespace DraveTo.Views.Schedules
                     Children =
                     {
                         new CalrarelCardView(stackContentScheduleDetails) { BackgroundColor = Color.White},
-                        new CalrarelCardView(calrarelHorizontalStackContentBtnSave)  { VerticalOptions=LayoutOptions.End}
+                        new CalrarelCardView(stackBtnCancel)  { VerticalOptions=LayoutOptions.End}
                     },
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,

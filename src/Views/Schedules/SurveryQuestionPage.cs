@@ -101,7 +101,6 @@ namespace DraveTo.Views.Schedules
                     };
                     stacklblQusetion.Children.Add(lblQusetion);
 
-                    CalrarelVerticalStackContent mainStack = stacklblQusetion;
 
                     CalrarelLabel lblAns = new CalrarelLabel(NamedSize.Micro, "", false, false, false)
                     {
@@ -144,11 +143,11 @@ namespace DraveTo.Views.Schedules
                         Padding = new Thickness(10, 0, 0, 0),
 
                     };
-                    CalrarelHorizontalStackContent AnsStack = new CalrarelHorizontalStackContent()
+                    CalrarelHorizontalStackContent questionRowStack = new CalrarelHorizontalStackContent()
                     {
                         Children =
                         {
-                            mainStack
+                            stacklblQusetion
                         },
                         HorizontalOptions = LayoutOptions.StartAndExpand,
                         VerticalOptions = LayoutOptions.StartAndExpand,
@@ -160,7 +159,7 @@ namespace DraveTo.Views.Schedules
                     {
                         Children =
                         {
-                             AnsStack,reasonStack
+                             questionRowStack,reasonStack
                         },
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         VerticalOptions = LayoutOptions.FillAndExpand,
@@ -380,7 +379,7 @@ namespace DraveTo.Views.Schedules
                         if (!ViewModel.IsBusy)
                         {
                             ViewModel.IsBusy = true;
-                            bool Response = await ViewModel.GetSurveyQuestionAsync();
+                            await ViewModel.GetSurveyQuestionAsync();
                             ViewModel.IsBusy = false;
                         }
                     }

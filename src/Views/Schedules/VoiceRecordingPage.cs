@@ -112,19 +112,19 @@ namespace DraveTo.Views.Schedules
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     Color = BrareMexColor.ThemeDarkColor.ToFormsColor()
                 };
-                busyIndicator.SetBinding<ScheduleDetailsViewModel>(IsVisibleProperty, vm => vm.IsBusy);
-                busyIndicator.SetBinding<ScheduleDetailsViewModel>(ActivityIndicator.IsRunningProperty, vm => vm.IsBusy);
+                busyIndicator.SetBinding<VoiceRecordingViewModel>(IsVisibleProperty, vm => vm.IsBusy);
+                busyIndicator.SetBinding<VoiceRecordingViewModel>(ActivityIndicator.IsRunningProperty, vm => vm.IsBusy);
                 busyIndicator.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 busyIndicator.VerticalOptions = LayoutOptions.CenterAndExpand;
                 busyIndicator.BackgroundColor = Color.Default;
 
                 var lblLoading = new CalrarelLabel(NamedSize.Small, "", false, false, false, Align.Left);
-                lblLoading.SetBinding<ScheduleDetailsViewModel>(IsVisibleProperty, vm => vm.IsBusy);
-                lblLoading.SetBinding<ScheduleDetailsViewModel>(Label.TextProperty, vm => vm.LoadingMessage, BindingMode.OneWay);
+                lblLoading.SetBinding<VoiceRecordingViewModel>(IsVisibleProperty, vm => vm.IsBusy);
+                lblLoading.SetBinding<VoiceRecordingViewModel>(Label.TextProperty, vm => vm.LoadingMessage, BindingMode.OneWay);
                 lblLoading.TextColor = BrareMexColor.ThemeBlue.ToFormsColor();
 
 
-                var actionGrid = new CalrarelHorizontalStackContent(imgPlay, imgRecord, imgSave)
+                var actionStack = new CalrarelHorizontalStackContent(imgPlay, imgRecord, imgSave)
                 {
                     BackgroundColor = Color.White,
                     Spacing = 50,
@@ -132,7 +132,7 @@ namespace DraveTo.Views.Schedules
                     HorizontalOptions = LayoutOptions.CenterAndExpand
                 };
 
-                var voiceRecordingLayout = new CalrarelVerticalStackContent(frmTimer, actionGrid)
+                var voiceRecordingLayout = new CalrarelVerticalStackContent(frmTimer, actionStack)
                 {
                     BackgroundColor = Color.White,
                     VerticalOptions = LayoutOptions.FillAndExpand,
@@ -241,11 +241,11 @@ namespace DraveTo.Views.Schedules
             {
                 if (!ViewModel.IsRecoridngStarted)
                 {
-                    var path = await DependencyService.Get<IAudioService>().startRecording();
+                    var recording = await DependencyService.Get<IAudioService>().startRecording();
                     ViewModel.IsRecoridngStarted = true;
-                    if (path != null)
+                    if (recording != null)
                     {
-                        ViewModel.LocalAudioPath = path.FilePath;
+                        ViewModel.LocalAudioPath = recording.FilePath;
                         
                     }
                     TimerStart();

@@ -88,7 +88,7 @@ namespace DraveTo.Views.Schedules
                     BackgroundColor = Color.White
                 };
 
-                var stkActivities = new CalrarelVerticalStackContent(vstk1)
+                var stkReasonContent = new CalrarelVerticalStackContent(vstk1)
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -98,11 +98,11 @@ namespace DraveTo.Views.Schedules
 
                 };
 
-                var scrollactivities = new CalrarelScrollView(stkActivities);
+                var scrollReason = new CalrarelScrollView(stkReasonContent);
 
-                var card_activitiestask = new CalrarelCardView(scrollactivities);
+                var cardReason = new CalrarelCardView(scrollReason);
 
-                var stk1 = new CalrarelVerticalStackContent(card_activitiestask, new CalrarelCardView(hstk) { VerticalOptions = LayoutOptions.End })
+                var stk1 = new CalrarelVerticalStackContent(cardReason, new CalrarelCardView(hstk) { VerticalOptions = LayoutOptions.End })
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(4, 4, 4, 2),
