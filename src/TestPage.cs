@@ -28,19 +28,19 @@ namespace DraveTo
                 CalrarelLabel UnReadMessageCount = new CalrarelLabel(NamedSize.Micro, $"", false, false, false, Align.Left);
 
                 StackLayout client = Getdashboardicon("ic_client_dashboard.png", "Clients");
-                var tap3 = new TapGestureRecognizer();
-                tap3.CommandParameter = "Clients";
-                client.GestureRecognizers.Add(tap3);
+                var clientsTap = new TapGestureRecognizer();
+                clientsTap.CommandParameter = "Clients";
+                client.GestureRecognizers.Add(clientsTap);
 
                 StackLayout schedule = Getdashboardicon("ic_schedule_dashboard.png", "Schedules");
-                var tap1 = new TapGestureRecognizer();
-                tap1.CommandParameter = "Schedules";
-                schedule.GestureRecognizers.Add(tap1);
+                var schedulesTap = new TapGestureRecognizer();
+                schedulesTap.CommandParameter = "Schedules";
+                schedule.GestureRecognizers.Add(schedulesTap);
 
                 StackLayout message = Getdashboardicon("ic_message_dashboard.png", "Messages");
-                var tap4 = new TapGestureRecognizer();
-                tap4.CommandParameter = "Messages";
-                message.GestureRecognizers.Add(tap4);
+                var messagesTap = new TapGestureRecognizer();
+                messagesTap.CommandParameter = "Messages";
+                message.GestureRecognizers.Add(messagesTap);
                 AbsoluteLayout mainNotification = new AbsoluteLayout()
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -59,14 +59,14 @@ namespace DraveTo
 
 
                 StackLayout settings = Getdashboardicon("ic_settings_dashboard.png", "Settings");
-                var tap5 = new TapGestureRecognizer();
-                tap5.CommandParameter = "Settings";
-                settings.GestureRecognizers.Add(tap5);
+                var settingsTap = new TapGestureRecognizer();
+                settingsTap.CommandParameter = "Settings";
+                settings.GestureRecognizers.Add(settingsTap);
 
-                StackLayout client1 = Getdashboardicon("ic_client_dashboard.png", "Clients");
-                var tap2 = new TapGestureRecognizer();
-                tap2.CommandParameter = "Clients";
-                client1.GestureRecognizers.Add(tap2);
+                StackLayout secondRowClients = Getdashboardicon("ic_client_dashboard.png", "Clients");
+                var secondRowClientsTap = new TapGestureRecognizer();
+                secondRowClientsTap.CommandParameter = "Clients";
+                secondRowClients.GestureRecognizers.Add(secondRowClientsTap);
 
                 var dashBoardFirstRow = new CalrarelHorizontalStackContent(client, schedule)
                 {
@@ -76,7 +76,7 @@ namespace DraveTo
                     Padding = 0
                 };
 
-                var dashBoardSecondRow = new CalrarelHorizontalStackContent(client1)
+                var dashBoardSecondRow = new CalrarelHorizontalStackContent(secondRowClients)
                 {
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -136,16 +136,16 @@ namespace DraveTo
             {
             }
         }
-        private StackLayout Getdashboardicon(string imgtype, string name)
+        private StackLayout Getdashboardicon(string imageFile, string name)
         {
             try
             {
-                CalrarelImage headerImage = new CalrarelImage(imgtype);
-                var compName = new CalrarelLabel(NamedSize.Small, name);
-                compName.HorizontalOptions = LayoutOptions.CenterAndExpand;
+                CalrarelImage iconImage = new CalrarelImage(imageFile);
+                var iconLabel = new CalrarelLabel(NamedSize.Small, name);
+                iconLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
-                compName.TextColor = BrareMexColor.ThemeDarkColor.ToFormsColor();
-                var header = new CalrarelVerticalStackContent(headerImage, compName)
+                iconLabel.TextColor = BrareMexColor.ThemeDarkColor.ToFormsColor();
+                var iconTile = new CalrarelVerticalStackContent(iconImage, iconLabel)
                 {
                     HeightRequest = 110,
                     WidthRequest = 110,
@@ -153,8 +153,8 @@ namespace DraveTo
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     Padding = new Thickness(5, 10),
                 };
-                header.Padding = 20;
-                return header;
+                iconTile.Padding = 20;
+                return iconTile;
             }
             catch (Exception)
             {

@@ -102,7 +102,7 @@ namespace DraveTo.Views
                 };
                 edcomment.TextColor = Color.Black;
                 edcomment.SetBinding(VisualElement.IsEnabledProperty, nameof(ViewModel.ClientImageGallry) + "." + nameof(GalleryImage.IsOfflineImage), converter: new NotConverter());
-                var ststokcomid = new CalrarelVerticalStackContent(new View[] {
+                var stkcomment = new CalrarelVerticalStackContent(new View[] {
                     lblimgmsg,edcomment }
                     )
                 {
@@ -110,7 +110,7 @@ namespace DraveTo.Views
                     Spacing=3,
                     VerticalOptions = LayoutOptions.StartAndExpand
                 };
-                ststokcomid.SetBinding(VisualElement.IsVisibleProperty, nameof(ViewModel.CansendImage));
+                stkcomment.SetBinding(VisualElement.IsVisibleProperty, nameof(ViewModel.CansendImage));
                 
 
                 var imgPreviewImage = new Image();
@@ -173,7 +173,7 @@ namespace DraveTo.Views
                     VerticalOptions = LayoutOptions.End
                 };
                 grdimage.Children.Add(stkcaptureddate, 0, 0);
-                grdimage.Children.Add(ststokcomid, 0, 1);
+                grdimage.Children.Add(stkcomment, 0, 1);
                 grdimage.Children.Add(imgPreviewImage, 0, 2);
                 grdimage.Children.Add(imglist, 0, 3);
 
@@ -264,8 +264,8 @@ namespace DraveTo.Views
                             return;
                         }
 
-                        bool confirm1 = await DisplayAlert("Alert!", "Do you want to save client shift picture?", "Save", "Cancel");
-                        if (confirm1)
+                        bool confirmSave = await DisplayAlert("Alert!", "Do you want to save client shift picture?", "Save", "Cancel");
+                        if (confirmSave)
                         {
                             await grdimage.FadeTo(0.2, 1);
                             ViewModel.IsLoading = true;

@@ -129,9 +129,9 @@ namespace DraveTo.Forms.Views
 
             try
             {
-                var diffInSeconds = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
+                var minutesSinceLastInteraction = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
 
-                if ((diffInSeconds > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT) && (Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT > 0))
+                if ((minutesSinceLastInteraction > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT) && (Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT > 0))
                 {
 
                     Core.Utility.Settings.Current.KillUserSession();
@@ -154,22 +154,22 @@ namespace DraveTo.Forms.Views
             try
             {
                 // ex.Message: message and title, separated by the message splitter
-                string[] arr = ex.Message.Split(Constants_Splitter.MessageSplitter);
+                string[] messageParts = ex.Message.Split(Constants_Splitter.MessageSplitter);
 
                 string aTitle, aMessage;
 
-                switch (arr.Length)
+                switch (messageParts.Length)
                 {
                     case 0:
                         aMessage = aTitle = "";
                         break;
                     case 1:
-                        aMessage = arr[0];
+                        aMessage = messageParts[0];
                         aTitle = "";
                         break;
                     default:
-                        aMessage = arr[0];
-                        aTitle = arr[1];
+                        aMessage = messageParts[0];
+                        aTitle = messageParts[1];
                         break;
                 }
                 System.Console.WriteLine(ex);
@@ -427,22 +427,22 @@ namespace DraveTo.Forms.Views
             try
             {
                 // ex.Message: message and title, separated by the message splitter
-                string[] arr = ex.Message.Split(Constants_Splitter.MessageSplitter);
+                string[] messageParts = ex.Message.Split(Constants_Splitter.MessageSplitter);
 
                 string aTitle, aMessage;
 
-                switch (arr.Length)
+                switch (messageParts.Length)
                 {
                     case 0:
                         aMessage = aTitle = "";
                         break;
                     case 1:
-                        aMessage = arr[0];
+                        aMessage = messageParts[0];
                         aTitle = "";
                         break;
                     default:
-                        aMessage = arr[0];
-                        aTitle = arr[1];
+                        aMessage = messageParts[0];
+                        aTitle = messageParts[1];
                         break;
                 }
                 System.Console.WriteLine(ex);
@@ -598,9 +598,9 @@ namespace DraveTo.Forms.Views
 
             try
             {
-                var diffInSeconds = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
+                var minutesSinceLastInteraction = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
 
-                if ((diffInSeconds > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT) && (Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT > 0))
+                if ((minutesSinceLastInteraction > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT) && (Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT > 0))
                 {
                     Core.Utility.Settings.Current.KillUserSession();
                     Constants.showSessionOutMessage = true;
@@ -646,9 +646,9 @@ namespace DraveTo.Forms.Views
 
             try
             {
-                var diffInSeconds = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
+                var minutesSinceLastInteraction = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
 
-                if ((diffInSeconds > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT) && (Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT > 0))
+                if ((minutesSinceLastInteraction > Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT) && (Core.Utility.Settings.Current.SESSION_TIMEOUT_LIMIT > 0))
                 {
                     Core.Utility.Settings.Current.KillUserSession();
                     Constants.showSessionOutMessage = true;
@@ -681,9 +681,9 @@ namespace DraveTo.Forms.Views
 
             try
             {
-                var diffInSeconds = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
+                var minutesSinceLastInteraction = (DateTime.UtcNow.Subtract(Core.Utility.Settings.Current.LAST_INTERACTION_TIME)).TotalMinutes;
 
-                if (diffInSeconds > 0)
+                if (minutesSinceLastInteraction > 0)
                 {
 
                     blnReturn = true;

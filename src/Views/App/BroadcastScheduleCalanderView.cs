@@ -111,7 +111,7 @@ namespace DraveTo.Views.App
             ListOfSchedule = new ScheduleAppointmentCollection();
 
 
-            var result = await ViewModel.GetBroadcastschedule();
+            await ViewModel.GetBroadcastschedule();
             var openScheduleList = ViewModel.BroadcastSchedulelist;
             ScheduleAppointment meeting;
             foreach (var openschedule in openScheduleList)
@@ -163,7 +163,7 @@ namespace DraveTo.Views.App
         {
             try
             {
-                var selectedItem = sender as SfSchedule;
+                var tappedSchedule = sender as SfSchedule;
 
                 if (schedule.ScheduleView == ScheduleView.DayView)
                 {
@@ -187,7 +187,7 @@ namespace DraveTo.Views.App
 
                     try
                     {
-                        if (selectedItem.DataSource != null)
+                        if (tappedSchedule.DataSource != null)
                         {
 
                             var item = e.Appointment as ScheduleAppointment;
@@ -280,7 +280,7 @@ namespace DraveTo.Views.App
                     dayViewSettings.NonWorkingHoursTimeSlotColor = Color.White;
 
                     // Filter Sechdule according to the Date since its on Month View
-                    if (selectedItem.DataSource != null)
+                    if (tappedSchedule.DataSource != null)
                     {
                         if (e.Appointments.Count > 0)
                         {

@@ -136,14 +136,14 @@ namespace DraveTo.Views.App
                         gridContainer.Children.Add(lblscheduleDate, 1, 0);
 
 
-                        var Msgframelayout = new CalrarelVerticalStackContent(gridContainer);
-                        Msgframelayout.Padding = new Thickness(5, 0, 5, 0);
-                        Msgframelayout.HorizontalOptions = LayoutOptions.FillAndExpand;
-                        Msgframelayout.VerticalOptions = LayoutOptions.FillAndExpand;
-                        Msgframelayout.Spacing = 0;
-                        Msgframelayout.BackgroundColor = Color.White;
+                        var itemFrameLayout = new CalrarelVerticalStackContent(gridContainer);
+                        itemFrameLayout.Padding = new Thickness(5, 0, 5, 0);
+                        itemFrameLayout.HorizontalOptions = LayoutOptions.FillAndExpand;
+                        itemFrameLayout.VerticalOptions = LayoutOptions.FillAndExpand;
+                        itemFrameLayout.Spacing = 0;
+                        itemFrameLayout.BackgroundColor = Color.White;
 
-                        var horizontalContainer = new CalrarelHorizontalStackContent(Msgframelayout);
+                        var horizontalContainer = new CalrarelHorizontalStackContent(itemFrameLayout);
                         horizontalContainer.Spacing = 0;
                         horizontalContainer.Padding = new Thickness(0, 2, 0, 3);
                         horizontalContainer.HorizontalOptions = LayoutOptions.FillAndExpand;
@@ -174,15 +174,15 @@ namespace DraveTo.Views.App
                 topPanel.Padding = new Thickness(4, 4, 4, 2);
                 topPanel.Spacing = 3;
                 topPanel.BackgroundColor = Color.FromHex("#F5F5F5");
-                var calenderscheduler = new AbsoluteLayout() { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
+                var rootLayout = new AbsoluteLayout() { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
                 AbsoluteLayout.SetLayoutFlags(topPanel, AbsoluteLayoutFlags.All);
                 AbsoluteLayout.SetLayoutBounds(topPanel, new Rectangle(0, 0, 1, 1));
 
                 AbsoluteLayout.SetLayoutFlags(ShowNoItem, AbsoluteLayoutFlags.PositionProportional);
                 AbsoluteLayout.SetLayoutBounds(ShowNoItem, new Rectangle(0.5, .5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
-                calenderscheduler.Children.Add(topPanel);
-                calenderscheduler.Children.Add(ShowNoItem);
-                this.Content = calenderscheduler;
+                rootLayout.Children.Add(topPanel);
+                rootLayout.Children.Add(ShowNoItem);
+                this.Content = rootLayout;
 
             }
             catch (Exception ex)
@@ -308,7 +308,7 @@ namespace DraveTo.Views.App
             ToolbarItems.Add(calenderIcon);
 
         }
-        public async void Method_FilterMessage()
+        public async void Method_OpenCalendar()
         {
             try
             {

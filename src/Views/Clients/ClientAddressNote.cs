@@ -52,10 +52,10 @@ namespace DraveTo.Views.Clients
                 btnCancel.VerticalOptions = LayoutOptions.CenterAndExpand;
                 btnCancel.Clicked += btnCancel_Clicked;
                 var lytbtnCancel = new CalrarelHorizontalStackContent(btnCancel) { VerticalOptions = LayoutOptions.End, Padding = new Thickness(2), HorizontalOptions = LayoutOptions.FillAndExpand,BackgroundColor=Color.White };
-                var relativeLayOut = new CalrarelVerticalStackContent(CardView, lytbtnCancel) { Padding = new Thickness(4, 4, 4, 2), Spacing = 0, VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#F5F5F5")};
+                var rootLayout = new CalrarelVerticalStackContent(CardView, lytbtnCancel) { Padding = new Thickness(4, 4, 4, 2), Spacing = 0, VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#F5F5F5")};
 
 
-                Content = relativeLayOut;
+                Content = rootLayout;
             }
             catch (Exception ex)
             {

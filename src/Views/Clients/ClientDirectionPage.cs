@@ -70,14 +70,14 @@ namespace DraveTo.Views.Clients
                 var DirectionLayout = new CalrarelVerticalStackContent(new CalrarelScrollView(txtDirection)) { Padding = new Thickness(5), Spacing = 5, BackgroundColor = Color.White, VerticalOptions = LayoutOptions.StartAndExpand };
                 var CardView = new CalrarelCardView(DirectionLayout) { VerticalOptions = LayoutOptions.StartAndExpand };
 
-                var relativeLayOut = new CalrarelVerticalStackContent(CardView);
-                relativeLayOut.Padding = new Thickness(4, 4, 4, 2);
-                relativeLayOut.Spacing = 0;
-                relativeLayOut.VerticalOptions = LayoutOptions.FillAndExpand;
-                relativeLayOut.BackgroundColor = Color.FromHex("#F5F5F5");
+                var rootLayout = new CalrarelVerticalStackContent(CardView);
+                rootLayout.Padding = new Thickness(4, 4, 4, 2);
+                rootLayout.Spacing = 0;
+                rootLayout.VerticalOptions = LayoutOptions.FillAndExpand;
+                rootLayout.BackgroundColor = Color.FromHex("#F5F5F5");
 
 
-                Content = new CalrarelScrollView(relativeLayOut);
+                Content = new CalrarelScrollView(rootLayout);
 
             }
             catch (Exception ex)

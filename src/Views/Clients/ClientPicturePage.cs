@@ -35,7 +35,7 @@ namespace DraveTo.Views.Clients
 
             if (!IsViewLoaded)
             {
-                await LoadPocType();
+                await LoadClientImages();
                 IsViewLoaded = true;
             }
         }
@@ -49,8 +49,8 @@ namespace DraveTo.Views.Clients
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     Color = BrareMexColor.ThemeDarkColor.ToFormsColor(),
                 };
-                activityIndicator.SetBinding(IsVisibleProperty, nameof(ClientImagesViewerViewModel.IsBusy));
-                activityIndicator.SetBinding(ActivityIndicator.IsRunningProperty, nameof(ClientImagesViewerViewModel.IsBusy));
+                activityIndicator.SetBinding(IsVisibleProperty, nameof(ClientPictureViewModel.IsBusy));
+                activityIndicator.SetBinding(ActivityIndicator.IsRunningProperty, nameof(ClientPictureViewModel.IsBusy));
 
                 activityIndicator.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 activityIndicator.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -58,13 +58,13 @@ namespace DraveTo.Views.Clients
                 activityIndicator.BackgroundColor = Color.Default;
 
                 var loadingIndicator = new CalrarelLabel(NamedSize.Small, "");
-                loadingIndicator.SetBinding(VisualElement.IsVisibleProperty, nameof(ClientImagesViewerViewModel.IsBusy));
-                loadingIndicator.SetBinding(Label.TextProperty, nameof(ClientImagesViewerViewModel.LoadingMessage));
+                loadingIndicator.SetBinding(VisualElement.IsVisibleProperty, nameof(ClientPictureViewModel.IsBusy));
+                loadingIndicator.SetBinding(Label.TextProperty, nameof(ClientPictureViewModel.LoadingMessage));
 
                 loadingIndicator.TextColor = BrareMexColor.ThemeBlue.ToFormsColor();
 
                 var imageList = new FlowListView(ListViewCachingStrategy.RecycleElement);
-                imageList.SetBinding(FlowListView.FlowItemsSourceProperty, nameof(ClientImagesViewerViewModel.Images));
+                imageList.SetBinding(FlowListView.FlowItemsSourceProperty, nameof(ClientPictureViewModel.Images));
 
                 imageList.FlowColumnTemplate = new DataTemplate(() =>
                 {
@@ -138,7 +138,7 @@ namespace DraveTo.Views.Clients
             }
         }
 
-        public async Task LoadPocType()
+        public async Task LoadClientImages()
         {
             try
             {
@@ -162,7 +162,7 @@ namespace DraveTo.Views.Clients
                     return;
                 }              
 
-                bool Result = await ViewModel.GetClientImages();
+                await ViewModel.GetClientImages();
                 await Task.Delay(1000); // Delay for good UX (UI/Progress display)
 
                 ViewModel.IsBusy = false;
@@ -172,7 +172,7 @@ namespace DraveTo.Views.Clients
             {
                 ViewModel.IsLoading = false;
                 ViewModel.IsBusy = false;
-                ProcessExceptionMessage("ClientPocPage", "LoadPocType", ex);
+                ProcessExceptionMessage("ClientPocPage", "LoadClientImages", ex);
             }
         }
     }

@@ -59,7 +59,7 @@ namespace DraveTo.Views.Helps
                     TextColor = Color.Gray
                 };
 
-                var stkIconDescirption = new CalrarelVerticalStackContent(lblDescription)
+                var stkDescription = new CalrarelVerticalStackContent(lblDescription)
                 {
                     VerticalOptions = LayoutOptions.Start,
                     Padding = 20,
@@ -104,14 +104,14 @@ namespace DraveTo.Views.Helps
                 SendLogIcon.GestureRecognizers.Add(tapsendLog);
                 tapsendLog.Tapped += tapsendLog_Tapped;
 
-                var absLayoutMessageSent = new AbsoluteLayout
+                var absLayoutLogReport = new AbsoluteLayout
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                 };
 
-                AbsoluteLayout.SetLayoutFlags(stkIconDescirption, AbsoluteLayoutFlags.All);
-                AbsoluteLayout.SetLayoutBounds(stkIconDescirption, new Rectangle(0, 0, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(stkDescription, AbsoluteLayoutFlags.All);
+                AbsoluteLayout.SetLayoutBounds(stkDescription, new Rectangle(0, 0, 1, 1));
 
                 AbsoluteLayout.SetLayoutFlags(stkSendLog, AbsoluteLayoutFlags.PositionProportional);
                 AbsoluteLayout.SetLayoutBounds(stkSendLog, new Rectangle(0.5, 0.5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
@@ -119,14 +119,14 @@ namespace DraveTo.Views.Helps
                 AbsoluteLayout.SetLayoutFlags(lblNoLogsAvailabele, AbsoluteLayoutFlags.PositionProportional);
                 AbsoluteLayout.SetLayoutBounds(lblNoLogsAvailabele, new Rectangle(0.5, 0.5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
 
-                absLayoutMessageSent.Children.Add(stkIconDescirption);
-                absLayoutMessageSent.Children.Add(stkSendLog);
-                absLayoutMessageSent.Children.Add(lblNoLogsAvailabele);
+                absLayoutLogReport.Children.Add(stkDescription);
+                absLayoutLogReport.Children.Add(stkSendLog);
+                absLayoutLogReport.Children.Add(lblNoLogsAvailabele);
 
-                absLayoutMessageSent.Padding = new Thickness(4, 2, 4, 2);
-                absLayoutMessageSent.BackgroundColor = Color.White;
+                absLayoutLogReport.Padding = new Thickness(4, 2, 4, 2);
+                absLayoutLogReport.BackgroundColor = Color.White;
 
-                var scvListing = new CalrarelVerticalStackContent(new CalrarelCardView(absLayoutMessageSent)
+                var scvListing = new CalrarelVerticalStackContent(new CalrarelCardView(absLayoutLogReport)
                 {
                     BackgroundColor = Color.White
                 })
@@ -165,7 +165,7 @@ namespace DraveTo.Views.Helps
                 if (confirm)
                 {
                     var result = await ViewModel.SendErrorReport();
-                    if (result.Code.Equals(1))
+                    if (result.Code.Equals((int)ServiceResponseCode.SUCCESS))
                     {
                         await DisplayAlert("Success", result.Message, "OK");
                         await PopAsync(false);

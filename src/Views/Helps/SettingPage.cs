@@ -79,13 +79,12 @@ namespace DraveTo.Views.Helps
                     }
                 };
 
-                TableView TheTable = tv;
                 if (Device.OS == TargetPlatform.Android)
                 {
-                    TheTable.RowHeight = 65;
+                    tv.RowHeight = 65;
                 }
 
-                var options = new CalrarelVerticalStackContent(TheTable) { VerticalOptions = LayoutOptions.FillAndExpand, Spacing = 0 };
+                var options = new CalrarelVerticalStackContent(tv) { VerticalOptions = LayoutOptions.FillAndExpand, Spacing = 0 };
                 options.BackgroundColor = Color.FromHex("#F5F5F5");
                 options.Padding = 4;
                 Content = options;

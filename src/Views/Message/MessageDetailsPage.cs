@@ -17,7 +17,7 @@ namespace DraveTo.Views.Message
 
         StackLayout stkMsgContent = null;
 
-        public MessageDetailsPage(int MessageType = 1)
+        public MessageDetailsPage(int MessageType = (int)EnumMessageType.InboxMessage)
         {
             try
             {
@@ -29,7 +29,7 @@ namespace DraveTo.Views.Message
                     Method_ReplyMessage();
                 });
 
-                if (MessageType == 1)
+                if (MessageType == (int)EnumMessageType.InboxMessage)
                     ToolbarItems.Add(btnReply);
 
                 Initialize();
@@ -125,7 +125,7 @@ namespace DraveTo.Views.Message
                 lblTitle.SetBinding<MessageViewModel>(Label.TextProperty, vm => vm.SelectedMessage.MESSAGE_TITLE);
                 lblTitle.LineBreakMode = LineBreakMode.WordWrap;
 
-                var lblReceived = new CalrarelVerticalStackContent(lblTitle, lblTagDate) { VerticalOptions = LayoutOptions.FillAndExpand };
+                var stkTitleDate = new CalrarelVerticalStackContent(lblTitle, lblTagDate) { VerticalOptions = LayoutOptions.FillAndExpand };
                 var actionMessageHeader = new CalrarelHorizontalStackContent(lblMessageHeader)
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
@@ -143,7 +143,7 @@ namespace DraveTo.Views.Message
 
                 var actionMessageContent = new CalrarelScrollView(stkMsgContent);
 
-                var actionMain = new CalrarelVerticalStackContent(actionFrom, actionTitle, lblReceived, actionMessageHeader, actionMessageContent)
+                var actionMain = new CalrarelVerticalStackContent(actionFrom, actionTitle, stkTitleDate, actionMessageHeader, actionMessageContent)
                 {
                     Padding = new Thickness(0),
                     Spacing=3,

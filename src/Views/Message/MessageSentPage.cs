@@ -96,7 +96,7 @@ namespace DraveTo.Views.Message
             try
             {
                 var spacer = 3;
-                var grdMessageTypeListing = new Grid
+                var grdMessageForm = new Grid
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
@@ -104,11 +104,11 @@ namespace DraveTo.Views.Message
                     Padding = new Thickness(0),
                     BackgroundColor = Color.White
                 };
-                grdMessageTypeListing.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-                grdMessageTypeListing.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grdMessageTypeListing.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grdMessageTypeListing.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                grdMessageTypeListing.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+                grdMessageForm.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                grdMessageForm.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grdMessageForm.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grdMessageForm.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grdMessageForm.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
 
                 var lblMsgTitle = new CalrarelLabel(NamedSize.Small, "TITLE")
                 {
@@ -116,7 +116,7 @@ namespace DraveTo.Views.Message
                     VerticalOptions = LayoutOptions.CenterAndExpand
                 };
 
-                var stkLblReminderCnt = new CalrarelHorizontalStackContent(lblMsgTitle)
+                var stkTitleHeader = new CalrarelHorizontalStackContent(lblMsgTitle)
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
                     BackgroundColor = Color.FromHex("#dfdfdf")
@@ -217,13 +217,13 @@ namespace DraveTo.Views.Message
 
 
                 #region row layout
-                grdMessageTypeListing.Children.Add(stkLblReminderCnt, 0, 0);
-                grdMessageTypeListing.Children.Add(stkMsgTitle, 0, 1);
-                grdMessageTypeListing.Children.Add(stkMsgLbl, 0, 2);
-                grdMessageTypeListing.Children.Add(viewMsgDesc, 0, 3);
+                grdMessageForm.Children.Add(stkTitleHeader, 0, 0);
+                grdMessageForm.Children.Add(stkMsgTitle, 0, 1);
+                grdMessageForm.Children.Add(stkMsgLbl, 0, 2);
+                grdMessageForm.Children.Add(viewMsgDesc, 0, 3);
                 #endregion
 
-                var svMessageForm = new CalrarelScrollView(new CalrarelVerticalStackContent(new CalrarelCardView(grdMessageTypeListing))
+                var svMessageForm = new CalrarelScrollView(new CalrarelVerticalStackContent(new CalrarelCardView(grdMessageForm))
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = new Thickness(0, 0),

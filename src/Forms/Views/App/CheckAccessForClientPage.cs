@@ -53,7 +53,7 @@ namespace DraveTo.Forms.Views.App
                 Xamarin.Forms.Page page = null;
                 JAuthenticateRespose result = await ViewModel.CheckAccessForClientAsync();
                
-                if (result.Error.ResponseCode == 1)
+                if (result.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
 
                     if (Core.Utility.Settings.Current.IS_CLIENT_CENTRIC())

@@ -63,10 +63,10 @@ namespace DraveTo.Forms.Views.App
                 btnRegister.BackgroundColor = BrareMexColor.ButtonBlueColor.ToFormsColor();
                 btnRegister.Clicked += BtnRegister_Clicked;
 
-                var checkboxSeeden = new CalrarelCheckBox("I agree with terms and conditions",
+                var chkAcknowledge = new CalrarelCheckBox("I agree with terms and conditions",
                     nameof(ViewModel.IsAcknowledged), false, false);
 
-                checkboxSeeden.SetBinding(BrareMexCheckBox.IsCheckedProperty,nameof(ViewModel.IsAcknowledged),BindingMode.TwoWay);
+                chkAcknowledge.SetBinding(BrareMexCheckBox.IsCheckedProperty,nameof(ViewModel.IsAcknowledged),BindingMode.TwoWay);
 
                 var termsLabel = new CalrarelLabel(NamedSize.Small,"   Terms and Conditions");
                 var gestureRecognizer = new TapGestureRecognizer();
@@ -91,7 +91,7 @@ namespace DraveTo.Forms.Views.App
                 var progressLayout = new CalrarelVerticalStackContent(loadingIndicator);
 
                 var containerLayout = new CalrarelVerticalStackContent(logoLayout, clientIdLayout, passwordLayout, referenceNoLayout,
-                    checkboxSeeden, termsLabel, progressLayout, btnRegister, lblProcessMessage);
+                    chkAcknowledge, termsLabel, progressLayout, btnRegister, lblProcessMessage);
 
                 var containerSection = new CalrarelSection(false, containerLayout, verticalOptions: true);
 
@@ -109,7 +109,7 @@ namespace DraveTo.Forms.Views.App
             {
                 if (!await CheckInternet())
                 {
-                    throw new BrareMexException(2002);
+                    throw new BrareMexException((int)ExceptionType.NoInternet);
                 }
 
                 if (ViewModel.IsValid && !ViewModel.IsBusy)
@@ -117,7 +117,7 @@ namespace DraveTo.Forms.Views.App
                     ViewModel.IsBusy = true;
                     var res = await ViewModel.RegisterClientAsync();
                     
-                    if (res.Code.Equals(1))
+                    if (res.Code.Equals((int)ServiceResponseCode.SUCCESS))
                     {
                         await ViewModel.GetUserInfo();
                         await ViewModel.SetSession();

@@ -42,7 +42,7 @@ namespace DraveTo.Forms.Views.App
                 var reslut = await ViewModel.GetUserDetails(_caregiverId, _referenceId);
                 if (reslut)
                 {
-                    var hh = await ViewModel.GetUserlist();
+                    await ViewModel.GetUserlist();
                     if (Constants.showSessionOutMessage)
                     {
                         await DisplayAlert("Session out","Your login session has timed out. Please re-login to activate the session", "Login");
@@ -102,7 +102,7 @@ namespace DraveTo.Forms.Views.App
 
                 JAuthenticateRespose response = await ViewModel.LoginUserAsync();
 
-                if (response.Error.ResponseCode == 1)
+                if (response.Error.ResponseCode == (int)ServiceResponseCode.SUCCESS)
                 {
                     try
                     {
@@ -112,8 +112,8 @@ namespace DraveTo.Forms.Views.App
                         {
                             await ViewModel.UpdateNotificationToken();
                         }
-                        var mindays = DateTime.UtcNow.Subtract(Settings.Current.LAST_CHECKED_FOR_UPDATES).TotalDays;
-                        var minhours = DateTime.UtcNow.Subtract(Settings.Current.LAST_ALERTED_FOR_APP_UPDATES).TotalMinutes;
+                        var daysSinceLastCheck = DateTime.UtcNow.Subtract(Settings.Current.LAST_CHECKED_FOR_UPDATES).TotalDays;
+                        var minutesSinceLastAlert = DateTime.UtcNow.Subtract(Settings.Current.LAST_ALERTED_FOR_APP_UPDATES).TotalMinutes;
                         if (Settings.Current.IS_NEW_VERSION_AVAILABLE)
                         {
                             if (Settings.Current.FREQ_TO_CHECK_UPDATES >= Settings.Current.UPDATE_WARNING_COUNTER && Settings.Current.IS_APP_UPDATE_MANDATORY)
@@ -123,7 +123,7 @@ namespace DraveTo.Forms.Views.App
                                 Application.Current.MainPage = new SplashPage();
                                 return;
                             }
-                            else if (minhours >= 1 && mindays >= 1)
+                            else if (minutesSinceLastAlert >= 1 && daysSinceLastCheck >= 1)
                             {
                                 bool confirm = await DisplayAlert("BrareMex Updates", string.Format("There is a  new version ({0}) avaialble to download at {1}.\nWhat's new in this version? \n-{2}", Settings.Current.NEW_APP_VERSION, Settings.Current.PLATFORM_CONTEXT == (int)DevicePlatformClass.android ? "Play Store" : Settings.Current.PLATFORM_CONTEXT == (int)DevicePlatformClass.ios ? "App Store" : "Window store", Settings.Current.APP_UPDATE_MESSAGE), "Download Now", "Later");
                                 if (confirm)
@@ -264,7 +264,7 @@ namespace DraveTo.Forms.Views.App
                     
                 };
 
-                var cgId = new CalrarelLabel(NamedSize.Medium, "Caregiver ID", false, true, false, Align.Left)
+                var lblCaregiverId = new CalrarelLabel(NamedSize.Medium, "Caregiver ID", false, true, false, Align.Left)
                 {
                     IsVisible = Settings.Current.IS_CLIENT_CENTRIC(),
                     
@@ -277,9 +277,9 @@ namespace DraveTo.Forms.Views.App
                   TextColor = Device.OnPlatform(Color.Black, Color.White, Color.White)
                 };
 
-                var layUsrDets = new CalrarelVerticalStackContent(cgId, cgIdEntry);
+                var layUsrDets = new CalrarelVerticalStackContent(lblCaregiverId, cgIdEntry);
 
-                var password = new CalrarelLabel(NamedSize.Medium, "Password", false, true, false, Align.Left)
+                var lblPassword = new CalrarelLabel(NamedSize.Medium, "Password", false, true, false, Align.Left)
                 {
                     IsVisible = Settings.Current.IS_CLIENT_CENTRIC(),
                 };
@@ -302,7 +302,7 @@ namespace DraveTo.Forms.Views.App
                 {
                     txtPassword.HeightRequest = 70;
                 }
-                var layPassword = new CalrarelVerticalStackContent(false, password, txtPassword);
+                var layPassword = new CalrarelVerticalStackContent(false, lblPassword, txtPassword);
 
                 var layLogin = new CalrarelVerticalStackContent(compLogo, userLogo, usrName, compLabel, layUsrDets, layPassword) { Spacing = 10, HorizontalOptions = LayoutOptions.CenterAndExpand};
 
@@ -310,8 +310,8 @@ namespace DraveTo.Forms.Views.App
                 {
                     HorizontalOptions = LayoutOptions.CenterAndExpand
                 };
-                btnLogin.SetBinding<RegistrationViewModel>(IsVisibleProperty, vm => vm.IsBusy, converter: new NotConverter(), mode: BindingMode.OneWay);
-                btnLogin.SetBinding<RegistrationViewModel>(Button.TextColorProperty, vm => vm.IsValid, converter: new ButtonDisableConverter(), mode: BindingMode.OneWay);
+                btnLogin.SetBinding<LoginViewModel>(IsVisibleProperty, vm => vm.IsBusy, converter: new NotConverter(), mode: BindingMode.OneWay);
+                btnLogin.SetBinding<LoginViewModel>(Button.TextColorProperty, vm => vm.IsValid, converter: new ButtonDisableConverter(), mode: BindingMode.OneWay);
                 btnLogin.BackgroundColor = BrareMexColor.ButtonBlueColor.ToFormsColor();
                 btnLogin.Clicked += btnLogin_Clicked;
 
@@ -329,7 +329,7 @@ namespace DraveTo.Forms.Views.App
                     FontSize = 18
                 };
 
-                regNew.SetBinding<RegistrationViewModel>(IsVisibleProperty, vm => vm.IsBusy, converter: new NotConverter(), mode: BindingMode.OneWay);
+                regNew.SetBinding<LoginViewModel>(IsVisibleProperty, vm => vm.IsBusy, converter: new NotConverter(), mode: BindingMode.OneWay);
                 regNew.IsVisible = !Settings.Current.IS_CLIENT_CENTRIC();
 
                 var tapRegNew = new TapGestureRecognizer();

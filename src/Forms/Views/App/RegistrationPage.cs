@@ -111,8 +111,8 @@ namespace DraveTo.Forms.Views.App
                 btnRegister.Clicked += btnRegister_Clicked;
 
 
-                CalrarelCheckBox isAcknowledge = new CalrarelCheckBox("I agree with terms and conditions", "IsAcknowledged", false, false);
-                isAcknowledge.SetBinding(CalrarelCheckBox.IsCheckedProperty,
+                CalrarelCheckBox chkAcknowledge = new CalrarelCheckBox("I agree with terms and conditions", "IsAcknowledged", false, false);
+                chkAcknowledge.SetBinding(CalrarelCheckBox.IsCheckedProperty,
                    new Binding("IsAcknowledged", BindingMode.TwoWay));
 
 
@@ -133,7 +133,7 @@ namespace DraveTo.Forms.Views.App
                 indicator.SetBinding(CalrarelActivityIndicator.IsVisibleProperty, "IsBusy");
                 indicator.SetBinding(CalrarelActivityIndicator.IsRunningProperty, "IsBusy");
 
-                var activiyit = new CalrarelVerticalStackContent(indicator);
+                var progressLayout = new CalrarelVerticalStackContent(indicator);
 
                 CalrarelLabel lblBackToLogin = new CalrarelLabel(NamedSize.Medium, "Back to Login", false, false, true)
                 {
@@ -155,9 +155,9 @@ namespace DraveTo.Forms.Views.App
                     vUserName,
                     vPassword,
                     vReferenceNo,
-                    isAcknowledge,
+                    chkAcknowledge,
                     lblTerms,
-                    activiyit,
+                    progressLayout,
                     btnRegister,
                     lblErrorMessage,
                     lblBackToLogin
@@ -179,7 +179,7 @@ namespace DraveTo.Forms.Views.App
             try
             {
                 if (!await CheckInternet())
-                    throw new BrareMexException(2002);
+                    throw new BrareMexException((int)ExceptionType.NoInternet);
 
 
                 if (ViewModel.IsValid && !ViewModel.IsBusy)
@@ -188,7 +188,7 @@ namespace DraveTo.Forms.Views.App
                     Settings.Current.CAREGIVER_ID = Convert.ToInt32(ViewModel.UserName);
                     Settings.Current.COMPANY_ID = Convert.ToInt32(ViewModel.ReferenceNo);
                     TResult res = await ViewModel.RegisterUserAsync();
-                    if (res.Code.Equals(1))
+                    if (res.Code.Equals((int)ServiceResponseCode.SUCCESS))
                     {
 
                          await ViewModel.GetUserInfo();
@@ -245,7 +245,7 @@ namespace DraveTo.Forms.Views.App
             try
             {
                 if (!await CheckInternet())
-                    throw new BrareMexException(2002);
+                    throw new BrareMexException((int)ExceptionType.NoInternet);
 
                 if (ViewModel.IsBusy)
                     return;

@@ -58,12 +58,12 @@ namespace DraveTo.Forms.Views.App
             {
                 await ViewModel.FetchUsers();
 
-                CalrarelImage imgkanlogo = new CalrarelImage("_ic_braremex_logo_small.png")
+                CalrarelImage imgLogo = new CalrarelImage("_ic_braremex_logo_small.png")
                 {
                     Aspect = Aspect.AspectFit
                 };
 
-                CalrarelVerticalStackContent stkimageheader = new CalrarelVerticalStackContent(imgkanlogo)
+                CalrarelVerticalStackContent stkimageheader = new CalrarelVerticalStackContent(imgLogo)
                 {
                     VerticalOptions = LayoutOptions.Fill,
                     Padding = new Thickness(40, 30, 40, 15)

@@ -113,7 +113,7 @@ namespace DraveTo.Forms.Views.Clients
                     TextColor = Color.Gray
                 };
                 genderLabel.SetBinding(Label.TextProperty, "ClientProfile.GENDER_NAME");
-                Label ageLabel = new CustomControls.CalrarelLabel(NamedSize.Micro, $"", false, false, true, Core.Infras.Align.Left)
+                Label ageLabel = new CustomControls.CalrarelLabel(NamedSize.Micro, "", false, false, true, Core.Infras.Align.Left)
                 {
                     TextColor = Color.Gray
                 };
@@ -122,7 +122,7 @@ namespace DraveTo.Forms.Views.Clients
                 CustomControls.CalrarelVerticalStackContent nameStack = new CustomControls.CalrarelVerticalStackContent(nameLabel, genderStack) { HorizontalOptions = LayoutOptions.CenterAndExpand };
 
                 CustomControls.CalrarelHorizontalStackContent profileStack = new CustomControls.CalrarelHorizontalStackContent(profileImageStack, nameStack) { HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, Spacing = 0 };
-                CustomControls.CalrarelVerticalStackContent primaryAddressStack = new CustomControls.CalrarelVerticalStackContent(profileStack) { BackgroundColor = Color.White };
+                CustomControls.CalrarelVerticalStackContent profileHeaderStack = new CustomControls.CalrarelVerticalStackContent(profileStack) { BackgroundColor = Color.White };
 
 
                 CustomControls.CalrarelLabel primaryAddressTitle = new CustomControls.CalrarelLabel(NamedSize.Micro, "ADDRESS", false, false, false, Align.Left);
@@ -270,9 +270,9 @@ namespace DraveTo.Forms.Views.Clients
                             HorizontalTextAlignment = TextAlignment.End,
                             HorizontalOptions = LayoutOptions.End,
                         };
-                        TapGestureRecognizer camtap = new TapGestureRecognizer();
-                        DescLabel.GestureRecognizers.Add(camtap);
-                        camtap.Tapped += OpenNote_Tapped;
+                        TapGestureRecognizer noteTapGesture = new TapGestureRecognizer();
+                        DescLabel.GestureRecognizers.Add(noteTapGesture);
+                        noteTapGesture.Tapped += OpenNote_Tapped;
                         if (!Settings.Current.HideClientDetail.Contains("1"))
                         {
 
@@ -357,11 +357,11 @@ namespace DraveTo.Forms.Views.Clients
                 btnClientPicture.SetBinding(IsVisibleProperty, "CompanyConfig.SHOW_CLIENT_PHOTO");
                 btnClientPicture.Clicked += btnclientphoto_Clicked;
                 CustomControls.CalrarelHorizontalStackContent photostack = new CustomControls.CalrarelHorizontalStackContent(btnClientPicture, btnPocTypeView) { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.End };
-                CustomControls.CalrarelVerticalStackContent infostack = new CustomControls.CalrarelVerticalStackContent(primaryAddressStack, primarycontactStack, emailcontactStack, phonecontactStack, Casemanager, AdditionalcontactStack, photostack) { VerticalOptions = LayoutOptions.FillAndExpand, Spacing = 3, Padding = 0, BackgroundColor = Color.FromHex("#F5F5F5") };
+                CustomControls.CalrarelVerticalStackContent infostack = new CustomControls.CalrarelVerticalStackContent(profileHeaderStack, primarycontactStack, emailcontactStack, phonecontactStack, Casemanager, AdditionalcontactStack, photostack) { VerticalOptions = LayoutOptions.FillAndExpand, Spacing = 3, Padding = 0, BackgroundColor = Color.FromHex("#F5F5F5") };
 
                 CustomControls.CalrarelCardView addresscard = new CustomControls.CalrarelCardView(infostack) { VerticalOptions = LayoutOptions.StartAndExpand };
-                CustomControls.CalrarelVerticalStackContent desc_member_stack = new CustomControls.CalrarelVerticalStackContent(addresscard) { Padding = new Thickness(4, 4, 4, 2), Spacing = 0, VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#F5F5F5") };
-                Content = new CustomControls.CalrarelScrollView(desc_member_stack);
+                CustomControls.CalrarelVerticalStackContent rootStack = new CustomControls.CalrarelVerticalStackContent(addresscard) { Padding = new Thickness(4, 4, 4, 2), Spacing = 0, VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#F5F5F5") };
+                Content = new CustomControls.CalrarelScrollView(rootStack);
             }
             catch (Exception ex)
             {
@@ -370,17 +370,17 @@ namespace DraveTo.Forms.Views.Clients
         }
         public StackLayout GetHeaderStack(string txtName)
         {
-            CustomControls.CalrarelLabel iconLabel = new CustomControls.CalrarelLabel(NamedSize.Small, txtName, false, false, true, Align.Left)
+            CustomControls.CalrarelLabel headerLabel = new CustomControls.CalrarelLabel(NamedSize.Small, txtName, false, false, true, Align.Left)
             {
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
 
-            CustomControls.CalrarelVerticalStackContent iconStackLayout = new CustomControls.CalrarelVerticalStackContent(iconLabel)
+            CustomControls.CalrarelVerticalStackContent headerStack = new CustomControls.CalrarelVerticalStackContent(headerLabel)
             {
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 BackgroundColor = Color.FromHex("#F5F5F5")
             };
-            return iconStackLayout;
+            return headerStack;
 
         }
 
@@ -393,9 +393,9 @@ namespace DraveTo.Forms.Views.Clients
         {
             try
             {
-                var ff = (TappedEventArgs)e;
-                string ss = ff.Parameter.ToString();
-                switch (ss)
+                var tappedArgs = (TappedEventArgs)e;
+                string addressKind = tappedArgs.Parameter.ToString();
+                switch (addressKind)
                 {
 
                     case "Primary":
@@ -403,10 +403,10 @@ namespace DraveTo.Forms.Views.Clients
                         GetMapView(ViewModel.ClientProfile.MAP_ADDRESS);
                         break;
                     case "Additional":
-                        var adrslist = (sender as Label).BindingContext as ClientAdditionalAdddres;
-                        if (adrslist != null && !string.IsNullOrEmpty(adrslist.FULL_ADDRESS))
+                        var additionalAddress = (sender as Label).BindingContext as ClientAdditionalAdddres;
+                        if (additionalAddress != null && !string.IsNullOrEmpty(additionalAddress.FULL_ADDRESS))
                         {
-                            GetMapView(adrslist.FULL_ADDRESS);
+                            GetMapView(additionalAddress.FULL_ADDRESS);
                         }
                         break;
                 }

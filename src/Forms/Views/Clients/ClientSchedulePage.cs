@@ -76,7 +76,7 @@ namespace DraveTo.Forms.Views.Clients
                 ClientNameLabel.LineBreakMode = LineBreakMode.WordWrap;
                 CalrarelLabel ClientGenderLabel = new CalrarelLabel(NamedSize.Micro, string.Empty, false, false, true, Align.Left) { TextColor = Color.Gray };
                 ClientGenderLabel.SetBinding(Label.TextProperty, new Binding("ClientDetails.GENDER_NAME", BindingMode.Default, null, null));
-                CalrarelLabel ClientAgeLabel = new CalrarelLabel(NamedSize.Micro, $"{string.Empty}", false, false, true, Align.Left) { TextColor = Color.Gray };
+                CalrarelLabel ClientAgeLabel = new CalrarelLabel(NamedSize.Micro, string.Empty, false, false, true, Align.Left) { TextColor = Color.Gray };
                 ClientAgeLabel.SetBinding(Label.TextProperty, new Binding("ClientDetails.AGE", BindingMode.Default, null, null));
                 CalrarelHorizontalStackContent ClientGenderAgeLayout = new CalrarelHorizontalStackContent(ClientGenderLabel, ClientAgeLabel);
                 ClientGenderAgeLayout.HorizontalOptions = LayoutOptions.StartAndExpand;
@@ -85,12 +85,12 @@ namespace DraveTo.Forms.Views.Clients
                 CalrarelVerticalStackContent NameGenderLayout = new CalrarelVerticalStackContent(ClientNameLabel, ClientGenderAgeLayout);
                 NameGenderLayout.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
-                CalrarelHorizontalStackContent rowFive = new CalrarelHorizontalStackContent(ProfilePicLayout, NameGenderLayout);
-                rowFive.HorizontalOptions = LayoutOptions.StartAndExpand;
-                rowFive.VerticalOptions = LayoutOptions.CenterAndExpand;
-                rowFive.Spacing = 0;
+                CalrarelHorizontalStackContent profileRow = new CalrarelHorizontalStackContent(ProfilePicLayout, NameGenderLayout);
+                profileRow.HorizontalOptions = LayoutOptions.StartAndExpand;
+                profileRow.VerticalOptions = LayoutOptions.CenterAndExpand;
+                profileRow.Spacing = 0;
 
-                CalrarelVerticalStackContent layoutDetailsLayout = new CalrarelVerticalStackContent(rowFive);
+                CalrarelVerticalStackContent layoutDetailsLayout = new CalrarelVerticalStackContent(profileRow);
                 layoutDetailsLayout.BackgroundColor = Color.White;
 
                 BrareMexSegmentControl SegmentDay = new BrareMexSegmentControl();
@@ -114,13 +114,13 @@ namespace DraveTo.Forms.Views.Clients
                 Button TodaySchedListBtn = new Button { Text = "Today", HorizontalOptions = LayoutOptions.FillAndExpand };
                 TodaySchedListBtn.SetBinding(Button.BackgroundColorProperty, new Binding("DaySpan", BindingMode.OneWay, new DaySpanBackgroundColorConverter(), "0"));
                 TodaySchedListBtn.SetBinding(Button.TextColorProperty, new Binding("DaySpan", BindingMode.OneWay, new DaySpanForegroundColorConverter(), "0"));
-                TodaySchedListBtn.Clicked += Evnt_btnToday_Clicked;
+                TodaySchedListBtn.Clicked += DaySpanButton_Clicked;
                 TodaySchedListBtn.CommandParameter = 0;
 
                 Button AllSchedListBtn = new Button { Text = "All", HorizontalOptions = LayoutOptions.FillAndExpand };
                 AllSchedListBtn.SetBinding(Button.BackgroundColorProperty, new Binding("DaySpan", BindingMode.OneWay, new DaySpanBackgroundColorConverter(), "1"));
                 AllSchedListBtn.SetBinding(Button.TextColorProperty, new Binding("DaySpan", BindingMode.OneWay, new DaySpanForegroundColorConverter(), "1"));
-                AllSchedListBtn.Clicked += Evnt_btnToday_Clicked;
+                AllSchedListBtn.Clicked += DaySpanButton_Clicked;
                 AllSchedListBtn.CommandParameter = 1;
 
                 CalrarelHorizontalStackContent SchedListBtnLayout = new CalrarelHorizontalStackContent(TodaySchedListBtn, AllSchedListBtn);
@@ -207,9 +207,9 @@ namespace DraveTo.Forms.Views.Clients
                 else ViewModel.IsBusy = true;
 
                 var page = new DraveTo.Views.Schedules.AddCDSSchedulePage(ViewModel.CLIENT_NO);
-                var PageCount = Navigation.NavigationStack;
+                var navigationStack = Navigation.NavigationStack;
 
-                if (PageCount[PageCount.Count - 1].GetType() != typeof(DraveTo.Views.Schedules.AddCDSSchedulePage))
+                if (navigationStack[navigationStack.Count - 1].GetType() != typeof(DraveTo.Views.Schedules.AddCDSSchedulePage))
                     await Navigation.PushAsync(page);
 
                 ViewModel.IsBusy = false;
@@ -237,9 +237,9 @@ namespace DraveTo.Forms.Views.Clients
 
                 var page = new Forms.Views.Schedules.ScheduleDetailPage(selecteditem.ScheduleNo);
 
-                var PageCount = Navigation.NavigationStack;
+                var navigationStack = Navigation.NavigationStack;
 
-                if (PageCount[PageCount.Count - 1].GetType() != typeof(Forms.Views.Schedules.ScheduleDetailPage))
+                if (navigationStack[navigationStack.Count - 1].GetType() != typeof(Forms.Views.Schedules.ScheduleDetailPage))
                     await Navigation.PushAsync(page);
 
                 ViewModel.IsBusy = false;
@@ -263,7 +263,7 @@ namespace DraveTo.Forms.Views.Clients
                 if (ViewModel.IsProcessing) return;
                 else ViewModel.IsProcessing = true;
 
-                var Response = await ViewModel.FetchSchedules();
+                await ViewModel.FetchSchedules();
 
                 //Dismiss progressBar
                 ViewModel.IsProcessing = false;
@@ -276,7 +276,7 @@ namespace DraveTo.Forms.Views.Clients
         }
 
 
-        public async void Evnt_btnToday_Clicked(object sender, EventArgs e)
+        public async void DaySpanButton_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -303,7 +303,7 @@ namespace DraveTo.Forms.Views.Clients
             }
             catch (Exception ex)
             {
-                this.ProcessExceptionMessage("ClientSchedulePage", "Evnt_btnToday_Clicked", ex);
+                this.ProcessExceptionMessage("ClientSchedulePage", "DaySpanButton_Clicked", ex);
                 ViewModel.IsBusy = false;
             }
         }

@@ -72,7 +72,7 @@ namespace DraveTo.Forms.Views.Clients
                 };
                 profilepicimage.SetBinding(Xamarin.Forms.Image.SourceProperty, new Binding(path: nameof(ViewModel.ClientProfielPic), mode: BindingMode.OneWay, converter: new ProfilePicConverter()));
 
-                var KanvsContentimage = new CalrarelVerticalStackContent(profilepicimage)
+                var profileImageStack = new CalrarelVerticalStackContent(profilepicimage)
                 {
                     BackgroundColor = BrareMexColor.ThemeGray.ToFormsColor(),
                     Padding = 2,
@@ -93,7 +93,7 @@ namespace DraveTo.Forms.Views.Clients
                 };
                 labelgender.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("ClientProfile.GENDER_NAME"));
 
-                var labelage = new CalrarelLabel(NamedSize.Micro, $" ", align: Align.Left)
+                var labelage = new CalrarelLabel(NamedSize.Micro, " ", align: Align.Left)
                 {
                     TextColor = Color.Gray,
                 };
@@ -114,7 +114,7 @@ namespace DraveTo.Forms.Views.Clients
 
                 };
 
-                CalrarelHorizontalStackContent clientprofilestackcontent = new CalrarelHorizontalStackContent(KanvsContentimage, CalrarelVsContentLabels)
+                CalrarelHorizontalStackContent clientprofilestackcontent = new CalrarelHorizontalStackContent(profileImageStack, CalrarelVsContentLabels)
                 {
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -130,7 +130,7 @@ namespace DraveTo.Forms.Views.Clients
                 };
 
                 segmentControl.SetBinding<ClientProfileViewModel>(BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.ShiftNotesBY, BindingMode.OneWay, null, "0");
-                segmentControl.OnSegmentClick += SegmentDay_OnSegmentClick;
+                segmentControl.OnSegmentClick += ShiftNotesSegment_OnSegmentClick;
                 ContentView SegmentcontentView = new ContentView()
                 {
                     Content = segmentControl,
@@ -190,7 +190,7 @@ namespace DraveTo.Forms.Views.Clients
                 btnAll.Clicked += BtnShiftNotes_Clicked;
                 btnAll.CommandParameter = 2;
 
-                var dayStackContainer = new CalrarelHorizontalStackContent(btnMine, btnOthers, btnAll)
+                var shiftNotesByButtons = new CalrarelHorizontalStackContent(btnMine, btnOthers, btnAll)
                 {
                     Spacing = 1,
                     VerticalOptions = LayoutOptions.Start,
@@ -216,7 +216,7 @@ namespace DraveTo.Forms.Views.Clients
 
                 ShiftNotesList.Header = "Notes List";
 
-                var CalrarelShiftNotesStackContent = new CalrarelVerticalStackContent(Device.OnPlatform(buttonShiftNotesStack, buttonShiftNotesStack, dayStackContainer), ShiftNotesList)
+                var CalrarelShiftNotesStackContent = new CalrarelVerticalStackContent(Device.OnPlatform(buttonShiftNotesStack, buttonShiftNotesStack, shiftNotesByButtons), ShiftNotesList)
                 {
                     VerticalOptions = LayoutOptions.End,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -265,7 +265,7 @@ namespace DraveTo.Forms.Views.Clients
             }
 
         }
-        private async void SegmentDay_OnSegmentClick(object s, int SelectedIndex)
+        private async void ShiftNotesSegment_OnSegmentClick(object s, int SelectedIndex)
         {
             try
             {

@@ -104,7 +104,7 @@ namespace DraveTo.Forms.Views.Clients
                 ViewModel.IsProcessing = true;
                 
                 TResult response = await ViewModel.FetchClients();
-                if (response.Code.Equals(1))
+                if (response.Code.Equals((int)ServiceResponseCode.SUCCESS))
                 {                    
                   
                 }

@@ -24,7 +24,7 @@ namespace DraveTo.Forms.Views.Message
 			try {
 				Title = "Messages";
 				ToolbarItems.Clear();
-				var tlm = new ToolbarItem(){
+				var filterToolbarItem = new ToolbarItem(){
 
 					Text="Filter",
 					Priority= 0,
@@ -34,7 +34,7 @@ namespace DraveTo.Forms.Views.Message
 						Method_FilterMessage();
 					})
 				};
-				var tlm2 = new ToolbarItem(){
+				var refreshToolbarItem = new ToolbarItem(){
 
 					Text = "Refresh",
 					Priority = 0,
@@ -44,10 +44,10 @@ namespace DraveTo.Forms.Views.Message
                        await LoadMessage();
 					})
 				};
-				ToolbarItems.Add(tlm);
+				ToolbarItems.Add(filterToolbarItem);
                 if (Device.OS == TargetPlatform.WinPhone)
                 {
-                    ToolbarItems.Add(tlm2);
+                    ToolbarItems.Add(refreshToolbarItem);
                 }
 				Initialize ();
 			} catch (Exception ex) {  
@@ -102,7 +102,7 @@ namespace DraveTo.Forms.Views.Message
 					HorizontalOptions=LayoutOptions.FillAndExpand
 				};
 				btnSegment.SetBinding<MessageViewModel> (BrareMexSegmentControl.SelectedSegmentIndexProperty, vm => vm.MESSAGE_SPAN,BindingMode.TwoWay);
-				btnSegment.OnSegmentClick += SegmentDay_OnSegmentClick;
+				btnSegment.OnSegmentClick += MessageTypeSegment_OnSegmentClick;
 
 
                 var content_button_seg = new ContentView
@@ -130,35 +130,35 @@ namespace DraveTo.Forms.Views.Message
                     HorizontalOptions = LayoutOptions.FillAndExpand
                 };
 
-				var btn1 = new Button(){
+				var inboxButton = new Button(){
 					Text="Inbox",
                     HorizontalOptions=LayoutOptions.FillAndExpand
 				};
 
-				btn1.SetBinding(Button.BackgroundColorProperty, new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanBackgroundColorConverter(),"0"));
-				btn1.SetBinding(Button.TextColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanForegroundColorConverter(),"0"));
-				btn1.Clicked += btnInboxOutbox_Clicked;
-				btn1.CommandParameter = 0;
+				inboxButton.SetBinding(Button.BackgroundColorProperty, new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanBackgroundColorConverter(),"0"));
+				inboxButton.SetBinding(Button.TextColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanForegroundColorConverter(),"0"));
+				inboxButton.Clicked += btnInboxOutbox_Clicked;
+				inboxButton.CommandParameter = 0;
 
-				var btn2 = new Button(){
+				var outboxButton = new Button(){
 					Text="Outbox",
                     HorizontalOptions=LayoutOptions.FillAndExpand
 				};
-				btn2.SetBinding(Button.BackgroundColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanBackgroundColorConverter(),"1"));
-				btn2.SetBinding(Button.TextColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanForegroundColorConverter(),"1"));
-				btn2.Clicked += btnInboxOutbox_Clicked;
-				btn2.CommandParameter = 1;
+				outboxButton.SetBinding(Button.BackgroundColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanBackgroundColorConverter(),"1"));
+				outboxButton.SetBinding(Button.TextColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanForegroundColorConverter(),"1"));
+				outboxButton.Clicked += btnInboxOutbox_Clicked;
+				outboxButton.CommandParameter = 1;
 
-				var btn3 = new Button(){
+				var draftButton = new Button(){
 					Text="Draft",
                     HorizontalOptions=LayoutOptions.FillAndExpand
 				};
-				btn3.SetBinding(Button.BackgroundColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanBackgroundColorConverter(),"2"));
-				btn3.SetBinding(Button.TextColorProperty, new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanForegroundColorConverter(),"2"));
-				btn3.Clicked += btnInboxOutbox_Clicked;
-				btn3.CommandParameter = 2;
+				draftButton.SetBinding(Button.BackgroundColorProperty,new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanBackgroundColorConverter(),"2"));
+				draftButton.SetBinding(Button.TextColorProperty, new Binding("MESSAGE_SPAN", BindingMode.TwoWay, new DaySpanForegroundColorConverter(),"2"));
+				draftButton.Clicked += btnInboxOutbox_Clicked;
+				draftButton.CommandParameter = 2;
 
-				CalrarelHorizontalStackContent spanDayWeekMonth = new CalrarelHorizontalStackContent(btn1, btn2, btn3)
+				CalrarelHorizontalStackContent messageTypeButtons = new CalrarelHorizontalStackContent(inboxButton, outboxButton, draftButton)
 				{
                    HorizontalOptions=LayoutOptions.FillAndExpand,
                    VerticalOptions=LayoutOptions.Center,
@@ -179,8 +179,8 @@ namespace DraveTo.Forms.Views.Message
 				{
 					WidthRequest=40
 				};
-				var fromHrMessageDate = new CalrarelNullableDatePicker("FROM_DATE",150,null,null,"- -/- -/- - - -");
-				var fromGrid = new CalrarelHorizontalStackContent(fromText,fromHrMessageDate)
+				var fromDatePicker = new CalrarelNullableDatePicker("FROM_DATE",150,null,null,"- -/- -/- - - -");
+				var fromDateRow = new CalrarelHorizontalStackContent(fromText,fromDatePicker)
 				{
 					Padding=new Thickness(0),
 					Spacing=0,
@@ -192,15 +192,15 @@ namespace DraveTo.Forms.Views.Message
 					WidthRequest=40,
 					HorizontalTextAlignment = TextAlignment.End
 				};
-				var toMessageDate = new CalrarelNullableDatePicker("TO_DATE",150,null,null,"- -/- -/- - - -");
-				var toHrMessageDate = new CalrarelHorizontalStackContent(toText,toMessageDate)
+				var toDatePicker = new CalrarelNullableDatePicker("TO_DATE",150,null,null,"- -/- -/- - - -");
+				var toDateRow = new CalrarelHorizontalStackContent(toText,toDatePicker)
 				{
 					Padding=new Thickness(0),
 					Spacing=0,
                     HorizontalOptions=LayoutOptions.Start,
 				};
 
-				var fromToHrMessageDate = new CalrarelVerticalStackContent(fromGrid,toHrMessageDate)
+				var fromToHrMessageDate = new CalrarelVerticalStackContent(fromDateRow,toDateRow)
 				{
 					Spacing = 0,
 					Padding=new Thickness(0)
@@ -226,7 +226,7 @@ namespace DraveTo.Forms.Views.Message
 				};
 				CalrarelCardView card_list = new CalrarelCardView(grid_List);
 
-                var content = new CalrarelVerticalStackContent(Device.OnPlatform<CalrarelHorizontalStackContent>(grid_button_seg, grid_button_seg, spanDayWeekMonth),searchPanel, card_list)
+                var content = new CalrarelVerticalStackContent(Device.OnPlatform<CalrarelHorizontalStackContent>(grid_button_seg, grid_button_seg, messageTypeButtons),searchPanel, card_list)
                     {
                         Padding = new Thickness(4,4,4,2),
                         Spacing = 5,
@@ -240,9 +240,9 @@ namespace DraveTo.Forms.Views.Message
 				};
 				var fabTapGesture = new TapGestureRecognizer();
 				fabButton.GestureRecognizers.Add(fabTapGesture);
-				fabTapGesture.Tapped += aa_Tapped;
+				fabTapGesture.Tapped += AddMessageButton_Tapped;
   
-				var tappedGrid = new AbsoluteLayout
+				var rootLayout = new AbsoluteLayout
 				{
 					HorizontalOptions=LayoutOptions.FillAndExpand,
 					VerticalOptions=LayoutOptions.FillAndExpand
@@ -252,15 +252,15 @@ namespace DraveTo.Forms.Views.Message
 
 				AbsoluteLayout.SetLayoutFlags (fabButton, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
 				AbsoluteLayout.SetLayoutBounds (fabButton, new Rectangle (0.95, 0.95, -1, -1));
-				tappedGrid.Children.Add (content);
-				tappedGrid.Children.Add (fabButton);
-				Content = tappedGrid;
+				rootLayout.Children.Add (content);
+				rootLayout.Children.Add (fabButton);
+				Content = rootLayout;
 			} catch (Exception ex) {  
 				ProcessExceptionMessage ("MessageListPage", "Initialize", ex);
 			}
 		}
 		
-		void aa_Tapped (object sender, EventArgs e)
+		void AddMessageButton_Tapped (object sender, EventArgs e)
 		{
 			Method_AddMessage ();
 		}
@@ -324,7 +324,7 @@ namespace DraveTo.Forms.Views.Message
 					ViewModel.IsBusy = true;
 
 					TResult Response = await ViewModel.FetchMessageList ();
-					if (Response.Code.Equals(1)) {
+					if (Response.Code.Equals((int)ServiceResponseCode.SUCCESS)) {
 						
 					}
 					else {
@@ -361,7 +361,7 @@ namespace DraveTo.Forms.Views.Message
 					(sender as ListView).SelectedItem = null;
 					ViewModel.SelectedMessage=(MessageItem)e.Item;
 
-					if(!ViewModel.SelectedMessage.IS_READ && ViewModel.SelectedMessage.MESSAGE_TYPE == 1){
+					if(!ViewModel.SelectedMessage.IS_READ && ViewModel.SelectedMessage.MESSAGE_TYPE == (int)EnumMessageType.InboxMessage){
 						bool IsSucess =	await ViewModel.UpdateMessageAcknowledgement ();
 					    if(IsSucess)
 					    {  							
@@ -370,14 +370,14 @@ namespace DraveTo.Forms.Views.Message
 						    ViewModel.SelectedMessage.IS_READ=true;
 					    }
 					}
-					if (ViewModel.SelectedMessage.MESSAGE_TYPE == 3) {
+					if (ViewModel.SelectedMessage.MESSAGE_TYPE == (int)EnumMessageType.DraftMessage) {
 						MessageSentPage page = new MessageSentPage (ViewModel.SelectedMessage.MESSAGE_ID, ViewModel.SelectedMessage.MESSAGE_TYPE);
 						await Navigation.PushAsync (page);
 					} else {
 						MessageDetailsPage page = new MessageDetailsPage(ViewModel.SelectedMessage.MESSAGE_TYPE);
 						page.BindingContext = ViewModel;
-						var SecondPage = this.Navigation.NavigationStack;
-						if (SecondPage[SecondPage.Count - 1].GetType () != typeof(MessageDetailsPage))
+						var navigationStack = this.Navigation.NavigationStack;
+						if (navigationStack[navigationStack.Count - 1].GetType () != typeof(MessageDetailsPage))
 							await Navigation.PushAsync (page);
 					}
 				    ViewModel.IsBusy = false;
@@ -423,7 +423,7 @@ namespace DraveTo.Forms.Views.Message
 				ProcessExceptionMessage ("MessageListPage","Method_FilterMessage",ex);
 			}
 		}
-		async void SegmentDay_OnSegmentClick(object s,int SelectedIndex)
+		async void MessageTypeSegment_OnSegmentClick(object s,int SelectedIndex)
 		{
 			try{
 
@@ -452,7 +452,7 @@ namespace DraveTo.Forms.Views.Message
 			catch(Exception ex)
 			{
 				ViewModel.IsBusy = false;
-				ProcessExceptionMessage ("MessageListPage", "SegmentDay_OnSegmentClick", ex);
+				ProcessExceptionMessage ("MessageListPage", "MessageTypeSegment_OnSegmentClick", ex);
 			}
         }
         #endregion

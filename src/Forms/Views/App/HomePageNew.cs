@@ -239,7 +239,7 @@ namespace DraveTo.Forms.Views.App
                 };
 
 
-                CalrarelHorizontalStackContent messagelayout = new CalrarelHorizontalStackContent(imagelayout, labelsLayout)
+                CalrarelHorizontalStackContent profileLayout = new CalrarelHorizontalStackContent(imagelayout, labelsLayout)
                 {
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -247,7 +247,7 @@ namespace DraveTo.Forms.Views.App
                 };
 
 
-                CalrarelCardView cardview = new CalrarelCardView(messagelayout)
+                CalrarelCardView cardview = new CalrarelCardView(profileLayout)
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     CornerRadius = 5,
@@ -257,7 +257,7 @@ namespace DraveTo.Forms.Views.App
                     BackgroundColor = Color.WhiteSmoke
                 };
 
-                ListView UserAccountList = new ListView(ListViewCachingStrategy.RecycleElement)
+                ListView menuList = new ListView(ListViewCachingStrategy.RecycleElement)
                 {
                     ItemTemplate = new DataTemplate(() =>
                     {
@@ -288,24 +288,24 @@ namespace DraveTo.Forms.Views.App
                         };
                         menuImage.SetBinding<HomePageItem>(Image.SourceProperty, vm => vm.ImageName, BindingMode.OneWay, new DashBoardImageConverter());
 
-                        CalrarelLabel userAccountNames = new CalrarelLabel(NamedSize.Micro, "", false, false, true, Align.Left)
+                        CalrarelLabel menuItemName = new CalrarelLabel(NamedSize.Micro, "", false, false, true, Align.Left)
                         {
                             FontSize = 15,
                             HorizontalOptions = LayoutOptions.StartAndExpand,
                             LineBreakMode = LineBreakMode.TailTruncation,
                         };
-                        userAccountNames.SetBinding<HomePageItem>(Label.TextProperty, vm => vm.Name);
+                        menuItemName.SetBinding<HomePageItem>(Label.TextProperty, vm => vm.Name);
 
-                        CalrarelLabel userAccountCount = new CalrarelLabel(NamedSize.Micro, "", false, false, true, Align.Left)
+                        CalrarelLabel menuItemCount = new CalrarelLabel(NamedSize.Micro, "", false, false, true, Align.Left)
                         {
                             TextColor = Color.Red,
                             FontSize = 11,
                             HorizontalOptions = LayoutOptions.Start,
                         };
-                        userAccountCount.SetBinding<HomePageItem>(Label.TextProperty, vm => vm.COunt);
-                        userAccountCount.SetBinding<HomePageItem>(VisualElement.IsVisibleProperty, vm => vm.IsCountVisible);
+                        menuItemCount.SetBinding<HomePageItem>(Label.TextProperty, vm => vm.COunt);
+                        menuItemCount.SetBinding<HomePageItem>(VisualElement.IsVisibleProperty, vm => vm.IsCountVisible);
 
-                        CalrarelHorizontalStackContent nameLayout = new CalrarelHorizontalStackContent(userAccountNames, userAccountCount)
+                        CalrarelHorizontalStackContent nameLayout = new CalrarelHorizontalStackContent(menuItemName, menuItemCount)
                         {
                             HorizontalOptions = LayoutOptions.Start,
                             VerticalOptions = LayoutOptions.Start,
@@ -356,10 +356,10 @@ namespace DraveTo.Forms.Views.App
                     VerticalOptions = LayoutOptions.Start,
                     HorizontalOptions = LayoutOptions.FillAndExpand
                 };
-                UserAccountList.SetBinding<HomeViewModel>(ListView.IsRefreshingProperty, vm => vm.IsProcessing);
-                UserAccountList.SetBinding<HomeViewModel>(ItemsView<Cell>.ItemsSourceProperty, vm => vm.MenuItems);
+                menuList.SetBinding<HomeViewModel>(ListView.IsRefreshingProperty, vm => vm.IsProcessing);
+                menuList.SetBinding<HomeViewModel>(ItemsView<Cell>.ItemsSourceProperty, vm => vm.MenuItems);
 
-                UserAccountList.ItemTapped += UserAccountList_ItemTapped;
+                menuList.ItemTapped += MenuList_ItemTapped;
 
                 Grid homeview = new Grid()
                 {
@@ -374,7 +374,7 @@ namespace DraveTo.Forms.Views.App
                 homeview.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
                 homeview.Children.Add(cardview, 0, 0);
-                homeview.Children.Add(UserAccountList, 0, 1);
+                homeview.Children.Add(menuList, 0, 1);
 
                 CalrarelVerticalStackContent verticalMainLayout = new CalrarelVerticalStackContent(homeview)
                 {
@@ -412,15 +412,15 @@ namespace DraveTo.Forms.Views.App
             }
         }
 
-        async void UserAccountList_ItemTapped(object sender, ItemTappedEventArgs e)
+        async void MenuList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             try
             {
-                var SelectedButton = (HomePageItem)e.Item;
+                var selectedItem = (HomePageItem)e.Item;
 
-                if (SelectedButton != null && !string.IsNullOrWhiteSpace(SelectedButton.Name))
+                if (selectedItem != null && !string.IsNullOrWhiteSpace(selectedItem.Name))
                 {
-                    switch (SelectedButton.Name)
+                    switch (selectedItem.Name)
                     {
 
                         case "Client Profile":

@@ -79,7 +79,7 @@ namespace DraveTo.Forms.Views.Helps
 
                 MenuList.VerticalOptions = LayoutOptions.Start;
                 MenuList.HorizontalOptions = LayoutOptions.FillAndExpand;
-                MenuList.ItemTapped += DashboardList_ItemTapped;
+                MenuList.ItemTapped += MenuList_ItemTapped;
 
                 Content = MenuList;
             }
@@ -97,7 +97,7 @@ namespace DraveTo.Forms.Views.Helps
             catch (System.Exception ex) { ProcessExceptionMessage("HomePage", "OnAppearing", ex); }
         }
 
-        private async void DashboardList_ItemTapped(object sender, ItemTappedEventArgs e)
+        private async void MenuList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             try
             {
